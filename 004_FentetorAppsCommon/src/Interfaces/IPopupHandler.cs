@@ -1,0 +1,10 @@
+namespace Fentetor.Apps.Common.Interfaces
+{
+    public interface IPopupHandler
+    {
+        /// <summary>
+        /// Shows a short message with no reply expected.
+        /// </summary>
+        void ShowActionToast(string message);
+    }
+}

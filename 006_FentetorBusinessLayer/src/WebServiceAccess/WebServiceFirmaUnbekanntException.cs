@@ -1,0 +1,13 @@
+using System;
+
+namespace Fentetor.BusinessLayer.WebServiceAccess
+{
+	public class WebServiceFirmaUnbekanntException : Exception
+	{
+		public WebServiceFirmaUnbekanntException(string message)
+			: base(message)
+		{
+
+		}
+	}
+}

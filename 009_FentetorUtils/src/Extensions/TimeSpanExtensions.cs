@@ -1,0 +1,44 @@
+using System;
+using SysTime = System.TimeSpan;
+using NodaTime;
+
+namespace Fentetor.Utils.Extensions {
+	public static class TimeSpanExtensions {
+		/// <summary>
+        /// Calculates Absolute of a TimeSpan.
+        /// </summary>
+        /// <param name="timeSpan"></param>
+        /// <returns></returns>
+        public static SysTime Abs(this SysTime timeSpan) {
+            // TimeSpan.MinValue has no positive counterpart, so negating it overflows.
+            if (timeSpan < SysTime.Zero) {
+                return (SysTime.Zero - timeSpan);
+            } else {
+                return timeSpan;
+            }
+        }
+
+        /// <summary>
+        /// Calculated time in hours with decimals
+        /// </summary>
+        /// <param name="time"></param>
+        /// <returns></returns>
+        public static decimal ToIndustriezeit(this SysTime time) {
+            // Returns hours as a decimal rounded to two places, so 1 h 30 min gives 1.5 and 20
+            // minutes gives 0.33. Rounding uses Math.Round's default banker's rounding.
+            return Math.Round(((decimal)time.TotalSeconds / 3600), 2);
+        }
+
+		/// <summary>
+		///     In NodaTime, TimeSpans are only defined as util for Duration objects, which store times in EPOCH cycles, whereas
+		///     LocalTime rather is usefull in human readable context.
+		///     This method converts a TimeSpan object to a LocalTime.
+		/// </summary>
+		/// <param name="timeSpan"></param>
+		/// <returns></returns>
+		public static LocalTime ToLocalTime(this SysTime timeSpan) =>
+			LocalTime.FromTicksSinceMidnight(
+				timeSpan.Subtract(SysTime.FromDays(timeSpan.Days)).Ticks
+			);
+	}
+}
