@@ -9,7 +9,7 @@ namespace Fentetor.Utils
   public static class Check
   {
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
-    public static T NotNull<T>(T arg, string name, [CallerMemberName] string memberName = null, [CallerFilePath] string filePath = null, [CallerLineNumber] int lineNumber = 0)
+    public static T NotNull<T>(this T arg, string name = null, [CallerMemberName] string memberName = null, [CallerFilePath] string filePath = null, [CallerLineNumber] int lineNumber = 0)
     {
       // For a value type T this test is always false, so only references and nullable values can
       // throw.

@@ -39,12 +39,10 @@ namespace Fentetor.BusinessLayer.SerieAppointment
             var anyDay = CheckAllDayValue == DayOfMonth;
             var dayOfWeek = DayHelper.CreateDayOfWeek(RecurrenceBase.StartDate.DayOfWeek, WeekDays, anyDay);
 
-            // The pattern is passed with RecurrenceType.Yearly, although this class comes from a
-            // monthly setting.
             return AppointmentRecurrence.CreateInstance(DayOfMonth, dayOfWeek.Sunday, dayOfWeek.Monday, dayOfWeek.Tuesday, 
                     dayOfWeek.Wednesday, dayOfWeek.Thursday, dayOfWeek.Friday, dayOfWeek.Saturday, Instance, Interval, _monthOfYear, 
                     RecurrenceBase.Occurrences, RecurrenceBase.StartDate.ToDateTimeUnspecified(),
-                    RecurrenceCalculator.RecurrenceType.Yearly, RecurrenceBase.EndDate.IsSome() ? (System.DateTime?)RecurrenceBase.EndDate.GetOrDefault().ToDateTimeUnspecified() : null);
+                    RecurrenceCalculator.RecurrenceType.Monthly, RecurrenceBase.EndDate.IsSome() ? (System.DateTime?)RecurrenceBase.EndDate.GetOrDefault().ToDateTimeUnspecified() : null);
         }
     }
 }

@@ -19,7 +19,7 @@ namespace Fentetor.Utils.Extensions
         /// <param name="von"><c>Valid from</c> timestamp (<c>inclusive</c>).</param>
         /// <param name="bis"><c>Valid to</c> timestamp (<c>exclusive</c>).</param>
         [Pure]
-        public static bool IsValidInterval(DateTime von, DateTime bis) {
+        public static bool IsValidInterval(this DateTime von, DateTime bis) {
             // Equal timestamps are invalid, so an empty interval is rejected.
             return von < bis;
         }

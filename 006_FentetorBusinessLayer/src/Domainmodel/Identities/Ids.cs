@@ -232,6 +232,35 @@ namespace Fentetor.BusinessLayer.Domainmodel.Identities
 	}
 
 	/// <summary>
+	/// Same int-backed value pattern; equal numbers mean equal ids.
+	/// </summary>
+	public readonly struct StatusId : IEquatable<StatusId>
+	{
+		public StatusId(int value) => Value = value;
+
+		public int Value { get; }
+
+		public bool Equals(StatusId other) => Value == other.Value;
+
+		public override bool Equals(object obj)
+		{
+			if(obj == null) return false;
+			if(obj is StatusId oid) return Equals(oid);
+			return false;
+		}
+
+		public override int GetHashCode() => Value;
+
+		public override string ToString() => $"StatusId #{Value}";
+
+		public static bool operator ==(StatusId left, StatusId right) => left.Equals(right);
+
+		public static bool operator !=(StatusId left, StatusId right) => !left.Equals(right);
+
+		public static implicit operator StatusId(int id) => new StatusId(id);
+	}
+
+	/// <summary>
 	/// Relies on StatusId exposing Value and an explicit or implicit conversion from int. Both are
 	/// declared on StatusId, not here.
 	/// </summary>
@@ -384,6 +413,35 @@ namespace Fentetor.BusinessLayer.Domainmodel.Identities
 		public int From(TeambuchungId wrap) => wrap.Value;
 
 		public TeambuchungId Into(int wrapped) => (TeambuchungId) wrapped;
+	}
+
+	/// <summary>
+	/// Same int-backed value pattern; equal numbers mean equal ids.
+	/// </summary>
+	public readonly struct TeamId : IEquatable<TeamId>
+	{
+		public TeamId(int value) => Value = value;
+
+		public int Value { get; }
+
+		public bool Equals(TeamId other) => Value == other.Value;
+
+		public override bool Equals(object obj)
+		{
+			if(obj == null) return false;
+			if(obj is TeamId oid) return Equals(oid);
+			return false;
+		}
+
+		public override int GetHashCode() => Value;
+
+		public override string ToString() => $"TeamId #{Value}";
+
+		public static bool operator ==(TeamId left, TeamId right) => left.Equals(right);
+
+		public static bool operator !=(TeamId left, TeamId right) => !left.Equals(right);
+
+		public static implicit operator TeamId(int id) => new TeamId(id);
 	}
 
 	/// <summary>
@@ -588,6 +646,35 @@ namespace Fentetor.BusinessLayer.Domainmodel.Identities
 	}
 
 	/// <summary>
+	/// Same int-backed value pattern; equal numbers mean equal ids.
+	/// </summary>
+	public readonly struct UebernachtungsartId : IEquatable<UebernachtungsartId>
+	{
+		public UebernachtungsartId(int value) => Value = value;
+
+		public int Value { get; }
+
+		public bool Equals(UebernachtungsartId other) => Value == other.Value;
+
+		public override bool Equals(object obj)
+		{
+			if(obj == null) return false;
+			if(obj is UebernachtungsartId oid) return Equals(oid);
+			return false;
+		}
+
+		public override int GetHashCode() => Value;
+
+		public override string ToString() => $"UebernachtungsartId #{Value}";
+
+		public static bool operator ==(UebernachtungsartId left, UebernachtungsartId right) => left.Equals(right);
+
+		public static bool operator !=(UebernachtungsartId left, UebernachtungsartId right) => !left.Equals(right);
+
+		public static implicit operator UebernachtungsartId(int id) => new UebernachtungsartId(id);
+	}
+
+	/// <summary>
 	/// Calls the constructor directly instead of a conversion operator, so it only needs
 	/// UebernachtungsartId to have an int constructor and a Value.
 	/// </summary>
@@ -596,6 +683,35 @@ namespace Fentetor.BusinessLayer.Domainmodel.Identities
 		public int From(UebernachtungsartId wrap) => wrap.Value;
 
 		public UebernachtungsartId Into(int wrapped) => new UebernachtungsartId(wrapped);
+	}
+
+	/// <summary>
+	/// Same int-backed value pattern; equal numbers mean equal ids.
+	/// </summary>
+	public readonly struct UebernachtungsbuchungId : IEquatable<UebernachtungsbuchungId>
+	{
+		public UebernachtungsbuchungId(int value) => Value = value;
+
+		public int Value { get; }
+
+		public bool Equals(UebernachtungsbuchungId other) => Value == other.Value;
+
+		public override bool Equals(object obj)
+		{
+			if(obj == null) return false;
+			if(obj is UebernachtungsbuchungId oid) return Equals(oid);
+			return false;
+		}
+
+		public override int GetHashCode() => Value;
+
+		public override string ToString() => $"UebernachtungsbuchungId #{Value}";
+
+		public static bool operator ==(UebernachtungsbuchungId left, UebernachtungsbuchungId right) => left.Equals(right);
+
+		public static bool operator !=(UebernachtungsbuchungId left, UebernachtungsbuchungId right) => !left.Equals(right);
+
+		public static implicit operator UebernachtungsbuchungId(int id) => new UebernachtungsbuchungId(id);
 	}
 
 	/// <summary>

@@ -7,20 +7,11 @@ namespace Fentetor.BusinessLayer.Domainmodel.Implementation
 	using Fentetor.BusinessLayer.Domainmodel;
 	using Fentetor.BusinessLayer.Domainmodel.Enums;
 	using Fentetor.BusinessLayer.Domainmodel.Identities;
-	using Fentetor.BusinessLayer.Domainmodel.Relations;
-	using Fentetor.BusinessLayer.Domainmodel.ValueTypes;
 	using Fentetor.BusinessLayer.Domainmodel.Writable;
-	using Fentetor.BusinessLayer.Domainmodel.Reactive;
 	using Fentetor.BusinessLayer.Domainmodel.ReadOnly;
-	using Fentetor.BusinessLayer.Domainmodel.CustomerSpecific;
 	using Fentetor.BusinessLayer.Domainmodel.Units;
 	using Fentetor.Utils;
-	using Fentetor.Utils.Types;
-	using Fentetor.Utils.Disposables;
 	using Fentetor.Utils.Containers;
-	using Fentetor.Utils.Functional;
-	using Fentetor.Utils.Domain;
-	using Fentetor.Utils.Reactive;
 	using Fentetor.BusinessLayer.Domainmodel.Types;
 	using Fentetor.Utils.Extensions;
 	

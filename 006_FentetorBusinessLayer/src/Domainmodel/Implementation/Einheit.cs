@@ -1,8 +1,6 @@
 using Fentetor.BusinessLayer.Domainmodel;
 using Fentetor.BusinessLayer.Domainmodel.Enums;
 using Fentetor.BusinessLayer.Domainmodel.Identities;
-using Fentetor.BusinessLayer.Domainmodel.Relations;
-using Fentetor.BusinessLayer.Domainmodel.ValueTypes;
 using Fentetor.BusinessLayer.Domainmodel.Writable;
 using Fentetor.BusinessLayer.Domainmodel.Types;
 

@@ -3,7 +3,6 @@ namespace Fentetor.BusinessLayer.Domainmodel.Implementation
 	using System;
 	using Fentetor.BusinessLayer.Data.Tagged;
 	using Fentetor.BusinessLayer.Domainmodel.Units;
-	using Fentetor.BusinessLayer.Domainmodel.ValueTypes;
 	using Fentetor.BusinessLayer.Domainmodel.Writable;
 	using Fentetor.Utils;
 	using Fentetor.Utils.Containers;

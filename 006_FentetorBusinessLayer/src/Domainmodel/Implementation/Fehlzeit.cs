@@ -2,12 +2,9 @@ using System.Drawing;
 using Fentetor.BusinessLayer.Domainmodel;
 using Fentetor.BusinessLayer.Domainmodel.Enums;
 using Fentetor.BusinessLayer.Domainmodel.Identities;
-using Fentetor.BusinessLayer.Domainmodel.Relations;
-using Fentetor.BusinessLayer.Domainmodel.ValueTypes;
 using Fentetor.BusinessLayer.Domainmodel.Writable;
 using Fentetor.BusinessLayer.Domainmodel.Types;
 using Fentetor.Utils.Containers;
-using Fentetor.BusinessLayer.Domainmodel.Persistency;
 using Fentetor.Utils;
 
 namespace Fentetor.BusinessLayer.Domainmodel.Implementation

@@ -1,7 +1,6 @@
 namespace Fentetor.BusinessLayer.Domainmodel.Implementation
 {
 	using Fentetor.BusinessLayer.Domainmodel.Units;
-	using Fentetor.BusinessLayer.Domainmodel.ValueTypes;
 	using Fentetor.BusinessLayer.Domainmodel.Writable;
 	using System;
 	using Fentetor.BusinessLayer.Data.Tagged;

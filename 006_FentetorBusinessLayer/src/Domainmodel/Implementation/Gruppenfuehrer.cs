@@ -5,8 +5,6 @@ namespace Fentetor.BusinessLayer.Domainmodel.Implementation
 	using Fentetor.BusinessLayer.Domainmodel;
 	using Fentetor.BusinessLayer.Domainmodel.Enums;
 	using Fentetor.BusinessLayer.Domainmodel.Identities;
-	using Fentetor.BusinessLayer.Domainmodel.Relations;
-	using Fentetor.BusinessLayer.Domainmodel.ValueTypes;
 	using Fentetor.BusinessLayer.Domainmodel.Writable;
 	using Fentetor.BusinessLayer.Domainmodel.Extensions;
 

@@ -1,6 +1,5 @@
 using Fentetor.BusinessLayer.Domainmodel.Identities;
 using Fentetor.BusinessLayer.Domainmodel.Writable;
-using Fentetor.BusinessLayer.Domainmodel.Relations;
 
 namespace Fentetor.BusinessLayer.Domainmodel.Implementation
 {

@@ -1,4 +1,3 @@
-using Fentetor.BusinessLayer.Application.ServiceInterfaces.DtoObjects;
 using Fentetor.BusinessLayer.Domainmodel.Enums;
 
 namespace Fentetor.BusinessLayer.Domainmodel.Implementation

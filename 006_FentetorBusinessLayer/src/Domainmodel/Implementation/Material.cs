@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Fentetor.BusinessLayer.Adapterinterfaces.ODataRequestInfos;
 using Fentetor.BusinessLayer.Domainmodel.Identities;
 using Fentetor.BusinessLayer.Domainmodel.Types;
 

@@ -1,0 +1,6 @@
+namespace Fentetor.BusinessLayer.Domainmodel.Units
+{
+	public class Grad
+	{
+	}
+}
