@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Fentetor.Apps.Common
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FentetorStyleXaml : ResourceDictionary
     {
 

@@ -3,7 +3,6 @@ namespace Fentetor.DatabaseLayer.SQLite
     using System;
     using System.Collections.Generic;
     using Common.Interfaces;
-    using Common.ResultTypes;
     using NodaTime;
     using SQLite;
     using SQLiteNetExtensions;

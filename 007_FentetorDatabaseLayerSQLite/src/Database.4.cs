@@ -81,7 +81,7 @@ namespace Fentetor.DatabaseLayer.SQLite
         /// </summary>
         public int DeleteHandauftraegeUebertragen()
         {
-            IList<int> idList = GetObjects<DBTables.Handauftrag>(ha => ha.IstUebertragen == true).Select(ha =>
+            List<int> idList = GetObjects<DBTables.Handauftrag>(ha => ha.IstUebertragen == true).Select(ha =>
             {
                 return (ha as DBTables.Handauftrag).Id;
             }).ToList<int>();
@@ -287,7 +287,7 @@ namespace Fentetor.DatabaseLayer.SQLite
                 VonTimeZoneId = zb.Von.Zone.Id,
                 BisInstant = zb.Bis?.ToInstant().ToUnixTimeTicks(),
                 BisTimeZoneId = zb.Bis?.Zone.Id,
-                AuftragsId = zb.AuftragsId.GetValueOrDefault(),
+                AuftragsId = zb.AuftragsId.GetValueOrDefault().Value,
                 HandauftragsId = zb.HandauftragsId?.ToString(),
                 LeistungsId = zb.LeistungsId.Value,
                 ErfasserId = zb.ErfasserId.Value,

@@ -36,7 +36,7 @@ namespace Fentetor.DatabaseLayer.SQLite
             var tb = CreateDBTablesTeambuchung(teambuchung);
 
             // Saving recursively also writes the time bookings as child rows of this team booking.
-            SaveObjectWithUuidAndChildren(tb, recursive: true);
+            SaveObjectWithUuidAndChildren(tb);
 
             // 'neue' Id (= UUID) setzen
             if (teambuchung.Id == Guid.Empty)
@@ -121,7 +121,7 @@ namespace Fentetor.DatabaseLayer.SQLite
                                 .ToList()
                             };
 
-            SaveObjectWithUuidAndChildren(tb, recursive: true);
+            SaveObjectWithUuidAndChildren(tb);
 
             // 'neue' Id (= UUID) setzen
             if (zbg.Id == Guid.Empty)

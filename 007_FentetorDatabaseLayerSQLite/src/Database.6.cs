@@ -8,7 +8,6 @@ using Fentetor.BusinessLayer.Domainmodel.Types;
 using Fentetor.DatabaseLayer.Common.Interfaces;
 using Fentetor.DatabaseLayer.SQLite.DBSchema;
 using Fentetor.DatabaseLayer.SQLite.Tables;
-using Fentetor.Utils.Logging;
 using NodaTime;
 using NodaTime.Text;
 using SQLite;

@@ -4,7 +4,6 @@ using System.Linq;
 using NodaTime;
 using NodaTime.Text;
 using SQLite;
-using Fentetor.DatabaseLayer.Common.Exceptions;
 using Fentetor.DatabaseLayer.Common.Interfaces;
 using Fentetor.BusinessLayer.Domainmodel;
 using Fentetor.BusinessLayer.Domainmodel.Identities;

@@ -6,13 +6,9 @@ using Fentetor.BusinessLayer.Domainmodel;
 using Fentetor.BusinessLayer.Domainmodel.Identities;
 using Fentetor.BusinessLayer.Domainmodel.Implementation;
 using Fentetor.BusinessLayer.Domainmodel.Types;
-using Fentetor.BusinessLayer.Domainmodel.VarianceTypes;
-using Fentetor.BusinessLayer.ServiceLayer.ExtensionHandling;
-using Fentetor.BusinessLayer.Settings;
 using Fentetor.BusinessLayer.WebServiceAccess.Items;
 using Fentetor.DatabaseLayer.Common.Interfaces;
 using Fentetor.DatabaseLayer.SQLite.DBSchema;
-using Fentetor.DatabaseLayer.SQLite.Extensions;
 using Fentetor.DatabaseLayer.SQLite.Tables;
 using Fentetor.Utils.Containers;
 using JetBrains.Annotations;
@@ -156,7 +152,7 @@ namespace Fentetor.DatabaseLayer.SQLite
       /// The stored text is treated as UTC and converted into the device's system time zone. For
       /// example, 12:00 UTC becomes 14:00 in a zone that is two hours ahead.
       /// </summary>
-      private static LocalDateTime ConvertDateTimeUtcSortable2LocalDateTime( [NotNull] string dateTimeUtc )
+      private static LocalDateTime ConvertDateTimeUtcSortable2LocalDateTime( [JetBrains.Annotations.NotNull] string dateTimeUtc )
       {
          // SpecifyKind is needed because Parse returns an unspecified kind for offset-less text,
          // and ToInstant needs a UTC kind.

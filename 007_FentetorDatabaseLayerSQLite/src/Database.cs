@@ -1,23 +1,7 @@
-using Fentetor.Apps.Common.Exceptions;
 using Fentetor.Apps.Common.Logging;
-using Fentetor.BusinessLayer.Auftragsverwaltung.ArbeitsplanDomain;
-using Fentetor.BusinessLayer.Auftragsverwaltung.AuftragDomain;
-using Fentetor.BusinessLayer.Auftragsverwaltung.AuftragsdatenDomain;
-using Fentetor.BusinessLayer.Auftragsverwaltung.BuchungsuebersichtDomain;
-using Fentetor.BusinessLayer.Auftragsverwaltung.FehlzeitDomain;
-using Fentetor.BusinessLayer.Auftragsverwaltung.FormularDomain;
-using Fentetor.BusinessLayer.Auftragsverwaltung.MaterialstammDomain;
-using Fentetor.BusinessLayer.Auftragsverwaltung.TextbausteinDomain;
 using Fentetor.BusinessLayer.Domainmodel;
 using Fentetor.BusinessLayer.Domainmodel.Types;
-using Fentetor.BusinessLayer.Mitarbeiterverwaltung;
-using Fentetor.BusinessLayer.Ressourcenverwaltung;
-using Fentetor.BusinessLayer.Terminverwaltung;
-using Fentetor.BusinessLayer.UebernachtungsuebersichtDomain;
-using Fentetor.BusinessLayer.UrlaubsantragDomain;
-using Fentetor.DatabaseLayer.Common.Exceptions;
 using Fentetor.DatabaseLayer.Common.Interfaces;
-using Fentetor.DatabaseLayer.Common.UtcLocalDateConversion;
 using Fentetor.DatabaseLayer.SQLite.DBSchema;
 using NodaTime;
 using SQLite;
@@ -26,7 +10,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DomUtils = Fentetor.DatabaseLayer.SQLite.Tables;
-using RessTables = Fentetor.BusinessLayer.Ressourcenverwaltung.Tables;
 
 namespace Fentetor.DatabaseLayer.SQLite
 {

@@ -318,7 +318,7 @@ namespace Fentetor.App2.Services
 
             // Leave requests and overnight bookings are chosen by change time since the last
             // confirmed send, not by a sent flag.
-            Instant abgleichSeit = dbServ.GetAbgleichzeitpunktOrDefault(Abgleichtyp.ErfassungsdatenGesendet);
+            Instant abgleichSeit = dbServ.GetAbgleichzeitpunktOrDefault(Abgleichtyp.ErfassungsdatenSenden);
             List<IUrlaubsantrag> urlaubsantraege = dbServ.GetUrlaubsantraegeGeaendertSeit(abgleichSeit)?.ToList();
 
             if (urlaubsantraege != null && urlaubsantraege.Count > 0)
@@ -603,7 +603,7 @@ namespace Fentetor.App2.Services
             {
                 // Leave requests and overnight bookings have no per-row flag, so moving this time
                 // stamp is what stops them being resent.
-                IDatenabgleich da = _dbServ.CreateOrGetDatenabgleich(Abgleichtyp.ErfassungsdatenGesendet, bwdRequest.Abgleichzeitpunkt);
+                IDatenabgleich da = _dbServ.CreateOrGetDatenabgleich(Abgleichtyp.ErfassungsdatenSenden, bwdRequest.Abgleichzeitpunkt);
                 _dbServ.StoreDatenabgleich(da);
             }
         }
@@ -635,7 +635,7 @@ namespace Fentetor.App2.Services
 
                 // Only runs when the request has a media list; the media sync time is updated per
                 // confirmed request.
-                IDatenabgleich da = _dbServ.CreateOrGetDatenabgleich(Abgleichtyp.MedienGesendet, medienRequest.Abgleichzeitpunkt);
+                IDatenabgleich da = _dbServ.CreateOrGetDatenabgleich(Abgleichtyp.Medien, medienRequest.Abgleichzeitpunkt);
                 _dbServ.StoreDatenabgleich(da);
             }
         }
@@ -647,7 +647,7 @@ namespace Fentetor.App2.Services
             var eingRequest = new EingabedatenPostWebServiceRequest { Abgleichzeitpunkt = SystemClock.Instance.GetCurrentInstant() };
 
             //alles nach dem letztem Abgleich neuere
-            Instant abgleichSeit = dbServ.GetAbgleichzeitpunktOrDefault(Abgleichtyp.EingabedatenGesendet);
+            Instant abgleichSeit = dbServ.GetAbgleichzeitpunktOrDefault(Abgleichtyp.EingabedatenSenden);
 
             List<IFormular> formulare = dbServ.GetFormulareGeaendertSeit(abgleichSeit)?.ToList();
             // Forms whose PDF is missing or empty are removed from the list before sending and are
@@ -785,7 +785,7 @@ namespace Fentetor.App2.Services
             {
                 // Forms and material bookings are chosen by change time only, so this stored time
                 // is what stops them being resent.
-                IDatenabgleich da = _dbServ.CreateOrGetDatenabgleich(Abgleichtyp.EingabedatenGesendet, eingRequest.Abgleichzeitpunkt);
+                IDatenabgleich da = _dbServ.CreateOrGetDatenabgleich(Abgleichtyp.EingabedatenSenden, eingRequest.Abgleichzeitpunkt);
                 _dbServ.StoreDatenabgleich(da);
             }
         }

@@ -99,7 +99,7 @@ namespace Fentetor.App2.Services
         {
                 // The status is changed on the passed object itself before the copy is made. The
                 // copy gets Offen explicitly, so it does not inherit Gelöscht.
-                buchung.Status = EZeitbuchungStatus.Gelöscht;
+                buchung.Status = EZeitbuchungStatus.Geloescht;
                 var teilung = _sqdb.CreateZeitbuchung(buchung.Uuid, buchung.AuftragsId, buchung.HandauftragsId, buchung.LeistungsId,
                     buchung.ErfasserId, buchung.MitarbeiterId, buchung.Ordnerpfad, buchung.Auftragsbezeichnung, buchung.Handauftragsbezeichnung,
                     buchung.Leistungsbezeichnung, buchung.Bemerkung, buchung.TeambuchungId, buchung.ZeitbuchungsgruppeId, buchung.Von, buchung.Bis,
@@ -130,7 +130,7 @@ namespace Fentetor.App2.Services
         {
             // Bookings are never edited in place. The original is marked Gelöscht and a copy with
             // the same Uuid carries the change, which is why every lookup filters out Gelöscht.
-            buchung.Status = EZeitbuchungStatus.Gelöscht;
+            buchung.Status = EZeitbuchungStatus.Geloescht;
             buchungen.Add(buchung);
 
             // The copy keeps Uuid, Von and PosVon from the original. Only Bis, PosBis, remark,
@@ -200,7 +200,7 @@ namespace Fentetor.App2.Services
             {
                 foreach (var uuid in _idsBuchungenDiePosVonBrauchen)
                 {
-                    var buchungen = _sqdb.GetZeitbuchungen(z => z.Uuid == uuid && z.Status != EZeitbuchungStatus.Gelöscht);
+                    var buchungen = _sqdb.GetZeitbuchungen(z => z.Uuid == uuid && z.Status != EZeitbuchungStatus.Geloescht);
                     if (buchungen == null)
                     {
                         _logger.Error(GetType(), $"PositionNachtragen(): Zeitbuchungen für UUID {uuid} nicht gefunden!");
@@ -248,7 +248,7 @@ namespace Fentetor.App2.Services
             {
                 foreach (var uuid in _idsBuchungenDiePosBisBrauchen)
                 {
-                    var buchungen = _sqdb.GetZeitbuchungen(z => z.Uuid == uuid && z.Status != EZeitbuchungStatus.Gelöscht);
+                    var buchungen = _sqdb.GetZeitbuchungen(z => z.Uuid == uuid && z.Status != EZeitbuchungStatus.Geloescht);
                     if (buchungen == null)
                     {
                         _logger.Error(GetType(), $"PositionNachtragen(): Zeitbuchungen für UUID {uuid} nicht gefunden!");
@@ -384,7 +384,7 @@ namespace Fentetor.App2.Services
             {
                 // Members whose booking is already closed or deleted are left unchanged. Every
                 // other member gets the same end time, position and remark.
-                if (zeitbuchung.Bis == null && zeitbuchung.Status != EZeitbuchungStatus.Gelöscht)
+                if (zeitbuchung.Bis == null && zeitbuchung.Status != EZeitbuchungStatus.Geloescht)
                 {
                     BeendeOffeneBuchung(buchungen, zeitbuchung, zeitstempelBuchung, bemerkung, position,
                         positionSuche, istFeierabend, ausserHaus, gefahreneKilometer);
@@ -408,7 +408,7 @@ namespace Fentetor.App2.Services
 
             foreach (var zeitbuchung in teambuchung.Zeitbuchungen)
             {
-                if (zeitbuchung.Bis == null && zeitbuchung.Status != EZeitbuchungStatus.Gelöscht)
+                if (zeitbuchung.Bis == null && zeitbuchung.Status != EZeitbuchungStatus.Geloescht)
                 {
                     // Each member booking is stored in a separate call, as a deleted record plus
                     // an open copy.

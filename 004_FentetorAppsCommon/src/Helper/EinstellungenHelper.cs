@@ -2,7 +2,6 @@ using Fentetor.Apps.Common.Controls;
 using Fentetor.Apps.Common.Interfaces;
 using Fentetor.Apps.Common.Konfiguration;
 using Fentetor.Apps.Common.Resources;
-using Fentetor.BusinessLayer.Utils;
 using Fentetor.DatabaseLayer.Common.Interfaces;
 using System;
 using System.Collections.Generic;

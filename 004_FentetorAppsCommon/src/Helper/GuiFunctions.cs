@@ -6,6 +6,11 @@ using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
+using Entry = Xamarin.Forms.Entry;
+using Picker = Xamarin.Forms.Picker;
+using Application = Xamarin.Forms.Application;
+using TimePicker = Xamarin.Forms.TimePicker;
+using DatePicker = Xamarin.Forms.DatePicker;
 
 namespace Fentetor.Apps.Common.Helper
 {

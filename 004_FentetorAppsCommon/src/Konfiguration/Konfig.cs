@@ -76,7 +76,7 @@ namespace Fentetor.Apps.Common.Konfiguration
 		}
 		protected void AddKonfigBool(TypedKey<bool> key, bool defaultwert)
 		{
-			var konfig = new Konfiguration<bool>(Fentetor.BusinessLayer.Domainmodel.ETyp.Boolean, key.Name, defaultwert, defaultwert);
+			var konfig = new Konfiguration<bool>(Fentetor.BusinessLayer.Domainmodel.ETyp.Bool, key.Name, defaultwert, defaultwert);
 			_konfigs.Add(key.Name, konfig);
 		}
 
@@ -146,7 +146,7 @@ namespace Fentetor.Apps.Common.Konfiguration
 					return true;
 				}
 			}
-			if (typ == Fentetor.BusinessLayer.Domainmodel.ETyp.Boolean)
+			if (typ == Fentetor.BusinessLayer.Domainmodel.ETyp.Bool)
 			{
 				if (_konfigs[name] is Konfiguration<bool> kstr)
 				{
@@ -239,7 +239,7 @@ namespace Fentetor.Apps.Common.Konfiguration
 		}
 		private void SetBool(IKonfiguration mykonfig, Fentetor.BusinessLayer.Domainmodel.IKonfiguration dbkonfig)
 		{
-			if (dbkonfig.Typ == Fentetor.BusinessLayer.Domainmodel.ETyp.Boolean)
+			if (dbkonfig.Typ == Fentetor.BusinessLayer.Domainmodel.ETyp.Bool)
 			{
 				((Konfiguration<bool>)mykonfig).Wert = bool.Parse(dbkonfig.Wert);
 				return;
@@ -282,7 +282,7 @@ namespace Fentetor.Apps.Common.Konfiguration
 				// and T must agree for every registered key.
 				if (k.Typ == Fentetor.BusinessLayer.Domainmodel.ETyp.String)
 					SchreibeString(dbServ, kvp, updlist, dellist);
-				if (k.Typ == Fentetor.BusinessLayer.Domainmodel.ETyp.Boolean)
+				if (k.Typ == Fentetor.BusinessLayer.Domainmodel.ETyp.Bool)
 					SchreibeBool(dbServ, kvp, updlist, dellist);
 				if (k.Typ == Fentetor.BusinessLayer.Domainmodel.ETyp.Integer)
 					SchreibeInteger(dbServ, kvp, updlist, dellist);
@@ -321,7 +321,7 @@ namespace Fentetor.Apps.Common.Konfiguration
 		{
 			var kfg   = (Konfiguration<bool>)k.Value;
 			// bool.ToString gives "True" or "False", which bool.Parse in SetBool reads back.
-			var dbkfg = dbServ.CreateOrGetKonfiguration(kfg.Name, kfg.Wert.ToString(), Fentetor.BusinessLayer.Domainmodel.ETyp.Boolean);
+			var dbkfg = dbServ.CreateOrGetKonfiguration(kfg.Name, kfg.Wert.ToString(), Fentetor.BusinessLayer.Domainmodel.ETyp.Bool);
 			if (kfg.Wert != kfg.Defaultwert)
 			{
 				updlist.Add(dbkfg);

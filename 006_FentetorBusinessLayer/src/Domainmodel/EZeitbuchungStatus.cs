@@ -4,6 +4,11 @@ namespace Fentetor.BusinessLayer.Domainmodel
     {
         // Order important (db)
         Neu = 0,
-        Geloescht = 1
+        Geloescht = 1,
+        Offen = 2,
+        Gebucht = 3,
+        ServerDaten = 4,
+        Urlaub = 5,
+        Normal = 6
     }
 }

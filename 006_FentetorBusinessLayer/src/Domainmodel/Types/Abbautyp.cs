@@ -7,5 +7,6 @@ namespace Fentetor.BusinessLayer.Domainmodel.Types
     {
         Urlaub,
         Ueberstundenabbau,
+        Zeitausgleich,
     }
 }

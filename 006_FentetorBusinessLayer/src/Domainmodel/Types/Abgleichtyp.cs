@@ -12,5 +12,8 @@ namespace Fentetor.BusinessLayer.Domainmodel.Types
         Sonderbuchungen,
         ErfassungsdatenEmpfangen,
         EingabedatenSenden,
+        Komplett,
+        Materialbuchungen,
+        ReportAnDispo,
     }
 }

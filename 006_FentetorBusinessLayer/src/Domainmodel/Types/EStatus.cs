@@ -8,5 +8,7 @@ namespace Fentetor.BusinessLayer.Domainmodel.Types
         Aktiv = 1,
         Inaktiv = 2,
         Geloescht = 3,
+        Original = 4,
+        Storno = 5,
     }
 }
