@@ -148,25 +148,25 @@ namespace Fentetor.Apps.Common.Konfiguration
 			}
 			if (typ == Fentetor.BusinessLayer.Domainmodel.ETyp.Bool)
 			{
-				if (_konfigs[name] is Konfiguration<bool> kstr)
+				if (_konfigs[name] is Konfiguration<bool> kstr && bool.TryParse(wert, out var b))
 				{
-					kstr.Wert = bool.Parse(wert);
+					kstr.Wert = b;
 					return true;
 				}
 			}
 			if (typ == Fentetor.BusinessLayer.Domainmodel.ETyp.Integer)
 			{
-				if (_konfigs[name] is Konfiguration<int> kstr)
+				if (_konfigs[name] is Konfiguration<int> kstr && int.TryParse(wert, out var i))
 				{
-					kstr.Wert = int.Parse(wert);
+					kstr.Wert = i;
 					return true;
 				}
 			}
 			if (typ == Fentetor.BusinessLayer.Domainmodel.ETyp.Double)
 			{
-				if (_konfigs[name] is Konfiguration<double> kstr)
+				if (_konfigs[name] is Konfiguration<double> kstr && double.TryParse(wert, out var d))
 				{
-					kstr.Wert = double.Parse(wert);
+					kstr.Wert = d;
 					return true;
 				}
 			}

@@ -5,7 +5,9 @@ namespace Fentetor.BusinessLayer.WebServiceAccess.Requests
 
 	public class EmpfangeUrlWebServiceRequest : WebServiceRequestBase
 	{
-		internal const string AddressPrimaryGateway = "https://primary-gateway.timeservice.example";
+		/// <summary>The gateway; the environment variable FENTETOR_GATEWAY points a run at another one.</summary>
+		internal static readonly string AddressPrimaryGateway =
+			System.Environment.GetEnvironmentVariable("FENTETOR_GATEWAY") ?? "https://primary-gateway.timeservice.example";
 		private string _empfangeneUrl;
 
 		public string EmpfangeneUrl => _empfangeneUrl;

@@ -1,0 +1,121 @@
+// Stand-in for the Android host (SplashActivity, MainActivity and Xamarin.Forms' Android platform):
+// starts App on this machine the way MainActivity does and shows which page is on screen.
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using Fentetor.App2;
+using Fentetor.App2.Droid.PlatformServices;
+using Fentetor.Apps.Common.Droid.PlatformServices;
+using Fentetor.Apps.Common.Interfaces;
+using Fentetor.Apps.Common.Interfaces.App;
+using Xamarin.Forms;
+using Xamarin.Forms.Internals;
+
+namespace Fentetor.AndroidHost
+{
+    public sealed class Host
+    {
+        private readonly TextWriter _ausgabe;
+        private Page _angezeigt;
+
+        /// <summary>The folder below which the app keeps its database, files and logs.</summary>
+        public static string Datenordner { get; private set; }
+
+        public Hauptthread Hauptthread { get; }
+
+        public App App { get; private set; }
+
+        /// <summary>The page that is on screen: the top modal page, else the main page, each opened down to its current page.</summary>
+        public Page Angezeigt => _angezeigt;
+
+        private Host(TextWriter ausgabe)
+        {
+            _ausgabe = ausgabe;
+            Hauptthread = new Hauptthread(SeiteAktualisieren);
+        }
+
+        /// <summary>Sets up the platform and starts the app on its main thread, as MainActivity.OnCreate does.</summary>
+        public static Host Starte(string datenordner, TextWriter ausgabe)
+        {
+            Datenordner = Path.GetFullPath(datenordner);
+            Directory.CreateDirectory(Datenordner);
+            // The app's own platform services keep their files in the personal folder.
+            Environment.SetEnvironmentVariable("HOME", Datenordner);
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo("de-DE");
+
+            var host = new Host(ausgabe);
+            host.Hauptthread.Ausfuehren(() =>
+            {
+                Device.PlatformServices = new PlatformServices(host.Hauptthread);
+                Device.Info = new Geraeteinfo();
+                Device.SetIdiom(TargetIdiom.Phone);
+                Device.SetFlags(new[] { "SwipeView_Experimental" });
+                DependencyService.Register<ISystemResourcesProvider, Systemressourcen>();
+                DependencyService.Register<ISQLite, SQLiteAndroid>();
+                DependencyService.Register<IFileAccess, FileAccess>();
+                DependencyService.Register<IPlatformLogger, LoggerAndroid>();
+                DependencyService.Register<ILocalize, Lokalisierung>();
+                DependencyService.Register<IPopupHandler, Toasts>();
+                DependencyService.Register<IPlatformFunctions, Plattformfunktionen>();
+                DependencyService.Register<IGeolocator, KeinStandort>();
+                DependencyService.Register<IImageScaler, Bildskalierung>();
+                DependencyService.Register<IPicturePicker, Bildauswahl>();
+                DependencyService.Register<IPrintService, PdfDrucker>();
+                DependencyService.Register<IMobileBarcodeScannerFactory, Scannerfabrik>();
+                DependencyService.Register<IDatenuebertragungTask, DatenuebertragungTask>();
+
+                host.App = new App();
+                Application.Current = host.App;
+                host.App.SendStart();
+            });
+            return host;
+        }
+
+        /// <summary>Runs the work on the main thread, as a tap does, and waits for it.</summary>
+        public T Auf<T>(Func<T> arbeit)
+        {
+            var ergebnis = default(T);
+            Hauptthread.Ausfuehren(() => ergebnis = arbeit());
+            return ergebnis;
+        }
+
+        public void Beenden()
+        {
+            Hauptthread.Ausfuehren(() => App?.SendSleep());
+            Hauptthread.Beenden();
+        }
+
+        private void SeiteAktualisieren()
+        {
+            var seite = App?.MainPage;
+            if (seite == null)
+            {
+                return;
+            }
+            seite = seite.Navigation.ModalStack.LastOrDefault() ?? seite;
+            while (true)
+            {
+                var innen = seite is IPageContainer<Page> container ? container.CurrentPage
+                    : seite is FlyoutPage flyout ? flyout.Detail
+#pragma warning disable CS0618
+                    : seite is MasterDetailPage masterDetail ? masterDetail.Detail
+#pragma warning restore CS0618
+                    : null;
+                if (innen == null)
+                {
+                    break;
+                }
+                seite = innen;
+            }
+            if (seite == _angezeigt)
+            {
+                return;
+            }
+            _angezeigt?.SendDisappearing();
+            _angezeigt = seite;
+            _ausgabe.WriteLine($"Seite: {seite.GetType().Name}" + (string.IsNullOrEmpty(seite.Title) ? "" : $" \"{seite.Title}\""));
+            seite.SendAppearing();
+        }
+    }
+}
