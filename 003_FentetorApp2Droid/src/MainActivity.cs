@@ -25,6 +25,10 @@ using Android.Database;
 using Xamarin.Forms.Platform.Android;
 using RedCorners.ExifLibrary;
 using Fentetor.Apps.Common.Models;
+using Fentetor.Apps.Common.Interfaces;
+using Fentetor.Apps.Common.Interfaces.App;
+using Fentetor.Apps.Common.Droid.PlatformServices;
+using Fentetor.App2.Droid.PlatformServices;
 using Fentetor.BusinessLayer.Domainmodel.Implementation;
 using Fentetor.Utils.Containers;
 using Java.Util.Zip;
@@ -68,6 +72,20 @@ namespace Fentetor.App2.Droid
             global::ZXing.Net.Mobile.Forms.Android.Platform.Init();
             MobileBarcodeScanner.Initialize(Application);
             PanCardView.Droid.CardsViewRenderer.Preserve();
+            Plugin.CurrentActivity.CrossCurrentActivity.Current.Init(this, bundle);
+
+            // The platform services the shared code asks DependencyService for.
+            DependencyService.Register<ISQLite, SQLiteAndroid>();
+            DependencyService.Register<IFileAccess, PlatformServices.FileAccess>();
+            DependencyService.Register<IGeolocator, GeolocatorAndroid>();
+            DependencyService.Register<IPicturePicker, PicturePicker>();
+            DependencyService.Register<IDatenuebertragungTask, DatenuebertragungTaskAndroid>();
+            DependencyService.Register<IImageScaler, ImageScalerAndroid>();
+            DependencyService.Register<ILocalize, LocalizeAndroid>();
+            DependencyService.Register<IPlatformFunctions, PlatformFunctions>();
+            DependencyService.Register<IPlatformLogger, LoggerAndroid>();
+            DependencyService.Register<IPopupHandler, PopupHandler>();
+            DependencyService.Register<IPrintService, PrintServiceAndroid>();
 
             LoadApplication(new App());
         }

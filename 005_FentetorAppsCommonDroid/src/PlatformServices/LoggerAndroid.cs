@@ -7,7 +7,7 @@ using Xamarin.Forms;
 
 namespace Fentetor.Apps.Common.Droid.PlatformServices
 {
-    internal class LoggerAndroid : IPlatformLogger
+    public class LoggerAndroid : IPlatformLogger
     {
         #region Fields
 

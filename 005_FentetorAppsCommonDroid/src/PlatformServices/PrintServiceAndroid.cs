@@ -18,6 +18,16 @@ namespace Fentetor.Apps.Common.Droid.PlatformServices
     public class PrintServiceAndroid : IPrintService
     {
         /// <summary>
+        /// Hands the web view content to the Android print dialog.
+        /// </summary>
+        public void Print(HybridWebView viewToPrint, string formularname)
+        {
+            Android.Webkit.WebView webview = (Platform.GetRenderer(viewToPrint) as HybridWebViewRenderer)?.Control;
+            var printManager = (PrintManager)Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity.GetSystemService(Android.Content.Context.PrintService);
+            printManager?.Print(formularname, webview?.CreatePrintDocumentAdapter(formularname), null);
+        }
+
+        /// <summary>
         /// Writes the web view content as an A4 PDF and returns its path. It returns null when
         /// there is no native view, when the view has no size yet, or on API levels below 19, where
         /// CreateNewFile and the print adapter are not available.
