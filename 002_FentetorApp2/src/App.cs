@@ -12,9 +12,9 @@ using Fentetor.Apps.Common;
 using Fentetor.App2.Functions;
 using Fentetor.App2.Models.Exceptions;
 using Fentetor.App2.Resources;
-using Fentetor.App2.Resources.Fonts;
 using Fentetor.App2.Services;
 using Fentetor.App2.ViewModels;
+using Fentetor.App2.ViewModels.SubModels;
 using Fentetor.App2.Helper;
 using Fentetor.App2.Views;
 using Rg.Plugins.Popup.Extensions;
@@ -28,7 +28,6 @@ using Fentetor.Apps.Common.Interfaces;
 using Fentetor.Apps.Common.Konfiguration;
 using Fentetor.Apps.Common.ViewModels;
 using Fentetor.Apps.Common.Resources;
-using Fentetor.App2.Services.DatenuebertragungService;
 using Fentetor.BusinessLayer.Domainmodel;
 
 namespace Fentetor.App2
@@ -151,7 +150,7 @@ namespace Fentetor.App2
                     bool konsistent = database.PruefeKonsistenz();
                     // This state is only provisional: SetzeMainPageIntern recomputes it straight
                     // away through SetzeAppzustand.
-                    Zustand = konsistent ? Appzustand.KeinFehler : Appzustand.FehlerStammdaten;
+                    Zustand = konsistent ? Appzustand.Leerlauf : Appzustand.KeineStammdaten;
                     TimeDbInitDone = DateTime.Now;
 
                     // Styles setzen
@@ -212,7 +211,7 @@ namespace Fentetor.App2
             }
 
             if (fatalerFehler)
-                this._logger.DeregisterClient(LoggerClientId);
+                _logger.DeregisterClient(LoggerClientId);
         }
 
         private bool MitarbeiterIdVorhandenCheck()
@@ -225,7 +224,7 @@ namespace Fentetor.App2
             {
                 // Returning false keeps the user on the error page; the provided delegate calls
                 // this again after each master data sync.
-                this._logger.Error(GetType(), $"Auch nach einem Stammdatenabgleich ist der Mitarbeiter (GeräteId: {ex.GeraeteId}) nicht in der Mitarbeitertabelle zu finden");
+                _logger.Error(GetType(), $"Auch nach einem Stammdatenabgleich ist der Mitarbeiter (GeräteId: {ex.GeraeteId}) nicht in der Mitarbeitertabelle zu finden");
                 return false;
             }
 
@@ -238,17 +237,17 @@ namespace Fentetor.App2
             // data opens the settings page and not the transfer page.
             if (Fentetor.Apps.Common.Helper.EinstellungenHelper.HatZugangsdaten(this.Konfig) == false)
             {
-                Zustand = Appzustand.FehlerEinstellungen;
+                Zustand = Appzustand.KeineZugangsdaten;
                 return;
             }
 
             if (this.HatStammdaten() == false)
             {
-                Zustand = Appzustand.FehlerStammdaten;
+                Zustand = Appzustand.KeineStammdaten;
                 return;
             }
 
-            Zustand = Appzustand.KeinFehler;
+            Zustand = Appzustand.Leerlauf;
         }
         
         /// <summary>
@@ -308,21 +307,21 @@ namespace Fentetor.App2
         {
             this.SetzeAppzustand();
 
-            this._logger.Info(this.GetType(), $"SetzeMainPage() {Zustand}");
+            _logger.Info(this.GetType(), $"SetzeMainPage() {Zustand}");
 
             switch (Zustand)
             {
-                case Appzustand.FehlerEinstellungen:
+                case Appzustand.KeineZugangsdaten:
                     OeffneEinstellungen(true);
                     break;
 
-                case Appzustand.FehlerStammdaten:
+                case Appzustand.KeineStammdaten:
                     MainPage = new DatenuebertragungPage(this, DatenuebertragungViewModel, _logger);
                     break;
 
-                case Appzustand.KeinFehler:
+                case Appzustand.Leerlauf:
                 default:
-                    MainPage = new MainNavigationPage(this, _database, this.Konfig, this._logger);
+                    MainPage = new MainNavigationPage(this, _database, this.Konfig, _logger);
                     break;
             }
         }
@@ -542,7 +541,7 @@ namespace Fentetor.App2
                 }
                 else
                 {
-                    DatenuebertragungViewModel.PruefeUebertragung(EGrund.AppNeugestartet);
+                    DatenuebertragungViewModel.PruefeUebertragung(EGrund.Appstart);
                 }
 
                 StarteCleanUpTasks();
@@ -577,16 +576,16 @@ namespace Fentetor.App2
                     // that connection.
                     using (Database db = (Database)DependencyService.Get<ISQLite>().OpenDatabase(_logger))
                     {
-                        AppKonfig konfig = new AppKonfig(db, this._logger);
+                        AppKonfig konfig = new AppKonfig(db, _logger);
 
                         // Logfiles löschen
-                        CleanUpFunctions.CleanUpLogs(konfig.Get<int>(Fentetor.Apps.Common.Konfiguration.Konfig.LogfileMaxAlter), this._logger);
+                        CleanUpFunctions.CleanUpLogs(konfig.Get<int>(Fentetor.Apps.Common.Konfiguration.Konfig.LogfileMaxAlter), _logger);
 
                         // Medien löschen
-                        CleanUpFunctions.CleanUpMedien(konfig.Get<int>(Fentetor.Apps.Common.Konfiguration.Konfig.MedienMaxAlter), true, db, this._logger);
+                        CleanUpFunctions.CleanUpMedien(konfig.Get<int>(Fentetor.Apps.Common.Konfiguration.Konfig.MedienMaxAlter), true, db, _logger);
                         
                         // Alte Zeitbuchungen löschen, sofern das in der Konfiguration aktiviert wurde.
-                        CleanUpFunctions.CleanUpZeitbuchungen(konfig.Get<int>(Fentetor.Apps.Common.Konfiguration.Konfig.ZeitbuchungenMaxAlter), true, db, this._logger);
+                        CleanUpFunctions.CleanUpZeitbuchungen(konfig.Get<int>(Fentetor.Apps.Common.Konfiguration.Konfig.ZeitbuchungenMaxAlter), true, db, _logger);
                     }
                 }
                 catch (Exception ex)
@@ -619,7 +618,7 @@ namespace Fentetor.App2
                 // nur Suchen wenn seit dem letzten Sleep min. fünf Minuten vergangen sind
                 if (SystemClock.Instance.GetCurrentInstant() - _minimalIntervallFuerPruefeUebertragung > _sleepZeitstempel)
                 {
-                    DatenuebertragungViewModel.PruefeUebertragung(EGrund.AppAusSleepGeweckt);
+                    DatenuebertragungViewModel.PruefeUebertragung(EGrund.Appresume);
                 }
             }
             catch (Exception ex)

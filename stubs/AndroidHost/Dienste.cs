@@ -60,12 +60,12 @@ namespace Fentetor.AndroidHost
 
         public Task<bool> ShouldShowRationalePopupAsync() => Task.FromResult(false);
 
-        public Task<EPositionStatus> GetPositionActiveAsync() => Task.FromResult(EPositionStatus.GpsDeaktiviert);
+        public Task<EPositionStatus> GetPositionActiveAsync() => Task.FromResult(EPositionStatus.KeinProvider);
 
         public Task<IErfassteGeoposition> GetLastPositionAsync() => Task.FromResult<IErfassteGeoposition>(null);
 
         public void RequestPosition(Duration timeout, TaggedInt<Meter> genauigkeit, Duration maxAlter) =>
-            ProcessPositionEvent?.Invoke(new NichtErfassteGeoposition(ENichtErfassteGeopositionStatus.PositionsermittlungDeaktiviert));
+            ProcessPositionEvent?.Invoke(new NichtErfassteGeoposition(ENichtErfassteGeopositionStatus.Inaktiv));
     }
 
     /// <summary>Images keep their size: there is no image library of the device to scale them.</summary>

@@ -40,8 +40,10 @@ namespace Fentetor.AndroidHost
         {
             Datenordner = Path.GetFullPath(datenordner);
             Directory.CreateDirectory(Datenordner);
-            // The app's own platform services keep their files in the personal folder.
+            // The app's own platform services keep their files in the personal folder, which .NET
+            // finds as HOME/Documents.
             Environment.SetEnvironmentVariable("HOME", Datenordner);
+            Directory.CreateDirectory(Path.Combine(Datenordner, "Documents"));
             CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo("de-DE");
 
             var host = new Host(ausgabe);
@@ -53,7 +55,7 @@ namespace Fentetor.AndroidHost
                 Device.SetFlags(new[] { "SwipeView_Experimental" });
                 DependencyService.Register<ISystemResourcesProvider, Systemressourcen>();
                 DependencyService.Register<ISQLite, SQLiteAndroid>();
-                DependencyService.Register<IFileAccess, FileAccess>();
+                DependencyService.Register<IFileAccess, Fentetor.App2.Droid.PlatformServices.FileAccess>();
                 DependencyService.Register<IPlatformLogger, LoggerAndroid>();
                 DependencyService.Register<ILocalize, Lokalisierung>();
                 DependencyService.Register<IPopupHandler, Toasts>();

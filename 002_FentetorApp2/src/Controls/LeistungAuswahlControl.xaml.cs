@@ -39,7 +39,7 @@ namespace Fentetor.App2.Controls
 				// Bound only when the context is a LeistungListViewModel; otherwise the command
 				// keeps whatever value was set from outside. A binding set earlier stays in place
 				// when the context later changes to another type.
-				SetBinding(LeistungAuswaehlenCommandProperty, "LeistungAuswaehlenCommand");
+				this.SetBinding(LeistungAuswaehlenCommandProperty, "LeistungAuswaehlenCommand");
 			}
 		}
 	}

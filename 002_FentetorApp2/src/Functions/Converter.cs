@@ -41,7 +41,7 @@ namespace Fentetor.App2.Functions
                                 // time or uses the kilometre or flat-rate allowance. Any other
                                 // allowance value hides them.
                                 var l = team.ZbVm.ZeitbuchungLeistung;
-                                return l.IstFahrzeitRelevant || l.Verpflegungsmehraufwand == BusinessLayer.Domainmodel.Enums.EVerpflegungsmehraufwand.Kilometermehraufwand || l.Verpflegungsmehraufwand == BusinessLayer.Domainmodel.Enums.EVerpflegungsmehraufwand.Pauschalmehraufwand;
+                                return l.IstFahrzeitRelevant || l.Verpflegungsmehraufwand == BusinessLayer.Domainmodel.Enums.EVerpflegungsmehraufwand.MitarbeitereingabeBetriebsstaette || l.Verpflegungsmehraufwand == BusinessLayer.Domainmodel.Enums.EVerpflegungsmehraufwand.MitarbeitereingabeAusserHaus;
                             case Zusatzinfos.BemerkungUndVerpflegung:
                                 return true;
                         }
@@ -69,16 +69,16 @@ namespace Fentetor.App2.Functions
 
             switch (status)
             {
-                case EUrlaubsantragstatus.AntragGestellt:
-                case EUrlaubsantragstatus.Geplant:
+                case EUrlaubsantragstatus.Gestellt:
+                case EUrlaubsantragstatus.Erfasst:
                     return "icon_gelb.png";
                 case EUrlaubsantragstatus.Genehmigt:
                     return "icon_gruen.png";
                 case EUrlaubsantragstatus.Abgelehnt:
-                // Gewaehrt, Korrektur and TeilweiseGenehmigt share the red icon with Abgelehnt.
-                case EUrlaubsantragstatus.Gewaehrt:
-                case EUrlaubsantragstatus.Korrektur:
-                case EUrlaubsantragstatus.TeilweiseGenehmigt:
+                // Storniert, GenehmigtStorniert and Geloescht share the red icon with Abgelehnt.
+                case EUrlaubsantragstatus.Storniert:
+                case EUrlaubsantragstatus.GenehmigtStorniert:
+                case EUrlaubsantragstatus.Geloescht:
                     return "icon_rot.png";
                 default:
                     // A new status value fails here until it is given an icon.

@@ -28,8 +28,8 @@ namespace Fentetor.App2.Functions
                         { 
                             // True for full or partial meal allowance; any other value, or a team
                             // not found among the active teams, yields false.
-                            return barTeam.ZbVm.ZeitbuchungLeistung.Verpflegungsmehraufwand == EVerpflegungsmehraufwand.VollerVMA 
-                                || barTeam.ZbVm.ZeitbuchungLeistung.Verpflegungsmehraufwand == EVerpflegungsmehraufwand.TeilweiserVMA;
+                            return barTeam.ZbVm.ZeitbuchungLeistung.Verpflegungsmehraufwand == EVerpflegungsmehraufwand.MitarbeitereingabeAusserHaus 
+                                || barTeam.ZbVm.ZeitbuchungLeistung.Verpflegungsmehraufwand == EVerpflegungsmehraufwand.MitarbeitereingabeBetriebsstaette;
                         }
                     }
                 }

@@ -23,9 +23,9 @@ namespace Fentetor.App2.Functions
         private IGeolocator _locator;
         private readonly IAlertHandler _alerts;
         private readonly Logger _logger;
-        private readonly Konfiguration.Konfig _konfig;
+        private readonly Apps.Common.Konfiguration.Konfig _konfig;
 
-        public GeopositionHelper(IAlertHandler alerts, Logger logger, Konfiguration.Konfig konfig)
+        public GeopositionHelper(IAlertHandler alerts, Logger logger, Apps.Common.Konfiguration.Konfig konfig)
         {
             _alerts = alerts;
             _logger = logger;
@@ -41,7 +41,7 @@ namespace Fentetor.App2.Functions
             // configuration must be set.
             var positionSuche = Device.RuntimePlatform != Device.UWP && _konfig.Get<bool>(AppKonfig.FeaturePosition) && _konfig.Get<bool>(AppKonfig.PositionAktiv);
 
-            IGeoposition geo = new NichtErfassteGeoposition(ENichtErfassteGeopositionStatus.PositionsermittlungDeaktiviert);
+            IGeoposition geo = new NichtErfassteGeoposition(ENichtErfassteGeopositionStatus.Inaktiv);
 
             if (positionSuche)
             {
@@ -56,16 +56,16 @@ namespace Fentetor.App2.Functions
 
                 var enabled = await locator.GetPositionActiveAsync();
 
-                if (enabled == EPositionStatus.Erlaubt)
+                if (enabled == EPositionStatus.Aktiv)
                 {
                     _logger.Info(GetType(), "Positionsermittlung aktiv und Berechtigung OK");
-                    geo = new NichtErfassteGeoposition(ENichtErfassteGeopositionStatus.Suche);
+                    geo = new NichtErfassteGeoposition(ENichtErfassteGeopositionStatus.Aktiv);
                 }
-                else if (enabled == EPositionStatus.GPSLocationNichtErlaubt)
+                else if (enabled == EPositionStatus.KeineBerechtigung)
                 {
                     _logger.Warn(GetType(), "Positionsermittlung aktiv, aber Berechtigung fehlt!");
                     await _alerts.ShowAlert(AppResourcesCommon.PopupHinweis, Device.RuntimePlatform == Device.iOS ? AppResources.ZeitbuchungStandortZugriffGewaehrenIOS : AppResources.ZeitbuchungStandortZugriffGewaehren);
-                    geo = new NichtErfassteGeoposition(ENichtErfassteGeopositionStatus.KeinenZugriff);
+                    geo = new NichtErfassteGeoposition(ENichtErfassteGeopositionStatus.Gesperrt);
                     // Search is switched off when permission is missing, so callers must not start
                     // locating.
                     positionSuche = false;
@@ -74,7 +74,7 @@ namespace Fentetor.App2.Functions
                 {
                     _logger.Warn(GetType(), "Positionsermittlung aktiv, aber kein passender Provider!");
                     await _alerts.ShowAlert(AppResourcesCommon.PopupHinweis, AppResources.ZeitbuchungStandortAktivieren);
-                    geo = new NichtErfassteGeoposition(ENichtErfassteGeopositionStatus.KeinenZugriff);
+                    geo = new NichtErfassteGeoposition(ENichtErfassteGeopositionStatus.Gesperrt);
                     positionSuche = false;
                 }
             }

@@ -17,6 +17,14 @@ namespace Fentetor.App2.Models
         InputTime,
         InputMonth,
         Select,
-        TextArea 
+        TextArea,
+        InputHidden,
+        InputEmail,
+        InputPassword,
+        InputRange,
+        InputSearch,
+        InputTel,
+        InputUrl,
+        InputWeek
     }
 }

@@ -1,7 +1,5 @@
 using System;
-using Fentetor.BusinessLayer.Beans;
 using NodaTime;
-using Fentetor.BusinessLayer.Services;
 
 namespace Fentetor.App2.Models
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using Fentetor.App2.Annotations;
 using Fentetor.Utils;
 
 namespace Fentetor.App2.Models

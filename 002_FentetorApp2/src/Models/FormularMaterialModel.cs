@@ -1,4 +1,3 @@
-using Fentetor.BusinessLayer.Services;
 
 namespace Fentetor.App2.Models
 {

@@ -1,9 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
-using Fentetor.App2.Annotations;
-using Fentetor.BusinessLayer.Beans;
-using Fentetor.BusinessLayer.Services;
 using Fentetor.Utils;
 
 namespace Fentetor.App2.Models

@@ -1,5 +1,3 @@
-using Fentetor.BusinessLayer.Beans;
-using Fentetor.BusinessLayer.Services;
 
 namespace Fentetor.App2.Models
 {

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
-using Fentetor.App2.Annotations;
+using JetBrains.Annotations;
 
 namespace Fentetor.App2.Models
 {

@@ -1,6 +1,6 @@
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
-using Fentetor.App2.Annotations;
+using JetBrains.Annotations;
 
 namespace Fentetor.App2.Models
 {

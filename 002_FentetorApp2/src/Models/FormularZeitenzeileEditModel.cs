@@ -3,9 +3,6 @@ using System.Linq;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
-using Fentetor.App2.Annotations;
-using Fentetor.BusinessLayer.Beans;
-using Fentetor.BusinessLayer.Services;
 using NodaTime;
 
 namespace Fentetor.App2.Models

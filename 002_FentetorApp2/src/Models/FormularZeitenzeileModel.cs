@@ -1,5 +1,4 @@
 using System;
-using Fentetor.BusinessLayer.Beans;
 using Fentetor.Utils;
 using NodaTime;
 

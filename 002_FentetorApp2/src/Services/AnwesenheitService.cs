@@ -6,10 +6,8 @@ using Fentetor.BusinessLayer.Domainmodel.Implementation;
 using Fentetor.BusinessLayer.Domainmodel.Identities;
 using Fentetor.BusinessLayer.Functions;
 using Fentetor.BusinessLayer.WebServiceAccess;
-using Fentetor.BusinessLayer.WebServiceAccess.ErrorHandler;
 using Fentetor.BusinessLayer.WebServiceAccess.Items;
 using Fentetor.BusinessLayer.WebServiceAccess.Requests;
-using Fentetor.BusinessLayer.WebServiceAccess.Utils;
 using Fentetor.DatabaseLayer.Common.Interfaces;
 using NodaTime;
 using System;
@@ -88,8 +86,8 @@ namespace Fentetor.App2.Services
             {
                 switch (anwesenheit.Anwesenheitsstatus)
                 {
-                    case AnwesenheitsstatusEnum.AktivNichtVerboten:
-                    case AnwesenheitsstatusEnum.AktivOhneGeofencing:
+                    case AnwesenheitsstatusEnum.Anwesend:
+                    case AnwesenheitsstatusEnum.Pause:
                         {
                             // Changes Auftragsbezeichnung on the server item itself before it is
                             // read on the next line, so the folder name appears in the displayed
@@ -100,14 +98,13 @@ namespace Fentetor.App2.Services
                             anwFehlzeit = string.Format(CommonFunctions.GetTimeIfTodayOrDateTime(anwesenheit.Zeit));
                             break;
                         }
-                    case AnwesenheitsstatusEnum.Fehlzeit:
                     case AnwesenheitsstatusEnum.Abwesend:
                         {
                             anwFehlzeit = string.Format(CommonFunctions.GetTimeIfTodayOrDateTime(anwesenheit.Zeit));
                             break;
 
                         }
-                    case AnwesenheitsstatusEnum.FehlzeitGebucht:
+                    case AnwesenheitsstatusEnum.Fehlzeit:
                         {
                             anwFehlzeit = GetFehlzeitbuchungDauer(anwesenheit);
                             // Expects exactly one local absence type with this id; none leaves fz
@@ -132,7 +129,7 @@ namespace Fentetor.App2.Services
                 // A placeholder item supplies the NotLoggedIn status for the row; its other fields
                 // are not used.
                 anwesenheit = new AnwesenheitslisteWebServiceItem();
-                anwesenheit.Anwesenheitsstatus = AnwesenheitsstatusEnum.NichtEingeloggt;
+                anwesenheit.Anwesenheitsstatus = AnwesenheitsstatusEnum.Undefiniert;
                 // Shows that the last activity lies further back than the requested number of
                 // days, e.g. 7 gives the MehrAls text filled with "7".
                 anwFehlzeit = string.Format(MehrAls, _zurueckTage.ToString());
@@ -195,7 +192,7 @@ namespace Fentetor.App2.Services
                     // 135 gives "2:15 h".
                     fehlzeit = $"{anwesenheit.FehlzeitDauerMinuten / 60:0}:{anwesenheit.FehlzeitDauerMinuten % 60:00} h";
                     break;
-                case TagesbewertungEnum.Zeitraum:
+                case TagesbewertungEnum.VonUndBis:
                     // The "t" format prints only the short time of each bound, without the date.
                     fehlzeit = string.Format("{0} {1:t} {2} {3:t}", ZeitbuchungVon, anwesenheit.FehlzeitVon, ZeitbuchungBis, anwesenheit.FehlzeitBis);
                     break;
@@ -234,7 +231,7 @@ namespace Fentetor.App2.Services
             // request.
             var compPw = SystemCryptoFunctions.DecryptAesFromBase64(konfig.Get<string>(Konfig.Kennwort), Konfig.PwFuerDaten);
             var mitarbeiterId = konfig.Get<int>(Konfig.GeraeteId);
-            var geraetetyp = EGeraetetyp.Mobiltelefon;
+            var geraetetyp = EGeraetetyp.FentetorApp2;
 
             // The app version is packed from the assembly containing AnwesenheitslisteViewModel
             // and sent with each request.

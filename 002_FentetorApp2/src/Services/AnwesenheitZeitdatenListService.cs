@@ -5,10 +5,8 @@ using Fentetor.BusinessLayer.Domainmodel;
 using Fentetor.BusinessLayer.Domainmodel.Identities;
 using Fentetor.BusinessLayer.Functions;
 using Fentetor.BusinessLayer.WebServiceAccess;
-using Fentetor.BusinessLayer.WebServiceAccess.ErrorHandler;
 using Fentetor.BusinessLayer.WebServiceAccess.Items;
 using Fentetor.BusinessLayer.WebServiceAccess.Requests;
-using Fentetor.BusinessLayer.WebServiceAccess.Utils;
 using Fentetor.DatabaseLayer.Common.Interfaces;
 using Fentetor.Utils.Intervals.Specialized.NodaTime;
 using NodaTime;
@@ -79,7 +77,7 @@ namespace Fentetor.App2.Services
             var firmenId = konfig.Get<int>(Konfig.FirmenId);
             var compPw = SystemCryptoFunctions.DecryptAesFromBase64(konfig.Get<string>(Konfig.Kennwort), Konfig.PwFuerDaten);
             var mitarbeiterId = konfig.Get<int>(Konfig.GeraeteId);
-            var geraetetyp = EGeraetetyp.Mobiltelefon;
+            var geraetetyp = EGeraetetyp.FentetorApp2;
 
             return new WebServiceRequestHandler(firmenId, compPw, mitarbeiterId, geraetetyp, CommonFunctions.PackVersionAsInteger(typeof(AnwesenheitZeitdatenListService).GetTypeInfo().Assembly));
         }

@@ -78,7 +78,7 @@ namespace Fentetor.App2.Services
             {
                 // A consistency reload skips the state check, so it works even when master data or
                 // the employee lookup is broken; open booking and WLAN then stay false.
-                if (grund != EGrund.DatenKonsistenzgefaehrdet)
+                if (grund != EGrund.Fehler)
                     ErmittleZustand(dbServ, out offeneBuchung, out imWLAN);
             }
             catch (MitarbeiterGeraeteIdNichtInDatenbankException ex)
@@ -100,7 +100,7 @@ namespace Fentetor.App2.Services
                 stammdaten = true;
                 medien = true;
             }
-            else if (grund == EGrund.ManuellMedien)
+            else if (grund == EGrund.Medien)
             {
                 if (_konfig.GetKonfig<bool>(Apps.Common.Konfiguration.Konfig.AbgleichMedienNurWLAN).Wert && !imWLAN)
                 {
@@ -125,33 +125,33 @@ namespace Fentetor.App2.Services
                     }
                 }
             }
-            else if (grund == EGrund.NeuesFormular)
+            else if (grund == EGrund.Formular)
             {
                 _logger.Debug(GetType(), "Neues Formular -> Bewegungsdaten und Eingabedaten übertragen");
                 bewegungsdaten = true;
             }
-            else if (grund == EGrund.Arbeitsende)
+            else if (grund == EGrund.Feierabendbuchung)
             {
                 _logger.Debug(GetType(), "Nach Arbeitsende -> abhängig von entspr. Einstellungen übertragen");
                 bewegungsdaten = _konfig.GetKonfig<bool>(AppKonfig.AbgleichArbeitsendeZeitdaten).Wert;
                 stammdaten = _konfig.GetKonfig<bool>(AppKonfig.AbgleichArbeitsendeStammdaten).Wert;
             }
-            else if (grund == EGrund.Arbeitsbeginn || grund == EGrund.AppResume)
+            else if (grund == EGrund.Appstart || grund == EGrund.Appresume)
             {
                 ErmittleAufgabenAppstartAppresume(dbServ, ref bewegungsdaten, ref stammdaten, ref medien, offeneBuchung);
             }
-            else if (grund == EGrund.NeuerUrlAuftrag)
+            else if (grund == EGrund.Urlaubsantrag)
             {
                 _logger.Debug(GetType(), "Neuer Urlaubsantrag -> Bewegungsdaten übertragen");
                 bewegungsdaten = true;
             }
-            else if (grund == EGrund.Erfassung)
+            else if (grund == EGrund.Zeitbuchung)
             {
                 _logger.Debug(GetType(), "Nach Buchung -> abhängig von entspr. Einstellungen übertragen");
                 bewegungsdaten = _konfig.GetKonfig<bool>(AppKonfig.AbgleichNachBuchungZeitdaten).Wert;
                 stammdaten = _konfig.GetKonfig<bool>(AppKonfig.AbgleichNachBuchungStammdaten).Wert;
             }
-            else if (grund == EGrund.DatenKonsistenzgefaehrdet)
+            else if (grund == EGrund.Fehler)
             {
                 _logger.Debug(GetType(), "Aufgrund eines Fehlers sollen nur die Stammdaten neu geladen werden");
                 stammdaten = true;
@@ -242,7 +242,7 @@ namespace Fentetor.App2.Services
         public WebServiceRequestHandler CreateWebServiceRequestHandler()
         {
             return _helper.CreateWebServiceRequestHandler(
-                EGeraetetyp.ZeiterfassungsGeraet,
+                EGeraetetyp.FentetorApp2,
                 typeof(DatenuebertragungService).GetTypeInfo().Assembly);
         }
 

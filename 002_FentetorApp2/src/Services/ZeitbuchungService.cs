@@ -3,7 +3,6 @@ using Fentetor.Apps.Common.Logging;
 using Fentetor.BusinessLayer.Domainmodel;
 using Fentetor.BusinessLayer.Domainmodel.Identities;
 using Fentetor.BusinessLayer.Domainmodel.Implementation;
-using Fentetor.BusinessLayer.Exceptions;
 using Fentetor.BusinessLayer.Functions;
 using Fentetor.DatabaseLayer.Common.Interfaces;
 using Fentetor.Utils;

@@ -212,7 +212,7 @@ namespace Fentetor.App2.ViewModels
             DateTime t0 = DateTime.Now;
             var treeNodeBuilder = new TreeBuilder<AuftragsbaumItem>();
 
-            AuftragsbaumItem rootNode = new AuftragsbaumItem("", "", 0, null, false, true, "item_auftragsordner.png");
+            AuftragsbaumItem rootNode = new AuftragsbaumItem("", "", 0, null, false, true, "item_auftragsordner.png", null);
                 
             treeNodeBuilder.Append(rootNode, null);
             
@@ -290,7 +290,7 @@ namespace Fentetor.App2.ViewModels
             }
             
             var treeNodeBuilder = new TreeBuilder<AuftragsbaumItem>();
-            AuftragsbaumItem rootNode = new AuftragsbaumItem(string.Empty, string.Empty, 0, null, false, true, "item_auftragsordner.png");
+            AuftragsbaumItem rootNode = new AuftragsbaumItem(string.Empty, string.Empty, 0, null, false, true, "item_auftragsordner.png", null);
             
             treeNodeBuilder.Append(rootNode, null);
 

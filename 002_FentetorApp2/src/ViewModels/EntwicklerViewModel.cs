@@ -210,7 +210,7 @@ namespace Fentetor.App2.ViewModels
 
 				// Whether the closing booking claims the meal allowance follows only the first
 				// randomly chosen service.
-				zeitbuchungService.FeierabendBuchen(tagesstartBeginnMitUTCOffset, "Feierabend", new NichtErfassteGeoposition(), false, leistung.Verpflegungsmehraufwand == Fentetor.BusinessLayer.Domainmodel.Enums.EVerpflegungsmehraufwand.Verpflegungsmehraufwand, 0);
+				zeitbuchungService.FeierabendBuchen(tagesstartBeginnMitUTCOffset, "Feierabend", new NichtErfassteGeoposition(), false, leistung.Verpflegungsmehraufwand == Fentetor.BusinessLayer.Domainmodel.Enums.EVerpflegungsmehraufwand.AusserHaus, 0);
 			}
 
 			// Cached time views are dropped so the new bookings show up.

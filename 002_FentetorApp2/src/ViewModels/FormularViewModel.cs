@@ -283,7 +283,7 @@ namespace Fentetor.App2.ViewModels
                 // Datenübernahme prüfen
                 if (sendeAnZeitserver)
                 {
-                    _datenuebertragungViewModel.PruefeUebertragung(Fentetor.Apps.Common.Models.EGrund.Standard);
+                    _datenuebertragungViewModel.PruefeUebertragung(Fentetor.Apps.Common.Models.EGrund.Formular);
                 }
 
                 if (!keinVerbindungIOs)

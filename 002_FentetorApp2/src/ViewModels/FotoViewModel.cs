@@ -225,7 +225,7 @@ namespace Fentetor.App2.ViewModels
             // one save the same timestamp, so one group corresponds to one save of one job.
             // Sorting first makes the newest groups come first.
             var fotosGruppiert =
-                _db.GetMedien(m => m.Typ.Equals(EMedientyp.FOTO.ToString(), StringComparison.OrdinalIgnoreCase))
+                _db.GetMedien(m => m.Typ.Equals(EMedientyp.Foto.ToString(), StringComparison.OrdinalIgnoreCase))
                 .OrderByDescending(m => m.Zeitstempel, ZonedDateTime.Comparer.Instant)
                 .GroupBy(g => new { g.AuftragsId, g.Zeitstempel })
                 .ToDictionary(d => d.Key, d => d.Select(m => m));
@@ -266,7 +266,7 @@ namespace Fentetor.App2.ViewModels
                     bildquelle,    
                     handauftragsbez,
                     leistungsbez,
-                    foto.Zeitstempel.LocalDateTime.ToString("g"),
+                    foto.Zeitstempel.LocalDateTime.ToString("g", null),
                     foto.IstUebertragen);
 
                 Fotos.Add(f);
@@ -545,7 +545,7 @@ namespace Fentetor.App2.ViewModels
 
         private IMedium CreateMedium(string dateiname, string bemerkung, int? auftragsId, Guid? handauftragsId, int erfasserId, Guid? formularId, int leistungsId, ZonedDateTime zeit)
         {
-            return _db.CreateOrGetMedium(dateiname, "image/jpeg", EMedientyp.FOTO.ToString(), zeit, auftragsId, handauftragsId, erfasserId, formularId, leistungsId, bemerkung, false);
+            return _db.CreateOrGetMedium(dateiname, "image/jpeg", EMedientyp.Foto.ToString(), zeit, auftragsId, handauftragsId, erfasserId, formularId, leistungsId, bemerkung, false);
         }
 
         private string DateiSpeichern(int nummer, FotoModel foto, int? auftragsId, Guid? handauftragsId, Guid? formularId, ZonedDateTime jetzt)

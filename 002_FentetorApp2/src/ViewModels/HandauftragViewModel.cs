@@ -74,9 +74,10 @@ namespace Fentetor.App2.ViewModels
             }
 
             var neuerAuftrag = _database.CreateOrGetHandauftrag(uuid: System.Guid.NewGuid()
-            , auftragsnummer: 0
+            , vaterId: 0
             , bezeichnung: bezeichnung
-            , status: Handauftragsstatus.Aktiv);
+            , handauftragsstatus: Handauftragsstatus.Neu
+            , istUebertragen: false);
             var auftraege = new System.Collections.Generic.List<IHandauftrag> { neuerAuftrag };
             _database.StoreHandauftraege(auftraege);
             _logger.Info(GetType(), $"Handauftrag Bezeichnung='{neuerAuftrag.Bezeichnung}', UUID='{neuerAuftrag.Uuid}' gespeichert");

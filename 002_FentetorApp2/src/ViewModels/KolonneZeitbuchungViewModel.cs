@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
-using Fentetor.Apps.Common.Functions;
 using Fentetor.Apps.Common.Interfaces;
 using Fentetor.Apps.Common.Interfaces.App;
 using Fentetor.Apps.Common.Logging;
@@ -20,6 +19,7 @@ using Fentetor.DatabaseLayer.Common.Interfaces;
 using Fentetor.App2.Functions;
 using Fentetor.App2.Resources;
 using Fentetor.App2.Services;
+using Fentetor.App2.ViewModels.SubModels;
 using Fentetor.App2.Views;
 using NodaTime;
 using Xamarin.Forms;
@@ -50,7 +50,7 @@ namespace Fentetor.App2.ViewModels
         public static readonly int BemerkungMaxLaenge = 250;
         private AppKonfig.EBemerkungsfeld _bemerkungsfeldAnzeigen;
 
-        public bool BemerkungsFeldAnzeigen => _bemerkungsfeldAnzeigen != AppKonfig.EBemerkungsfeld.Aus;
+        public bool BemerkungsFeldAnzeigen => _bemerkungsfeldAnzeigen != AppKonfig.EBemerkungsfeld.Deaktiviert;
 
         private bool _buchenMoeglich = true;
         private ZonedDateTime? _buchungLaeuftSeit;
@@ -372,7 +372,7 @@ namespace Fentetor.App2.ViewModels
                     if (_positionSuche)
                         _geohelper.StartePositionsermittlung(UpdatePosition, ProcessPosition);
                     else
-                        _datenuebertragungViewModel.PruefeUebertragung(EGrund.TeamEinstempel);
+                        _datenuebertragungViewModel.PruefeUebertragung(EGrund.Zeitbuchung);
                     einzustemplendeTeams.Add(team);
                 }
 
@@ -452,7 +452,7 @@ namespace Fentetor.App2.ViewModels
                 // Once a booking is complete, position search is turned off. The only exception is
                 // a position that was not recorded because it failed, so it can still be filled in
                 // later.
-                if (!(Position is NichtErfassteGeoposition nichtErfassteGeoposition) || nichtErfassteGeoposition.Status != ENichtErfassteGeopositionStatus.Fehlgeschlagen)
+                if (!(Position is NichtErfassteGeoposition nichtErfassteGeoposition) || nichtErfassteGeoposition.Status != ENichtErfassteGeopositionStatus.Fehler)
                     _positionSuche = false;
             }
             else
@@ -468,8 +468,8 @@ namespace Fentetor.App2.ViewModels
 
 
             var gebuchteLeistung = aktiveTeam.ZbVm.ZeitbuchungLeistung;
-            if (gebuchteLeistung.Verpflegungsmehraufwand != EVerpflegungsmehraufwand.kVA
-                && gebuchteLeistung.Verpflegungsmehraufwand != EVerpflegungsmehraufwand.Verpflegung)
+            if (gebuchteLeistung.Verpflegungsmehraufwand != EVerpflegungsmehraufwand.MitarbeitereingabeBetriebsstaette
+                && gebuchteLeistung.Verpflegungsmehraufwand != EVerpflegungsmehraufwand.MitarbeitereingabeAusserHaus)
             {
                 // Nur bei gültigem VMA AusserHaus überschreiben - bei kVA/Verpflegung bleibt der manuell gesetzte AusserHaus-Wert erhalten
                 geaendertesTeam.AusserHaus = gebuchteLeistung.Verpflegungsmehraufwand == EVerpflegungsmehraufwand.AusserHaus;
@@ -499,12 +499,12 @@ namespace Fentetor.App2.ViewModels
                 _geohelper.StartePositionsermittlung(UpdatePosition, ProcessPosition);
 
             else if (!_positionSuche)
-                _datenuebertragungViewModel.PruefeUebertragung(EGrund.TeamEinstempel);
+                _datenuebertragungViewModel.PruefeUebertragung(EGrund.Zeitbuchung);
         }
 
         /// <summary>
-        /// AusserHaus and Verpflegung count as away from home. Keine and kVA do not. Any other
-        /// value throws.
+        /// AusserHaus and MitarbeitereingabeAusserHaus count as away from home. Betriebsstaette and
+        /// MitarbeitereingabeBetriebsstaette do not. Any other value throws.
         /// </summary>
         public static bool GetLeistungAusserHaus(ILeistung gebuchteLeistung)
         {
@@ -512,11 +512,11 @@ namespace Fentetor.App2.ViewModels
             {
                 case EVerpflegungsmehraufwand.AusserHaus:
                     return true;
-                case EVerpflegungsmehraufwand.Keine:
+                case EVerpflegungsmehraufwand.Betriebsstaette:
                     return false;
-                case EVerpflegungsmehraufwand.kVA:
+                case EVerpflegungsmehraufwand.MitarbeitereingabeBetriebsstaette:
                     return false;
-                case EVerpflegungsmehraufwand.Verpflegung:
+                case EVerpflegungsmehraufwand.MitarbeitereingabeAusserHaus:
                     return true;
                 default:
                     throw new ArgumentOutOfRangeException();
@@ -588,7 +588,7 @@ namespace Fentetor.App2.ViewModels
             {
                 if (nachAbschluss)
                 {
-                    if (!(Position is NichtErfassteGeoposition nichtErfassteGeoposition) || nichtErfassteGeoposition.Status != ENichtErfassteGeopositionStatus.Fehlgeschlagen)
+                    if (!(Position is NichtErfassteGeoposition nichtErfassteGeoposition) || nichtErfassteGeoposition.Status != ENichtErfassteGeopositionStatus.Fehler)
                         _positionSuche = false;
                 }
                 else
@@ -599,10 +599,10 @@ namespace Fentetor.App2.ViewModels
                 foreach (var geaendertesTeam in Teams)
                 {
                     var gebuchteLeistung = geaendertesTeam.ZbVm.ZeitbuchungLeistung;
-                    // Same AusserHaus rule as for a team change: kVA and Verpflegung keep the
-                    // value set by hand.
-                    if (gebuchteLeistung.Verpflegungsmehraufwand != EVerpflegungsmehraufwand.kVA
-                        && gebuchteLeistung.Verpflegungsmehraufwand != EVerpflegungsmehraufwand.Verpflegung)
+                    // Same AusserHaus rule as for a team change: the Mitarbeitereingabe values keep
+                    // the value set by hand.
+                    if (gebuchteLeistung.Verpflegungsmehraufwand != EVerpflegungsmehraufwand.MitarbeitereingabeBetriebsstaette
+                        && gebuchteLeistung.Verpflegungsmehraufwand != EVerpflegungsmehraufwand.MitarbeitereingabeAusserHaus)
                     {
                         geaendertesTeam.AusserHaus = gebuchteLeistung.Verpflegungsmehraufwand == EVerpflegungsmehraufwand.AusserHaus;
                     }
@@ -614,7 +614,7 @@ namespace Fentetor.App2.ViewModels
                     _geohelper.StartePositionsermittlung(UpdatePosition, ProcessPosition);
 
                 else if (!_positionSuche)
-                    _datenuebertragungViewModel.PruefeUebertragung(EGrund.Feierabend);
+                    _datenuebertragungViewModel.PruefeUebertragung(EGrund.Feierabendbuchung);
             }
             catch (Exception exception)
             {
@@ -697,7 +697,7 @@ namespace Fentetor.App2.ViewModels
             // A cancelled search clears the location text. Any other result is shown as a
             // provisional text.
             if (geoposition is NichtErfassteGeoposition nichtErfassteGeoposition
-                && nichtErfassteGeoposition.Status == ENichtErfassteGeopositionStatus.Abgebrochen)
+                && nichtErfassteGeoposition.Status == ENichtErfassteGeopositionStatus.Inaktiv)
                 StandortText = "";
             else
                 StandortText = GeopositionHelper.UpdateStandortText(geoposition, false);
@@ -718,7 +718,7 @@ namespace Fentetor.App2.ViewModels
             // started: for clock-in while team bookings are open, else for end of day.
             _zbs.PositionNachtragen(pos);
             _positionSuche = false;
-            _datenuebertragungViewModel.PruefeUebertragung(OffeneTeambuchungenVorhanden() ? EGrund.TeamEinstempel : EGrund.Feierabend);
+            _datenuebertragungViewModel.PruefeUebertragung(OffeneTeambuchungenVorhanden() ? EGrund.Zeitbuchung : EGrund.Feierabendbuchung);
         }
         #endregion
 

@@ -9,7 +9,6 @@ using Fentetor.Apps.Common.ViewModels;
 using Fentetor.BusinessLayer.Data;
 using Fentetor.BusinessLayer.Domainmodel;
 using Fentetor.BusinessLayer.Domainmodel.Identities;
-using Fentetor.BusinessLayer.Domainmodel.Material;
 using Fentetor.Utils;
 using Fentetor.Utils.Trees;
 using Xamarin.Essentials;
@@ -108,7 +107,7 @@ namespace Fentetor.App2.ViewModels
 
 			var builder = new TreeBuilder<MaterialbaumItem>();
 
-			var root = new MaterialbaumItem(0, "", "", "", false, null);
+			var root = new MaterialbaumItem(0, "", "", "", false, null, null);
 			builder.Append(root, null);
 			var gesamtListe = new List<MaterialbaumItem>() {root};
 
@@ -216,7 +215,7 @@ namespace Fentetor.App2.ViewModels
 
 			var neuerBuilder = new TreeBuilder<MaterialbaumItem>();
 
-			var root = new MaterialbaumItem(0, "root", "", "", false, null);
+			var root = new MaterialbaumItem(0, "root", "", "", false, null, null);
 
 			neuerBuilder.Append(root, null);
 

@@ -308,7 +308,7 @@ namespace Fentetor.App2.ViewModels
                 AuftragsId = AuftragsbaumViewModel.GewaehlterAuftrag.AuftragsId;
                 HandauftragsId = AuftragsbaumViewModel.GewaehlterAuftrag.HandauftragsId;
 
-                IList<string> pfadnamen = Apps.Common.Helper.AuftragLeistungFunctions.GetAuftragspfadnamen(AuftragsbaumViewModel.GewaehlterAuftrag, _db);
+                IList<string> pfadnamen = Apps.Common.Helper.AuftragLeistungFunctions.GetAuftragspfadnamen(AuftragsbaumViewModel.GewaehlterAuftrag, _db).ToList();
                 Auftragsbezeichnung = String.Join("/", pfadnamen);
 
                 var mb = CreateMaterialbuchung();

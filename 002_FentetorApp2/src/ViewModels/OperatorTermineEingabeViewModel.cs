@@ -1,17 +1,11 @@
 using Xamarin.Forms;
 using Fentetor.Apps.Common;
-using FentetorMobile.RecurrenceCalculator;
-using Fentetor.Utils.Validation;
 using Fentetor.Utils.Extensions;
 using Fentetor.Utils;
-using Fentetor.BusinessLayer.Common.Model;
-using Fentetor.App2.ViewModels.Extensions;
 using NodaTime;
 using Fentetor.Apps.Common.Logging;
-using Fentetor.Utils.HelperClasses;
 using Fentetor.BusinessLayer;
 using Rg.Plugins.Popup.Services;
-using Fentetor.BusinessLayer.Common;
 
 namespace Fentetor.App2.ViewModels
 {

@@ -34,6 +34,7 @@ namespace Fentetor.App2.ViewModels
 		public string Verantwortlicher { get; set; }
 		public string Ressourcen { get; set; }
 		public string Terminart { get; set; }
+		public Color ArtFarbe { get; set; }
 		public string TerminOrt { get; set; }
 		public string AuftragsBezeichnung { get; set; }
 		public AuftragsinfoViewModel TerminAuftragInfo { get; set; }

@@ -12,6 +12,7 @@ namespace Fentetor.App2.ViewModels
         public string BisUhrZeit { get; set; }
         public bool BisAktiv { get => !string.IsNullOrEmpty(BisUhrZeit); }
         public string Betreff { get; set; }
+        public Color ArtFarbe { get; set; }
         public IEnumerable<string> AuftragPfad { get; set; }
         public bool AuftragAktiv { get; set; }
         public string Datum { get; set; }

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using Xamarin.Forms;
+using Fentetor.App2.Resources;
 using Fentetor.App2.Services;
 using Fentetor.App2.Views;
 using System.ComponentModel;
@@ -239,7 +240,7 @@ namespace Fentetor.App2.ViewModels
         public TerminListItem CreateTerminListItemAsync(ITermin t, bool isSearch)
         {
             var art = _terminService.Artliste.FirstOrDefault(ta => ta.Id == t.TerminartId);
-            var artFarbe = art != null ? art.Farbe : FentetorStyle.FarbeHintergrundLabel;
+            var artFarbe = art != null ? (Color)art.Farbe : FentetorStyle.FarbeHintergrundLabel;
 
             string urspruengliche;
             string immer = "";

@@ -1,7 +1,6 @@
 using Fentetor.BusinessLayer.Domainmodel;
 using Fentetor.BusinessLayer.Domainmodel.Identities;
 using Fentetor.BusinessLayer.Domainmodel.Types;
-using Fentetor.BusinessLayer.Persistables.Common;
 using NodaTime;
 using System;
 using System.ComponentModel;

@@ -128,7 +128,7 @@ namespace Fentetor.App2.ViewModels
             BearbeiteterUrlaubsantrag.LetzterBearbeitungszeitpunkt = now.ToInstant();
             BearbeitetenUrlaubsantragAbspeichern();
             // Called after storing, so the transfer check sees the saved request.
-            _datenuebertragungViewModel.PruefeUebertragung(Apps.Common.Models.EGrund.Standard);
+            _datenuebertragungViewModel.PruefeUebertragung(Apps.Common.Models.EGrund.Urlaubsantrag);
         }
 
 
@@ -187,7 +187,7 @@ namespace Fentetor.App2.ViewModels
 
             BearbeitetenUrlaubsantragAbspeichern();
 
-            _datenuebertragungViewModel.PruefeUebertragung(Apps.Common.Models.EGrund.Standard);
+            _datenuebertragungViewModel.PruefeUebertragung(Apps.Common.Models.EGrund.Urlaubsantrag);
         }
 
     }

@@ -430,7 +430,7 @@ namespace Fentetor.App2.ViewModels
         /// </summary>
         private void UebertrageBuchungen()
         {
-            _datenuebertragungViewModel.PruefeUebertragung(EGrund.MobileAppGestartet);
+            _datenuebertragungViewModel.PruefeUebertragung(EGrund.Zeitbuchung);
 
             _stateMachine.FireAsync(Trigger.UebertragungGestartet);
         }
@@ -608,7 +608,7 @@ namespace Fentetor.App2.ViewModels
 
                     _zeitbuchungService.SpeichereBuchung(zeitbuchung);
 
-                    _datenuebertragungViewModel.PruefeUebertragung(EGrund.MobileAppGestartet);
+                    _datenuebertragungViewModel.PruefeUebertragung(EGrund.Zeitbuchung);
 
                     BuchenMoeglich = true;
                     SetzeInfo(false, false);
@@ -773,8 +773,8 @@ namespace Fentetor.App2.ViewModels
         private bool BuchenMitVerpflegung(ILeistung gebuchteLeistung)
         {
             return HatVerpflegung &&
-                   (gebuchteLeistung.Verpflegungsmehraufwand == EVerpflegungsmehraufwand.NebenUndHauptmahlzeiten ||
-                    gebuchteLeistung.Verpflegungsmehraufwand == EVerpflegungsmehraufwand.Hauptmahlzeiten ||
+                   (gebuchteLeistung.Verpflegungsmehraufwand == EVerpflegungsmehraufwand.MitarbeitereingabeAusserHaus ||
+                    gebuchteLeistung.Verpflegungsmehraufwand == EVerpflegungsmehraufwand.MitarbeitereingabeBetriebsstaette ||
                     gebuchteLeistung.IstFahrzeitRelevant);
         }
 
@@ -787,16 +787,16 @@ namespace Fentetor.App2.ViewModels
             bool rc;
             switch(gebuchteLeistung.Verpflegungsmehraufwand)
             {
-                case EVerpflegungsmehraufwand.Keine:
+                case EVerpflegungsmehraufwand.AusserHaus:
                     rc = true;
                     break;
-                case EVerpflegungsmehraufwand.NebenmahlzeitenIntervall:
+                case EVerpflegungsmehraufwand.Betriebsstaette:
                     rc = false;
                     break;
-                case EVerpflegungsmehraufwand.Hauptmahlzeiten:
+                case EVerpflegungsmehraufwand.MitarbeitereingabeBetriebsstaette:
                     rc = false;
                     break;
-                case EVerpflegungsmehraufwand.NebenUndHauptmahlzeiten:
+                case EVerpflegungsmehraufwand.MitarbeitereingabeAusserHaus:
                     rc = true;
                     break;
                 default:
@@ -906,7 +906,7 @@ namespace Fentetor.App2.ViewModels
             BuchenMitPosition = result;
             Position = geoposition;
 
-            if(geoposition is NichtErfassteGeoposition np && np.Status == ENichtErfassteGeopositionStatus.BrauchenWirNicht)
+            if(geoposition is NichtErfassteGeoposition np && np.Status == ENichtErfassteGeopositionStatus.Inaktiv)
             {
                 StandortText = "";
             }

@@ -1,4 +1,3 @@
-using Fentetor.App2.Configurations;
 using Fentetor.App2.Functions;
 using Fentetor.App2.Services;
 using Fentetor.Apps.Common.Interfaces.App;

@@ -1,4 +1,3 @@
-using Fentetor.App2.Configurations;
 using Fentetor.App2.Resources;
 using System.Collections.ObjectModel;
 using System.ComponentModel;

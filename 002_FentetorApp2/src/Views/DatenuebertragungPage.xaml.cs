@@ -6,7 +6,6 @@ using Fentetor.Apps.Common.Models;
 using Fentetor.Apps.Common.Interfaces.App;
 using Fentetor.Apps.Common.Logging;
 using Fentetor.App2.ViewModels;
-using Fentetor.Apps.Common.Filter;
 using Xamarin.Forms;
 
 namespace Fentetor.App2.Views
@@ -64,7 +63,7 @@ namespace Fentetor.App2.Views
 
             // The check starts only after the handler is attached, so a completion event cannot be
             // missed.
-            _datenuebertragungViewModel.PruefeUebertragung(EGrund.App);
+            _datenuebertragungViewModel.PruefeUebertragung(EGrund.Manuell);
         }
 
         protected override void OnDisappearing()

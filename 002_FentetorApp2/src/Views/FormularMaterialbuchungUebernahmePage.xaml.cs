@@ -2,8 +2,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 using Fentetor.BusinessLayer;
-using Fentetor.BusinessLayer.Models;
-using Fentetor.DatabaseLayer.Models;
 using Fentetor.App2.Functions;
 using Fentetor.App2.ViewModels;
 using Fentetor.Utils;

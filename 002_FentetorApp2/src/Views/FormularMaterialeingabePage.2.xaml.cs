@@ -7,35 +7,14 @@ using Fentetor.Apps.Common;
 using Fentetor.DatabaseLayer.Common;
 using Fentetor.App2.ViewModels;
 using Fentetor.App2.Functions;
-using Fentetor.BusinessLayer.Repositories;
 
 namespace Fentetor.App2.Views
 {
     public partial class FormularMaterialeingabePage : ContentPage
     {
-        /// <summary>
-        /// Created in the constructor after InitializeComponent, so the toolbar bindings set up
-        /// there only resolve once BindingContext is assigned.
-        /// </summary>
-        FormularMaterialeingabeViewModel _viewModel;
-
         private ToolbarItem MaterialUbernahmeButton;
         private ToolbarItem ScanButton;
         private CollectionView MaterialCollection;
-
-        public FormularMaterialeingabePage()
-        {
-            InitializeComponent();
-
-            _viewModel = new FormularMaterialeingabeViewModel(Navigation);
-            BindingContext = _viewModel;
-
-            // Toolbar items are not visual children of the page, so they are given the page's
-            // binding context explicitly for their command bindings.
-            MaterialUbernahmeButton.BindingContext = this.BindingContext;
-
-            ScanButton.BindingContext = this.BindingContext;
-        }
 
         private static string Translate(string key)
         {

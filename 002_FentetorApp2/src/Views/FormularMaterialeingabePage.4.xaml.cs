@@ -3,9 +3,7 @@ using Xamarin.Forms.Xaml;
 using Rg.Plugins.Popup.Extensions;
 using Fentetor.App2.Functions;
 using Fentetor.BusinessLayer;
-using Fentetor.BusinessLayer.Logic;
 using Fentetor.Apps.Common;
-using Fentetor.BusinessLayer.DBEntities;
 using NodaTime;
 
 namespace Fentetor.App2.Views
@@ -13,6 +11,107 @@ namespace Fentetor.App2.Views
     [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class FormularMaterialeingabePage : ContentPage
     {
+        private object LoadPhoneDataTemplate() => CreateMaterialItemView();
+
+        // Tablet row: the item template of FormularMaterialeingabePage.xaml (kept out of the build).
+        private object LoadTabletDataTemplate()
+        {
+            double smallFontSize = Device.GetNamedSize(NamedSize.Small, typeof(Label));
+            Color normalTextColor = GetStaticResource<Color>("FarbeTextNormal");
+            Style infoStyle = GetStaticResource<Style>("LabelInfoStyle");
+            IValueConverter discountVisibleConverter = GetStaticResource<IValueConverter>("RabattEingegeben2VisibleConverter");
+
+            var deleteItem = new SwipeItem { IconImageSource = "button_muelleimer.png", BackgroundColor = GetStaticResource<Color>("FarbeSwipeLoeschen") };
+            deleteItem.SetBinding(MenuItem.CommandProperty, new Binding("BindingContext.DeleteCommand", source: MaterialCollection));
+            deleteItem.SetBinding(MenuItem.CommandParameterProperty, new Binding("."));
+
+            var tapGesture = new TapGestureRecognizer();
+            tapGesture.SetBinding(TapGestureRecognizer.CommandProperty, new Binding("BindingContext.EditCommand", source: MaterialCollection));
+            tapGesture.SetBinding(TapGestureRecognizer.CommandParameterProperty, new Binding("."));
+
+            var priceColumn = new ColumnDefinition();
+            priceColumn.SetBinding(ColumnDefinition.WidthProperty, new Binding("BindingContext.PreisColumnLength", source: MaterialCollection));
+            var grid = new Grid
+            {
+                RowSpacing = 1,
+                Margin = GetStaticResource<Thickness>("ListCellPadding"),
+                BackgroundColor = GetStaticResource<Color>("FarbeHintergrundLabel"),
+                ColumnDefinitions =
+                {
+                    new ColumnDefinition { Width = 35 },
+                    new ColumnDefinition { Width = new GridLength(3, GridUnitType.Star) },
+                    new ColumnDefinition { Width = new GridLength(8, GridUnitType.Star) },
+                    priceColumn
+                },
+                RowDefinitions =
+                {
+                    new RowDefinition { Height = GridLength.Auto },
+                    new RowDefinition { Height = GridLength.Auto }
+                }
+            };
+
+            Label BoundLabel(string path, string stringFormat = null)
+            {
+                var label = new Label { Style = infoStyle };
+                label.SetBinding(Label.TextProperty, new Binding(path, stringFormat: stringFormat));
+                return label;
+            }
+
+            var positionLabel = BoundLabel("PosNr");
+            positionLabel.HorizontalOptions = LayoutOptions.Center;
+            grid.Children.Add(positionLabel, 0, 1, 0, 2);
+
+            var unitQuantityLabel = BoundLabel("EinheitMenge");
+            unitQuantityLabel.HorizontalOptions = LayoutOptions.Center;
+            unitQuantityLabel.HorizontalTextAlignment = TextAlignment.Center;
+            grid.Children.Add(unitQuantityLabel, 1, 2, 0, 2);
+
+            var nameLabel = BoundLabel("Bezeichnung");
+            nameLabel.HorizontalOptions = LayoutOptions.Fill;
+            nameLabel.LineBreakMode = LineBreakMode.MiddleTruncation;
+            nameLabel.FontAttributes = FontAttributes.Bold;
+            grid.Children.Add(nameLabel, 2, 0);
+
+            var longTextLabel = BoundLabel("Langtext");
+            longTextLabel.HorizontalOptions = LayoutOptions.Fill;
+            longTextLabel.FontSize = smallFontSize;
+            longTextLabel.LineBreakMode = LineBreakMode.MiddleTruncation;
+            grid.Children.Add(longTextLabel, 2, 1);
+
+            var totalPriceLabel = BoundLabel("GesamtPreis", "{0:c}");
+            totalPriceLabel.HorizontalOptions = LayoutOptions.Center;
+            totalPriceLabel.FontAttributes = FontAttributes.Bold;
+            grid.Children.Add(totalPriceLabel, 3, 0);
+
+            var priceLabel = new Label { FontSize = smallFontSize, TextColor = normalTextColor };
+            priceLabel.SetBinding(Label.TextProperty, new Binding("Preis", stringFormat: "{0:c}"));
+            var separatorLabel = new Label { Text = "|", FontSize = smallFontSize, TextColor = normalTextColor };
+            separatorLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding("RabattInProzent", converter: discountVisibleConverter));
+            var discountLabel = new Label { FontSize = smallFontSize, TextColor = normalTextColor };
+            discountLabel.SetBinding(Label.TextProperty, new Binding("RabattInProzent", stringFormat: "-{0}%"));
+            discountLabel.SetBinding(VisualElement.IsVisibleProperty, new Binding("RabattInProzent", converter: discountVisibleConverter));
+            var priceLayout = new StackLayout
+            {
+                Orientation = StackOrientation.Horizontal,
+                HorizontalOptions = LayoutOptions.Center,
+                Children = { priceLabel, separatorLabel, discountLabel }
+            };
+            grid.Children.Add(priceLayout, 3, 1);
+
+            var contentLayout = new StackLayout { Children = { grid } };
+            contentLayout.GestureRecognizers.Add(tapGesture);
+
+            return new StackLayout
+            {
+                Spacing = 0,
+                Children =
+                {
+                    new SwipeView { RightItems = new SwipeItems { deleteItem }, Content = contentLayout },
+                    new StackLayout { HeightRequest = 1, BackgroundColor = Color.Black }
+                }
+            };
+        }
+
         // Item layout of the material list; swipe deletes, tap edits the entry.
         private View CreateMaterialItemView()
         {

@@ -7,7 +7,6 @@ using Fentetor.App2.Functions;
 using Fentetor.App2.Models;
 using Fentetor.App2.Resources;
 using Fentetor.App2.Services;
-using Fentetor.App2.Views.Popups;
 using Fentetor.BusinessLayer.Domainmodel;
 using Fentetor.BusinessLayer.Functions;
 using Fentetor.DatabaseLayer.Common.Interfaces;
@@ -15,7 +14,6 @@ using Fentetor.Apps.Common;
 using Fentetor.Apps.Common.Interfaces.App;
 using Fentetor.Apps.Common.Logging;
 using Fentetor.Apps.Common.Resources;
-using Fentetor.Apps.Common.Views.Popups;
 using Fentetor.App2.ViewModels;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -50,7 +48,7 @@ namespace Fentetor.App2.Views
         {
             // A hand order is flagged whenever the draft carries a HandauftragsId. The empty
             // string is passed as the second argument.
-            var gewaehlterAuftrag = new Apps.Common.ViewModels.AuftragsbaumItem(zwischenstand.Auftragsbezeichnung, "", zwischenstand.AuftragsId, zwischenstand.HandauftragsId, zwischenstand.HandauftragsId.HasValue);
+            var gewaehlterAuftrag = new Apps.Common.ViewModels.AuftragsbaumItem(zwischenstand.Auftragsbezeichnung, "", zwischenstand.AuftragsId, zwischenstand.HandauftragsId, zwischenstand.HandauftragsId.HasValue, false, string.Empty, null);
             return new FormularPage(zwischenstand.Formularname, zwischenstand.Formulartitel, zwischenstand, gewaehlterAuftrag, app, logger, formularViewModel, zeitdatenViewModel, db, konfig);
         }
 
@@ -383,26 +381,26 @@ namespace Fentetor.App2.Views
 
                     switch (element.Type)
                     {
-                        case FormElementType.Checkbox:
-                        case FormElementType.Radio:
+                        case FormElementType.InputCheckbox:
+                        case FormElementType.InputRadio:
                             element.Value = await _hybridView.EvaluateJavaScriptAsync(String.Format("document.getElementsByTagName(\"{0}\")[{1}].checked", tagName, i));
                             break;
 
-                        case FormElementType.Text:
-                        case FormElementType.Hidden:
-                        case FormElementType.Number:
-                        case FormElementType.Date:
-                        case FormElementType.Time:
-                        case FormElementType.Datetime:
-                        case FormElementType.Email:
-                        case FormElementType.Month:
-                        case FormElementType.Password:
-                        case FormElementType.Range:
-                        case FormElementType.Search:
-                        case FormElementType.Tel:
-                        case FormElementType.Textarea:
-                        case FormElementType.Url:
-                        case FormElementType.Week:
+                        case FormElementType.InputText:
+                        case FormElementType.InputHidden:
+                        case FormElementType.InputNumber:
+                        case FormElementType.InputDate:
+                        case FormElementType.InputTime:
+                        case FormElementType.InputDateTimeLocal:
+                        case FormElementType.InputEmail:
+                        case FormElementType.InputMonth:
+                        case FormElementType.InputPassword:
+                        case FormElementType.InputRange:
+                        case FormElementType.InputSearch:
+                        case FormElementType.InputTel:
+                        case FormElementType.TextArea:
+                        case FormElementType.InputUrl:
+                        case FormElementType.InputWeek:
                         case FormElementType.Select:
                             element.Value = await _hybridView.EvaluateJavaScriptAsync(String.Format("document.getElementsByTagName(\"{0}\")[{1}].value", tagName, i));
                             break;
@@ -429,28 +427,28 @@ namespace Fentetor.App2.Views
                 {
                     switch (htmlInput.Type)
                     {
-                        case FormElementType.Checkbox:
-                        case FormElementType.Radio:
+                        case FormElementType.InputCheckbox:
+                        case FormElementType.InputRadio:
                             // Value is inserted unquoted, so it must be a JavaScript boolean
                             // literal, such as the "true" or "false" read from .checked.
                             await _hybridView.EvaluateJavaScriptAsync("document.getElementById(\"" + htmlInput.Id + "\").checked = " + htmlInput.Value);
                             break;
 
-                        case FormElementType.Text:
-                        case FormElementType.Hidden:
-                        case FormElementType.Number:
-                        case FormElementType.Date:
-                        case FormElementType.Time:
-                        case FormElementType.Datetime:
-                        case FormElementType.Email:
-                        case FormElementType.Month:
-                        case FormElementType.Password:
-                        case FormElementType.Range:
-                        case FormElementType.Search:
-                        case FormElementType.Tel:
-                        case FormElementType.Textarea:
-                        case FormElementType.Url:
-                        case FormElementType.Week:
+                        case FormElementType.InputText:
+                        case FormElementType.InputHidden:
+                        case FormElementType.InputNumber:
+                        case FormElementType.InputDate:
+                        case FormElementType.InputTime:
+                        case FormElementType.InputDateTimeLocal:
+                        case FormElementType.InputEmail:
+                        case FormElementType.InputMonth:
+                        case FormElementType.InputPassword:
+                        case FormElementType.InputRange:
+                        case FormElementType.InputSearch:
+                        case FormElementType.InputTel:
+                        case FormElementType.TextArea:
+                        case FormElementType.InputUrl:
+                        case FormElementType.InputWeek:
                         case FormElementType.Select:
                             // The value is serialized as JSON so that it lands as a quoted,
                             // escaped JavaScript string literal.
@@ -466,8 +464,8 @@ namespace Fentetor.App2.Views
                 {
                     switch (htmlInput.Type)
                     {
-                        case FormElementType.Checkbox:
-                        case FormElementType.Radio:
+                        case FormElementType.InputCheckbox:
+                        case FormElementType.InputRadio:
                             // Elements without an id are matched by name. A name that occurs once
                             // is treated as a single control at getElementsByName(...)[0].
                             var count = htmlFormElements.Count(i => i.Name == htmlInput.Name);
@@ -495,21 +493,21 @@ namespace Fentetor.App2.Views
                             }
                             break;
 
-                        case FormElementType.Text:
-                        case FormElementType.Hidden:
-                        case FormElementType.Number:
-                        case FormElementType.Date:
-                        case FormElementType.Time:
-                        case FormElementType.Datetime:
-                        case FormElementType.Email:
-                        case FormElementType.Month:
-                        case FormElementType.Password:
-                        case FormElementType.Range:
-                        case FormElementType.Search:
-                        case FormElementType.Tel:
-                        case FormElementType.Textarea:
-                        case FormElementType.Url:
-                        case FormElementType.Week:
+                        case FormElementType.InputText:
+                        case FormElementType.InputHidden:
+                        case FormElementType.InputNumber:
+                        case FormElementType.InputDate:
+                        case FormElementType.InputTime:
+                        case FormElementType.InputDateTimeLocal:
+                        case FormElementType.InputEmail:
+                        case FormElementType.InputMonth:
+                        case FormElementType.InputPassword:
+                        case FormElementType.InputRange:
+                        case FormElementType.InputSearch:
+                        case FormElementType.InputTel:
+                        case FormElementType.TextArea:
+                        case FormElementType.InputUrl:
+                        case FormElementType.InputWeek:
                         case FormElementType.Select:
                             await _hybridView.EvaluateJavaScriptAsync("document.getElementsByName(\"" + htmlInput.Name + "\")[0].value = " + JsonConvert.SerializeObject(htmlInput.Value));
                             break;

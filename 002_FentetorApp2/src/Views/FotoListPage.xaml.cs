@@ -39,7 +39,7 @@ namespace Fentetor.App2.Views
 		
 		void OnButtonUebertragungClicked(object sender, EventArgs e)
 		{
-			DatenuebertragungViewModel.PruefeUebertragung(Fentetor.Apps.Common.Models.EGrund.Foto);
+			DatenuebertragungViewModel.PruefeUebertragung(Fentetor.Apps.Common.Models.EGrund.Medien);
 		}
 		
 		async void OnGalerieSelected(object sender, EventArgs e)

@@ -2,7 +2,6 @@ using Fentetor.App2.Resources;
 using Fentetor.App2.ViewModels;
 using Fentetor.Apps.Common.Helper;
 using Fentetor.Apps.Common.Interfaces.App;
-using Fentetor.Apps.Common.Interfaces.Singletons;
 using Fentetor.Apps.Common.Logging;
 using Fentetor.Apps.Common.Resources;
 using System;

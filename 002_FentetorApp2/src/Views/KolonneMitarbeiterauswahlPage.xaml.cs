@@ -6,6 +6,7 @@ using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using System.Timers;
 using Fentetor.App2.ViewModels;
+using Fentetor.App2.ViewModels.SubModels;
 using Fentetor.Apps.Common;
 using Fentetor.Apps.Common.Interfaces.App;
 using Fentetor.Apps.Common.Logging;
@@ -31,6 +32,8 @@ namespace Fentetor.App2.Views
                 OnPropertyChanged("Kacheln");
             }
         }
+
+        public string Suchtext { get; set; }
 
         public bool Gefiltert
         {

@@ -9,11 +9,6 @@ namespace Fentetor.App2.Views
 
 	public partial class KolonneZeitbuchungPage : ContentPage
 	{
-		public KolonneZeitbuchungPage()
-		{
-			InitializeComponent();
-		}
-
 		/// <summary>
 		/// Builds one carousel page: order/service picker, extra-info block, info box and employee
 		/// tiles. The bindings expect a per-page context exposing ZbVm, AuftragsbaumViewModel,
@@ -200,7 +195,7 @@ namespace Fentetor.App2.Views
 			mitarbeiterLayout.SetValue(ColumnStackLayout.CollapsedRowCountProperty, 0);
 			mitarbeiterLayout.SetBinding(ColumnStackLayout.ItemsSourceProperty, "MitarbeiterKachelViewModels");
 			// The template is given as a factory, so each employee tile gets its own control tree.
-			mitarbeiterLayout.SetValue(ColumnStackLayout.ItemDataTemplateProperty, new DataTemplate(LoadMitarbeiterKachelTemplate));
+			mitarbeiterLayout.SetValue(ColumnStackLayout.ItemDataTemplateProperty, MitarbeiterKachelTemplate);
 
 			var content = new StackLayout
 			{
@@ -226,13 +221,6 @@ namespace Fentetor.App2.Views
 			if (Resources != null && Resources.TryGetValue(key, out var value))
 				return (T)value;
 			return (T)Application.Current.Resources[key];
-		}
-
-		private static string Translate(string key)
-		{
-			// Calls the markup extension directly outside XAML; null is passed as service
-			// provider, so this relies on TranslateExtension not using it.
-			return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
 		}
 	}
 }

@@ -1,4 +1,3 @@
-using Fentetor.App2.Classes;
 using Fentetor.App2.Controls;
 using Fentetor.BusinessLayer;
 using Xamarin.Forms;
@@ -6,7 +5,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Fentetor.App2.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class KolonneZeitbuchungPage : ContentPage
     {
         /// <summary>

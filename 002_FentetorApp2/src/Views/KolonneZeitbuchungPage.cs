@@ -1,20 +1,21 @@
 using CarouselView.FormsPlugin.Abstractions;
 using Fentetor.App2.Controls;
-using Fentetor.App2.Data.Classes;
 using Fentetor.App2.Functions;
 using Fentetor.App2.ViewModels;
-using Fentetor.App2.Views.ActionPopups;
 using Fentetor.Apps.Common;
-using Fentetor.DatabaseLayer.SQLite.Services;
 using NodaTime;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Fentetor.App2.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class KolonneZeitbuchungPage : ContentPage
     {
+        private ToolbarItem KolonneListe;
+        private ToolbarItem KolonnePlus;
+        private CarouselViewControl CarouselViewControl;
+        private Button BuchenBt;
+
         /// <summary>
         /// Resources must be assigned and merged before any LookupResource call below, or
         /// page-level keys such as FarbeHintergrundInfoBox would not be found.
@@ -83,7 +84,7 @@ namespace Fentetor.App2.Views
                 IndicatorsShape = IndicatorsShape.Square,
                 CurrentPageIndicatorTintColor = Color.Black,
                 ShowArrows = true,
-                ItemTemplate = new DataTemplate(LoadTeamTemplate)
+                ItemTemplate = new DataTemplate(LoadZeitbuchungTemplate)
             };
             Grid.SetRow(CarouselViewControl, 0);
             CarouselViewControl.SetBinding(CarouselViewControl.ItemsSourceProperty, "Teams");

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Fentetor.App2.ViewModels;
+using Fentetor.App2.ViewModels.SubModels;
 using Fentetor.Apps.Common.Interfaces.App;
 using Fentetor.Apps.Common.Logging;
 using Fentetor.BusinessLayer.Domainmodel;

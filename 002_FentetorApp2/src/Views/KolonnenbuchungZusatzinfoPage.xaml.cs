@@ -60,8 +60,8 @@ namespace Fentetor.App2.Views
             var leistung = _database.GetLeistung(_offeneTeambuchung.Zeitbuchungen.First().LeistungsId);
             // The "Ausser Haus" switch is shown only for these two allowance options; for every
             // other value the row is left out of the grid.
-            _zeigeAusserHausOption = leistung.Verpflegungsmehraufwand == Fentetor.BusinessLayer.Domainmodel.Enums.EVerpflegungsmehraufwand.Option_Pausch_B ||
-                                     leistung.Verpflegungsmehraufwand == Fentetor.BusinessLayer.Domainmodel.Enums.EVerpflegungsmehraufwand.Option_Pausch_A;
+            _zeigeAusserHausOption = leistung.Verpflegungsmehraufwand == Fentetor.BusinessLayer.Domainmodel.Enums.EVerpflegungsmehraufwand.MitarbeitereingabeAusserHaus ||
+                                     leistung.Verpflegungsmehraufwand == Fentetor.BusinessLayer.Domainmodel.Enums.EVerpflegungsmehraufwand.MitarbeitereingabeBetriebsstaette;
 
             _ausserHaus = _team.AusserHaus;
 

@@ -67,7 +67,7 @@ namespace Fentetor.App2.Views
                 ItemsSource = this.GetMenuItems(),
                 ItemTemplate = new DataTemplate(typeof(CustomImageCell))
                 {
-                    Bindings = { { ImageCell.ImageSourceProperty, "ImgSource" }, { CustomImageCell.TextProperty, "Titel" }, { Cell.IsEnabledProperty, "IsEnabled" } }
+                    Bindings = { { ImageCell.ImageSourceProperty, new Binding("ImgSource") }, { CustomImageCell.TextProperty, new Binding("Titel") }, { Cell.IsEnabledProperty, new Binding("IsEnabled") } }
                 }
             };
 
@@ -377,13 +377,13 @@ namespace Fentetor.App2.Views
                                 Children =
                                 {
                                     new BenutzereinstellungenPage(_app.EinstellungenViewModel, _konfig),
-                                    new EinstellungenSystemPage(_app, _app.EinstellungenViewModel, _konfig, _logger)
+                                    new EinstellungenSystemPage(_app, _app.EinstellungenViewModel, _konfig, _logger, false)
                                 }
                             };
                         }
                         else
                         {
-                            nextDetailPage = new EinstellungenSystemPage(_app, _app.EinstellungenViewModel, _konfig, _logger);
+                            nextDetailPage = new EinstellungenSystemPage(_app, _app.EinstellungenViewModel, _konfig, _logger, false);
                         }
 
                         break;
@@ -565,7 +565,7 @@ namespace Fentetor.App2.Views
 
         private ContentPage CreateInfoPage()
         {
-            return new InfoPage(_app.InfoViewModel);
+            return new InfoPage(_app.InfoViewModel, false);
         }
 
         protected override bool OnBackButtonPressed()

@@ -3,22 +3,10 @@ using System.Linq;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
-using Fentetor.Apps.Common.CustomControls;
-using Fentetor.Apps.Common.Functions;
 using Fentetor.App2.Models;
-using Fentetor.App2.Models.Base;
 using Fentetor.App2.Functions;
 using Fentetor.DatabaseLayer.SQLite.DBSchema;
 using Fentetor.DatabaseLayer.Common;
-using BLKernel = Fentetor.BusinessLayer.Kernel;
-using BLApp2BV = Fentetor.BusinessLayer.App2.BusinessVorgang;
-using BLApp2Buchungen = Fentetor.BusinessLayer.App2.Materialbuchungen;
-using BLApp2C = Fentetor.BusinessLayer.App2.Cache;
-using BLApp2T = Fentetor.BusinessLayer.App2.Tools;
-
-using Fentetor.Apps.Common.Popups;
-using Fentetor.Apps.Common.AppSettings;
-using Fentetor.Apps.Common.Enums;
 
 namespace Fentetor.App2.Views
 {
@@ -26,6 +14,8 @@ namespace Fentetor.App2.Views
     {
         private sealed partial class fn
         {
+            internal object[] parentValues;
+
             /// <summary>
             /// Builds one row of the bookings list in code: a swipe view whose content is a top
             /// separator line and a two-row grid. The command bindings expect the page's view model

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Fentetor.App2.Views
 {
-	[XamlCompilation(XamlCompilationOptions.Compile)]
 	public partial class MaterialbuchungenListPage : ContentPage
 	{
 	}

@@ -7,6 +7,7 @@ namespace Fentetor.App2.Views {
     public partial class MaterialbuchungenListPage : global::Xamarin.Forms.ContentPage {
         
         private sealed partial class fo {
+            internal object[] parentValues;
             
             internal object LoadDataTemplate() {
                 // The named CollectionView is looked up once per template instance so the command

@@ -1,4 +1,3 @@
-using Fentetor.App2.Functions.WsModels.MaterialService;
 using Fentetor.App2.ViewModels;
 using Fentetor.Apps.Common;
 using Fentetor.BusinessLayer.Domainmodel.Identities;
@@ -7,7 +6,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Fentetor.App2.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class MaterialbuchungenListPage : ContentPage
     {
         /// <summary>

@@ -1,6 +1,7 @@
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
+using Fentetor.App2.Functions;
 using Fentetor.App2.ViewModels;
 
 namespace Fentetor.App2.Views
@@ -15,6 +16,11 @@ namespace Fentetor.App2.Views
 		public MaterialbuchungenListPage(MaterialbuchungenListViewModel materialbuchungenListViewModel)
 		{
 			InitializeComponent();
+			// The row and header templates are built in code (fn, fo, CreateGruppenKopfTemplate).
+			var selector = (PhoneTabletDataTemplateSelector)Resources["DataTemplateSelector"];
+			selector.TabletDataTemplate = new DataTemplate(new fn { parentValues = new object[] { this } }.LoadDataTemplate);
+			selector.PhoneDataTemplate = new DataTemplate(new fo { parentValues = new object[] { this } }.LoadDataTemplate);
+			CollectionView.GroupHeaderTemplate = CreateGruppenKopfTemplate();
 			BindingContext = materialbuchungenListViewModel;
 			// Hands the page's navigation to the view model so its commands can push pages.
 			materialbuchungenListViewModel.Navigation = this.Navigation;

@@ -3,16 +3,9 @@ using Fentetor.App2.Services;
 using Fentetor.Apps.Common;
 using Fentetor.Apps.Common.Helper;
 using Fentetor.BusinessLayer.Domainmodel;
-using Fentetor.BusinessLayer.Domainmodel.BoDto;
-using Constants = Fentetor.Apps.Common.Constants;
 using Fentetor.App2.ViewModels;
-using Fentetor.BusinessLayer.BoLogic;
 using Fentetor.BusinessLayer.Domainmodel.Identities;
-using Fentetor.DatabaseLayer.Common.RepositoryInterfaces;
 using Fentetor.DatabaseLayer.SQLite.DBSchema;
-using Fentetor.DatabaseLayer.SQLite.DBSchema.Tables;
-using Fentetor.DatabaseLayer.SQLite.DomainObjects;
-using Fentetor.DatabaseLayer.SQLite.RepositoryService;
 using Rg.Plugins.Popup.Services;
 using Fentetor.App2.Resources;
 

@@ -12,7 +12,7 @@ using Fentetor.App2.Resources;
 using System.Reflection;
 using System.Globalization;
 using System.Resources;
-using Fentetor.App2.ViewModels.Essential;
+using Xamarin.Forms.Xaml;
 
 namespace Fentetor.App2.Views
 {
@@ -109,11 +109,11 @@ namespace Fentetor.App2.Views
             grid.ColumnDefinitions.Add(new ColumnDefinition());
 
             var labelNachname = GuiFunctions.CreateLabelTitel(AppResources.LabelDatum);
-            var pickerDatumVon = GuiFunctions.CreateDatePicker(nameof(UebernachtungsSelection.DatumVon), true);
+            var pickerDatumVon = GuiFunctions.CreateDatePicker(nameof(UebernachtungsbuchungListItem.DatumVon), true);
             // Dates, remark and the save button are only editable when a new stay is being
             // created; an existing one is shown read-only.
             pickerDatumVon.IsEnabled = _anlegen;
-            var pickerDatumBis = GuiFunctions.CreateDatePicker(nameof(UebernachtungsSelection.DatumBis), true);
+            var pickerDatumBis = GuiFunctions.CreateDatePicker(nameof(UebernachtungsbuchungListItem.DatumBis), true);
             pickerDatumBis.IsEnabled = _anlegen;
             grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
             // Each control is placed in the row just added, so rows and children must keep being
@@ -124,7 +124,7 @@ namespace Fentetor.App2.Views
             grid.Children.Add(pickerDatumBis, 1, grid.RowDefinitions.Count - 1);
 
             var labelUA = GuiFunctions.CreateLabelTitel(AppResources.LabelUebernachtungsart);
-            var pickerUebernachtungsart = GuiFunctions.CreatePickerIndexView(_ubvm.ArtList.Select(ua => ua.Bezeichnung).ToList(), nameof(UebernachtungsSelection.UebernachtungsartIndex), true, null, out _);
+            var pickerUebernachtungsart = GuiFunctions.CreatePickerIndexView(_ubvm.ArtList.Select(ua => ua.Bezeichnung).ToList(), nameof(UebernachtungsbuchungListItem.UebernachtungsartIndex), true, null, out _);
 
             if (_anlegen)
             {
@@ -149,7 +149,7 @@ namespace Fentetor.App2.Views
             Grid.SetColumnSpan(pickerUebernachtungsart, 2);
 
             var labelVorname = GuiFunctions.CreateLabelTitel(AppResources.LabelBemerkung);
-            var entryBemerkung = GuiFunctions.CreateEntryView(nameof(UebernachtungsSelection.Bemerkung), Keyboard.Text, true, false, null, null, out _);
+            var entryBemerkung = GuiFunctions.CreateEntryView(nameof(UebernachtungsbuchungListItem.Bemerkung), Keyboard.Text, true, false, null, null, out _);
             entryBemerkung.IsEnabled = _anlegen;
             grid.RowDefinitions.Add(new RowDefinition { Height = GridLength.Auto });
             grid.Children.Add(labelVorname, 0, grid.RowDefinitions.Count - 1);

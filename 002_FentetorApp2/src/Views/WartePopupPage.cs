@@ -13,6 +13,10 @@ namespace Fentetor.App2.Views
     /// </summary>
     public class WartePopupPage : PopupPage
     {
+        public WartePopupPage() : this(null, false)
+        {
+        }
+
         public WartePopupPage(string wartetext, bool transparent)
         {
             // The overlay can't be dismissed by tapping the background. Whoever shows it must also

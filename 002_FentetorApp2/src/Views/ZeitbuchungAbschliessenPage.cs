@@ -49,9 +49,9 @@ namespace Fentetor.App2.Views
             
             // The away-from-office switch is shown only for these two meal-allowance modes.
             // Otherwise it stays hidden, but its value is still written back on save.
-            _zeigeAusserHausOption = leistung.Verpflegungsmehraufwand == EVerpflegungsmehraufwand.Ausserhaus ||
+            _zeigeAusserHausOption = leistung.Verpflegungsmehraufwand == EVerpflegungsmehraufwand.MitarbeitereingabeAusserHaus ||
                                       leistung.Verpflegungsmehraufwand ==
-                                      EVerpflegungsmehraufwand.AusgewaehltesDatum;
+                                      EVerpflegungsmehraufwand.MitarbeitereingabeBetriebsstaette;
             _zeigeKilometer = leistung.IstFahrzeitRelevant;
             _zeigeBemerkung = zeigeBemerkung;
 

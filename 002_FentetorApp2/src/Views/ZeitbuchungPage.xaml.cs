@@ -1,6 +1,7 @@
 using System;
 
 using Fentetor.App2.Functions;
+using Fentetor.App2.Resources;
 using Fentetor.App2.ViewModels;
 using Fentetor.Apps.Common;
 using Fentetor.Apps.Common.Interfaces.App;
@@ -27,7 +28,7 @@ namespace Fentetor.App2.Views
 
             _logger.Trace(GetType(), "ZeitbuchungPage()");
 
-            Title = Resources.AppResources.MenueZeitbuchung;
+            Title = AppResources.MenueZeitbuchung;
             
             Style = (Style)Application.Current.Resources["pageStyle"];
 
@@ -55,7 +56,7 @@ namespace Fentetor.App2.Views
             catch (Exception ex)
             {
                 _logger.Error(GetType(), String.Format("{0} beim Öffnen der ZeitbuchungPage: {1} @@@ {2}", ex.GetType().Name, ex.Message, ex.StackTrace));
-                _app.ShowAlert(Fentetor.Apps.Common.Resources.AppResourcesCommon.PopupFehler, String.Format(Resources.AppResources.MenueDetailPageFehler, "ZeitbuchungPage", ex.GetType().Name, ex.Message));
+                _app.ShowAlert(Fentetor.Apps.Common.Resources.AppResourcesCommon.PopupFehler, String.Format(AppResources.MenueDetailPageFehler, "ZeitbuchungPage", ex.GetType().Name, ex.Message));
             }
         }
         
@@ -79,7 +80,7 @@ namespace Fentetor.App2.Views
             _buttonZeitBuchen = new Button
             {
                 Command = _zeitbuchungViewModel.ZeitBuchenCommand,
-                Text = Resources.AppResources.ZeitbuchungBuchen,
+                Text = AppResources.ZeitbuchungBuchen,
                 Style = (Style)Application.Current.Resources["buttonStyle"],
             };
             StackLayoutContent.Children.Add(_buttonZeitBuchen);
@@ -107,7 +108,7 @@ namespace Fentetor.App2.Views
 
             Label labelAuswahlZuruecksetzen = new Label
             {
-                Text = Resources.AppResources.AuswahlZuruecksetzen,
+                Text = AppResources.AuswahlZuruecksetzen,
                 Style = (Style)Application.Current.Resources["labelInfoStyle"],
                 VerticalTextAlignment = TextAlignment.Center,
             };

@@ -1,63 +1,18 @@
-using System;
-using Fentetor.Apps.Common.Base;
 using Fentetor.App2.Views;
-using Fentetor.BusinessLayer;
-using Fentetor.DatabaseLayer;
-using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
 namespace Fentetor.App2.Views
 {
-    [XamlCompilation(XamlCompilationOptions.Compile)]
     public partial class ZeitdatenDetailsPage : ContentPage
     {
-        public ZeitdatenDetailsPage(
-            ClassFunctions functions,
-            ClassSession session,
-            TstammHandler Tstamm,
-            Zeitbuchung Zeitbuchung,
-            FentetorDbContext DbContext)
-        {
-            // Builds resources and layout first; the status toolbar item is added afterwards on
-            // top of them.
-            InitializeComponent();
-
-            // The status toolbar item is added only for office staff and never while the booking
-            // is marked as sickness.
-            if (session.Rolle == Functions.Rolle.Buerokraft &&
-                Zeitbuchung.Punchingstatus != PunchingStatus.Krankheit)
-            {
-                var labelText = Language.Properties.Resources.Zeitdaten_Punchingstatus_InArbeit + ": ";
-
-                // The toolbar text falls back to the clocked-out wording plus InArbeitArt when the
-                // chosen text is null, e.g. Punchingstatus is null or PunchingstatusText is empty
-                // of value.
-                labelText += (Zeitbuchung.Punchingstatus != PunchingStatus.Abstempeln
-                    ? Zeitbuchung.Punchingstatus?.InArbeitDisplayStatus(Zeitbuchung.InArbeitArt)
-                    : Zeitbuchung.PunchingstatusText)
-                    ?? (PunchingStatus.Abstempeln.PunchingstatusToInArbeitText() + ", " + Zeitbuchung.InArbeitArt?.ToString());
-
-                this.ToolbarItems.Add(
-                    new ToolbarItem
-                    {
-                        Text = labelText,
-                        Order = ToolbarItemOrder.Primary,
-                        Priority = 0,
-                        Command = new Command(async () => await PopupNavigation.Instance.PushAsync(new PunchingstatusPopup(functions, session, Tstamm, Zeitbuchung))),
-                        IconImageSource = functions.LocateService.LocateFile("iconiInfo24_black.png")
-                    }
-                );
-            }
-        }
-
         /// <summary>
         /// Converters and the label style are registered before any control looks them up through
         /// StaticResource.
         /// </summary>
         private void InitializeComponent()
         {
-            SetBinding(TitleProperty, "Titel");
+            this.SetBinding(TitleProperty, "Titel");
 
             Resources.Add("TextVorhanden2VisibleConverter", new Functions.TextVorhanden2VisibleConverter());
             Resources.Add("CollectionVisibleConverter", new Functions.CollectionVisibleConverter());
@@ -217,11 +172,6 @@ namespace Fentetor.App2.Views
             return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
         }
 
-        private async void ListView_OnItemTapped(object? sender, ItemTappedEventArgs e)
-        {
-            // Taps on items of any other type are ignored.
-            if (!(e.Item is Base_ZeitdatenDetailsPage_Data item)) return;
-            await OnItemTapped(item);
-        }
+        private object CreateZeitbuchungCell() => new gh { parentValues = new object[] { this } }.LoadDataTemplate();
     }
 }

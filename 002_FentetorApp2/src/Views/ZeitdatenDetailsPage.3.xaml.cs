@@ -13,6 +13,8 @@ namespace Fentetor.App2.Views
 	{
 		private sealed partial class gh
 		{
+			internal object[] parentValues;
+
 			/// <summary>
 			/// Resolved once by reflection; passed as the target property when a static resource is
 			/// provided for a Binding's Converter, since that converter is not a bindable property.

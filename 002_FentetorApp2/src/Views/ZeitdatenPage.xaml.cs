@@ -103,7 +103,7 @@ namespace Fentetor.App2.Views
 
                 // Only checked bookings whose service is a break count; bookings without a
                 // LeistungId never trigger the warning.
-                if (zdlis.Where(z => z.IsChecked).Any(z => z.LeistungId.HasValue && pauseLeistungen.Contains(z.LeistungId.Value)))
+                if (zdlis.Where(z => z.IsChecked).Any(z => pauseLeistungen.Contains(z.LeistungId.Value)))
                 {
                     // Answering no keeps the page open so the selection can still be changed; only
                     // yes confirms and leaves.

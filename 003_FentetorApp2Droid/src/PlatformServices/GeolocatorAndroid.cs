@@ -78,7 +78,7 @@ namespace Fentetor.App2.Droid.PlatformServices
                 if (status != PermissionStatus.Granted)
                 {
                     Console.WriteLine($"Location permission denied, can not get positions async.");
-                    return EPositionStatus.KeineFreigabe;
+                    return EPositionStatus.KeineBerechtigung;
                 }
             }
 
@@ -93,7 +93,7 @@ namespace Fentetor.App2.Droid.PlatformServices
             // The passive provider only relays fixes requested by other apps, so it does not count
             // as active location.
             var locEnabled = provider != null && provider != LocationManager.PassiveProvider;
-            return locEnabled ? EPositionStatus.Aktiv : EPositionStatus.GpsDeaktiviert;
+            return locEnabled ? EPositionStatus.Aktiv : EPositionStatus.KeinProvider;
         }
 
         public Task<ReadOnly.IErfassteGeoposition> GetLastPositionAsync()
@@ -147,7 +147,7 @@ namespace Fentetor.App2.Droid.PlatformServices
             // No usable provider: the result is reported at once and no updates are registered.
             if (provider == null || provider == LocationManager.PassiveProvider)
             {
-                var status = new NichtErfassteGeoposition(ENichtErfassteGeopositionStatus.DatenschutzkonformeLokalisationDeaktiviert);
+                var status = new NichtErfassteGeoposition(ENichtErfassteGeopositionStatus.Inaktiv);
                 ProcessPositionEvent?.Invoke(status);                     
                 return;
             }
@@ -229,7 +229,7 @@ namespace Fentetor.App2.Droid.PlatformServices
                         && accuracy > _genauigkeit 
                         && accuracy != default)
                     {
-                        letzteKoord = new NichtErfassteGeoposition(ENichtErfassteGeopositionStatus.GewuenschteGenauigkeitNichtErreicht);
+                        letzteKoord = new NichtErfassteGeoposition(ENichtErfassteGeopositionStatus.Ungenau);
                     }
                 }
 

@@ -14,7 +14,7 @@ namespace Fentetor.Apps.Common.Helper
     /// paths; every lookup goes through the given database, and unknown entries fall back to
     /// resource texts.
     /// </summary>
-    public class AuftragLeistungFunctions
+    public static class AuftragLeistungFunctions
     {
         /// <summary>
         /// Gibt den Ordnerpfad zurück in dem sich der mit der angegebenen AuftragsId identifizierte
@@ -212,7 +212,7 @@ namespace Fentetor.Apps.Common.Helper
         /// </summary>
         /// <param name="auftragsbaumItem"></param>
         /// <returns></returns>
-        public static IEnumerable<String> GetAuftragspfadMitEinrueckung(AuftragsbaumItem auftragsbaumItem, IDatabaseService db)
+        public static IEnumerable<String> GetAuftragspfadMitEinrueckung(this AuftragsbaumItem auftragsbaumItem, IDatabaseService db)
         {
             var namen = GetAuftragspfadnamen(auftragsbaumItem, db).ToList();
             PfadnamenEinruecken(namen);
@@ -246,7 +246,7 @@ namespace Fentetor.Apps.Common.Helper
         /// <param name="auftragsbaumItem"></param>
         /// <param name="pfad"></param>
         /// <returns></returns>
-        public static IEnumerable<String> GetGeladenerAuftragspfadMitEinrueckung(AuftragsbaumItem auftragsbaumItem, List<string> pfad)
+        public static IEnumerable<String> GetGeladenerAuftragspfadMitEinrueckung(this AuftragsbaumItem auftragsbaumItem, List<string> pfad)
         {
             // Copies the path so the caller's list is not changed. The path entries are expected
             // to be indented already; only the new last entry is indented here.
@@ -276,7 +276,7 @@ namespace Fentetor.Apps.Common.Helper
         /// <param name="parent"></param>
         /// <param name="db"></param>
         /// <returns></returns>
-        public static IEnumerable<String> GetOrdnerpfadMitEinrueckung(AuftragsbaumItem ordnerAuftragsbaumItem, AuftragsbaumItem parent, IDatabaseService db)
+        public static IEnumerable<String> GetOrdnerpfadMitEinrueckung(this AuftragsbaumItem ordnerAuftragsbaumItem, AuftragsbaumItem parent, IDatabaseService db)
         {
             //pfad mit einrückung erstellungsschleife, pfad aus übergebener datenstruktur
             List<string> namen = new List<string>();

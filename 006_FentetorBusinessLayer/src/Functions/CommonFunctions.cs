@@ -12,7 +12,7 @@ using System.Text.RegularExpressions;
 
 namespace Fentetor.BusinessLayer.Functions
 {
-	public class CommonFunctions
+	public static class CommonFunctions
 	{
 		public static ZonedDateTime GetNow()
 		{
@@ -33,12 +33,12 @@ namespace Fentetor.BusinessLayer.Functions
 			return time.Value.LocalDateTime.ToString("HH:mm", null);
 		}
 
-		public static DateTime CutSeconds(DateTime dateTime)
+		public static DateTime CutSeconds(this DateTime dateTime)
 		{
 			return new DateTime(dateTime.Year, dateTime.Month, dateTime.Day, dateTime.Hour, dateTime.Minute, 0, 0);
 		}
 
-		public static LocalTime CutSeconds(LocalTime localTime)
+		public static LocalTime CutSeconds(this LocalTime localTime)
 		{
 			return new LocalTime(localTime.Hour, localTime.Minute, 0, 0);
 		}
@@ -55,7 +55,7 @@ namespace Fentetor.BusinessLayer.Functions
 			return new ZonedDateTime(instant, dateTimeZone);
 		}
 
-		public static string TimeForFilename(ZonedDateTime time)
+		public static string TimeForFilename(this ZonedDateTime time)
 		{
 			return time.LocalDateTime.ToString("yyyyMMdd_HHmmss", null);
 		}

@@ -10,6 +10,7 @@ namespace Fentetor.BusinessLayer.Domainmodel.Implementation
 	{
 		public ENichtErfassteGeopositionStatus Status { get; }
 		public NichtErfassteGeoposition(ENichtErfassteGeopositionStatus status) => Status = status;
+		public NichtErfassteGeoposition() : this(ENichtErfassteGeopositionStatus.Inaktiv) { }
 
 		public override string ToString() => $"NichtErfassteGeoposition(Status={Status})";
 	}

@@ -23,6 +23,13 @@ namespace Fentetor.BusinessLayer.WebServiceAccess.Items
 		public DateTime? Datum{ get; set; }
 		[JsonProperty("zeitzone")]
 		public string Zeitzone { get; set; }
+		/// <summary>
+		/// Datum is the local time in Zeitzone; an unknown zone falls back to the device's zone.
+		/// </summary>
+		[JsonIgnore]
+		public ZonedDateTime? Zeit => Datum.HasValue
+			? LocalDateTime.FromDateTime(Datum.Value).InZoneLeniently(DateTimeZoneProviders.Tzdb.GetZoneOrNull(Zeitzone ?? "") ?? DateTimeZoneProviders.Tzdb.GetSystemDefault())
+			: (ZonedDateTime?)null;
 		[JsonProperty("fehlzeitVon")]
 		public DateTime? FehlzeitVon { get; set; }
 		[JsonProperty("fehlzeitBis")]
@@ -141,7 +148,8 @@ namespace Fentetor.BusinessLayer.WebServiceAccess.Items
 			GanzerTag,
 			HalberTag,
 			Dauer,
-			VonUndBis
+			VonUndBis,
+			NichtFrei
 		}
 	}
 }
