@@ -1,6 +1,7 @@
 // Stand-in for the Android host (SplashActivity, MainActivity and Xamarin.Forms' Android platform):
 // starts App on this machine the way MainActivity does and shows which page is on screen.
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -25,6 +26,15 @@ namespace Fentetor.AndroidHost
         public Hauptthread Hauptthread { get; }
 
         public App App { get; private set; }
+
+        /// <summary>Every alert shown, as "title: message".</summary>
+        public List<string> Meldungen { get; } = new List<string>();
+
+        /// <summary>The answer to an alert with two buttons (the user's tap); accept unless set otherwise.</summary>
+        public Func<AlertArguments, bool> Bestaetigen { get; set; } = a => true;
+
+        /// <summary>The button chosen in an action sheet; cancel unless set otherwise.</summary>
+        public Func<ActionSheetArguments, string> Auswaehlen { get; set; } = a => a.Cancel;
 
         /// <summary>The page that is on screen: the top modal page, else the main page, each opened down to its current page.</summary>
         public Page Angezeigt => _angezeigt;
@@ -67,6 +77,19 @@ namespace Fentetor.AndroidHost
                 DependencyService.Register<IMobileBarcodeScannerFactory, Scannerfabrik>();
                 DependencyService.Register<IDatenuebertragungTask, DatenuebertragungTask>();
 
+                MessagingCenter.Subscribe<Page, AlertArguments>(host, Page.AlertSignalName, (seite, a) =>
+                {
+                    host.Melde($"Meldung: {a.Title}: {a.Message}");
+                    host.Meldungen.Add($"{a.Title}: {a.Message}");
+                    a.SetResult(a.Accept != null && host.Bestaetigen(a));
+                });
+                MessagingCenter.Subscribe<Page, ActionSheetArguments>(host, Page.ActionSheetSignalName, (seite, a) =>
+                {
+                    var wahl = host.Auswaehlen(a);
+                    host.Melde($"Auswahl: {a.Title}: {string.Join(" | ", a.Buttons)} -> {wahl}");
+                    a.SetResult(wahl);
+                });
+
                 host.App = new App();
                 Application.Current = host.App;
                 host.App.SendStart();
@@ -86,6 +109,14 @@ namespace Fentetor.AndroidHost
         {
             Hauptthread.Ausfuehren(() => App?.SendSleep());
             Hauptthread.Beenden();
+        }
+
+        private void Melde(string text)
+        {
+            lock (_ausgabe)
+            {
+                _ausgabe.WriteLine(text);
+            }
         }
 
         private void SeiteAktualisieren()
@@ -116,7 +147,7 @@ namespace Fentetor.AndroidHost
             }
             _angezeigt?.SendDisappearing();
             _angezeigt = seite;
-            _ausgabe.WriteLine($"Seite: {seite.GetType().Name}" + (string.IsNullOrEmpty(seite.Title) ? "" : $" \"{seite.Title}\""));
+            Melde($"Seite: {seite.GetType().Name}" + (string.IsNullOrEmpty(seite.Title) ? "" : $" \"{seite.Title}\""));
             seite.SendAppearing();
         }
     }
