@@ -17,6 +17,9 @@ namespace Fentetor.AndroidHost
 {
     public sealed class Host
     {
+        private static readonly System.Reflection.PropertyInfo PlattformAktiv =
+            typeof(VisualElement).GetProperty("IsPlatformEnabled", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+
         private readonly TextWriter _ausgabe;
         private Page _angezeigt;
 
@@ -129,6 +132,8 @@ namespace Fentetor.AndroidHost
             seite = seite.Navigation.ModalStack.LastOrDefault() ?? seite;
             while (true)
             {
+                // The platform marks each page it shows as rendered; alerts of a page wait for it.
+                PlattformAktiv.SetValue(seite, true);
                 var innen = seite is IPageContainer<Page> container ? container.CurrentPage
                     : seite is FlyoutPage flyout ? flyout.Detail
 #pragma warning disable CS0618

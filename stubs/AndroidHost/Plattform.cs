@@ -29,12 +29,12 @@ namespace Fentetor.AndroidHost
                     try
                     {
                         arbeit();
+                        nachJederArbeit();
                     }
                     catch (Exception ex)
                     {
                         Console.Error.WriteLine($"Fehler auf dem Hauptthread: {ex}");
                     }
-                    nachJederArbeit();
                 }
             }) { IsBackground = true, Name = "Hauptthread" };
             _thread.Start();
