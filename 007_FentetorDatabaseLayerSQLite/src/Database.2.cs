@@ -41,16 +41,20 @@ namespace Fentetor.DatabaseLayer.SQLite
     public void StoreMitarbeiterMitGruppenfuehrern(IEnumerable<MitarbeiterWebServiceItem> mitarbeiter, IEnumerable<GruppenfuehrerMitarbeiterWebServiceItem> gruppenfuehrer)
     {
       _dbConn.BeginTransaction();
-      var mitarbeiterList = new List<Tables.Mitarbeiter>();
-      foreach (var ma in mitarbeiter)
+      // Without employees (the developer function) only the group-leader links are replaced.
+      if (mitarbeiter != null)
       {
-        mitarbeiterList.Add(CreateDBTablesMitarbeiter(ma));
+        var mitarbeiterList = new List<Tables.Mitarbeiter>();
+        foreach (var ma in mitarbeiter)
+        {
+          mitarbeiterList.Add(CreateDBTablesMitarbeiter(ma));
+        }
+        // Mitarbeiter rows are replaced before the group-leader links, all inside the one
+        // transaction, so nothing is written until Commit and readers never see the old links next
+        // to the new employee rows.
+        DeleteAllObjects<Tables.Mitarbeiter>(false); //hier muss das Delete einzeln gemacht werden, wegen der Abh?ngigkeiten der Tabellen!!
+        _dbConn.InsertAll(mitarbeiterList, false);
       }
-      // Mitarbeiter rows are replaced before the group-leader links, all inside the one
-      // transaction, so nothing is written until Commit and readers never see the old links next
-      // to the new employee rows.
-      DeleteAllObjects<Tables.Mitarbeiter>(false); //hier muss das Delete einzeln gemacht werden, wegen der Abh?ngigkeiten der Tabellen!!
-      _dbConn.InsertAll(mitarbeiterList, false);
 
       var gruppenfuehrerList = new List<GruppenfuehrerMitarbeiter>();
       foreach (var gruppenfuehrerMitarbeiter in gruppenfuehrer)

@@ -76,7 +76,7 @@ namespace Fentetor.DatabaseLayer.SQLite
             WiederholungsintervallId = t.WiederholungsintervallId,
             Wiederholungsfrequenz = t.Wiederholungsfrequenz,
             EndeDatum = t.EndeDatum,
-            Wiederholungsanzahl = t.Wiederholungsfrequenz,
+            Wiederholungsanzahl = t.Wiederholungsanzahl,
             WochentagMontag = t.WochentagMontag,
             WochentagDienstag = t.WochentagDienstag,
             WochentagMittwoch = t.WochentagMittwoch,

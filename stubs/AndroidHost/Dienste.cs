@@ -47,9 +47,22 @@ namespace Fentetor.AndroidHost
         public void ShowActionToast(string message) => Console.WriteLine($"Hinweis: {message}");
     }
 
+    /// <summary>Every permission the app asks for is granted.</summary>
     internal sealed class Plattformfunktionen : IPlatformFunctions
     {
         public void CloseApp() => Xamarin.Forms.Device.PlatformServices.QuitApplication();
+
+        public Task<Xamarin.Essentials.PermissionStatus> CheckStatusAsync<T>() where T : Xamarin.Essentials.Permissions.BasePermission, new() =>
+            Task.FromResult(Xamarin.Essentials.PermissionStatus.Granted);
+
+        public Task<Xamarin.Essentials.PermissionStatus> RequestAsync<T>() where T : Xamarin.Essentials.Permissions.BasePermission, new() => CheckStatusAsync<T>();
+
+        /// <summary>There is no mail app: the mail the user would send is printed.</summary>
+        public Task ComposeEmailAsync(Xamarin.Essentials.EmailMessage message)
+        {
+            Console.WriteLine($"Mail an {string.Join(", ", message.To)}: {message.Subject} ({string.Join(", ", message.Attachments.Select(a => a.FullPath))})");
+            return Task.CompletedTask;
+        }
     }
 
     /// <summary>This machine has no location provider.</summary>

@@ -10,6 +10,7 @@ using Fentetor.App2.Droid.PlatformServices;
 using Fentetor.Apps.Common.Droid.PlatformServices;
 using Fentetor.Apps.Common.Interfaces;
 using Fentetor.Apps.Common.Interfaces.App;
+using Rg.Plugins.Popup.Services;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
 
@@ -93,6 +94,11 @@ namespace Fentetor.AndroidHost
                     a.SetResult(wahl);
                 });
 
+                // A new start has no popup open (the plugin keeps one popup stack a process).
+                while (PopupNavigation.Instance.PopupStack.Count > 0)
+                {
+                    PopupNavigation.Instance.PopAsync();
+                }
                 host.App = new App();
                 Application.Current = host.App;
                 host.App.SendStart();
@@ -111,6 +117,9 @@ namespace Fentetor.AndroidHost
         public void Beenden()
         {
             Hauptthread.Ausfuehren(() => App?.SendSleep());
+            // MessagingCenter is one per process: a host started after this one answers the alerts alone.
+            MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
+            MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName);
             Hauptthread.Beenden();
         }
 
@@ -129,7 +138,8 @@ namespace Fentetor.AndroidHost
             {
                 return;
             }
-            seite = seite.Navigation.ModalStack.LastOrDefault() ?? seite;
+            // Popups lie above the modal pages.
+            seite = PopupNavigation.Instance.PopupStack.LastOrDefault() ?? seite.Navigation.ModalStack.LastOrDefault() ?? seite;
             while (true)
             {
                 // The platform marks each page it shows as rendered; alerts of a page wait for it.
@@ -152,8 +162,16 @@ namespace Fentetor.AndroidHost
             }
             _angezeigt?.SendDisappearing();
             _angezeigt = seite;
+            // The platform makes a renderer for each web view on the page it shows.
+            foreach (var ansicht in Nachfahren(seite).OfType<Fentetor.Apps.Common.Views.HybridWebView>())
+            {
+                Webansicht.Verbinde(ansicht);
+            }
             Melde($"Seite: {seite.GetType().Name}" + (string.IsNullOrEmpty(seite.Title) ? "" : $" \"{seite.Title}\""));
             seite.SendAppearing();
         }
+
+        private static IEnumerable<Element> Nachfahren(Element element) =>
+            new[] { element }.Concat(element.LogicalChildren.SelectMany(Nachfahren));
     }
 }

@@ -5,7 +5,9 @@
 //   --zertifikat  file for the PEM of the self-signed certificate made at start (or env SERVER_ZERTIFIKAT_PEM);
 //                 trust it with SSL_CERT_FILE=FILE.pem or curl --cacert FILE.pem
 // Every /App2Services request needs firmenId and kennwort (plain text) in the query: unknown company -> 401
-// (empfangeUrl answers url "127.0.0.1"), wrong password -> 401. GET /test/gehalten shows all that the app posted.
+// (empfangeUrl answers url "127.0.0.1"), wrong password -> 401. GET /test/gehalten shows all that the app posted;
+// POST /test/ausfall?an=true|false makes the server drop every /App2Services connection, as one that is down;
+// POST /test/urlaubsantrag?uuid=..&antragstatus=..&genehmiger=..&bemerkung=.. decides a held leave request as the office.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -49,6 +51,7 @@ namespace Fentetor.Server
 				["daten"] = Convert.ToBase64String(File.ReadAllBytes(Path.Combine(datenordner, "Dateien", (string)d["dateiname"]))),
 			}).ToList();
 			var speicher = new Speicher(stammdaten);
+			bool ausgefallen = false;
 
 			WebApplication app = builder.Build();
 
@@ -56,6 +59,11 @@ namespace Fentetor.Server
 			{
 				if (ctx.Request.Path.StartsWithSegments("/App2Services"))
 				{
+					if (ausgefallen)
+					{
+						ctx.Abort();
+						return;
+					}
 					bool firmaBekannt = ctx.Request.Query["firmenId"] == firmenId;
 					if (!firmaBekannt && ctx.Request.Path.StartsWithSegments("/App2Services/allgemein/empfangeUrl"))
 					{
@@ -119,6 +127,19 @@ namespace Fentetor.Server
 				Antworte(speicher.Zeitdaten(int.Parse(r.Query["mitarbeiterId"]), Datum(r.Query["vonDatum"]), Datum(r.Query["bisDatum"]))));
 
 			app.MapGet("/test/gehalten", () => Antworte(speicher.Gehalten()));
+
+			app.MapPost("/test/ausfall", (HttpRequest r) =>
+			{
+				ausgefallen = r.Query["an"] == "true";
+				return Results.NoContent();
+			});
+
+			// The office's decision on a leave request, for tests: the app gets it with the next bewegungsdaten.
+			app.MapPost("/test/urlaubsantrag", (HttpRequest r) =>
+			{
+				speicher.EntscheideUrlaubsantrag(r.Query["uuid"], r.Query["antragstatus"], r.Query["genehmiger"], r.Query["bemerkung"]);
+				return Results.NoContent();
+			});
 
 			app.Run();
 		}

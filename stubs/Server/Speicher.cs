@@ -150,6 +150,21 @@ namespace Fentetor.Server
 		}
 
 		/// <summary>
+		/// POST /test/urlaubsantrag: the office decides a leave request; it counts as received anew.
+		/// </summary>
+		public void EntscheideUrlaubsantrag(string uuid, string antragstatus, string genehmiger, string bemerkung)
+		{
+			lock (_sperre)
+			{
+				JToken ua = _urlaubsantraege.First(u => (string)u["uuid"] == uuid);
+				ua["antragstatus"] = antragstatus;
+				ua["genehmigerVollerName"] = genehmiger;
+				ua["bemerkungGenehmiger"] = bemerkung;
+				ua["abgleichszeitpunkt"] = Jetzt;
+			}
+		}
+
+		/// <summary>
 		/// Everything posted, for tests (GET /test/gehalten).
 		/// </summary>
 		public JObject Gehalten()

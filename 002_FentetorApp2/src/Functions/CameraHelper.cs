@@ -1,4 +1,5 @@
 using System.Threading.Tasks;
+using Fentetor.Apps.Common.Interfaces;
 using Fentetor.Apps.Common.Interfaces.App;
 using Fentetor.Apps.Common.Logging;
 using Fentetor.Apps.Common.Resources;
@@ -36,11 +37,11 @@ namespace Fentetor.App2.Functions
         /// </summary>
         public static async Task<PermissionStatus> CheckCameraPermissionAsync()
         {
-            var status = await CheckStatusAsync<Camera>();
+            var status = await DependencyService.Get<IPlatformFunctions>().CheckStatusAsync<Camera>();
 
             if (status != PermissionStatus.Granted)
             {
-                status = await RequestAsync<Camera>();
+                status = await DependencyService.Get<IPlatformFunctions>().RequestAsync<Camera>();
             }
             return status;
         }

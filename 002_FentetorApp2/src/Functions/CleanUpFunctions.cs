@@ -152,14 +152,14 @@ namespace Fentetor.App2.Functions
         public static PermissionStatus GetStoragePermission()
         {
             var tres = Fentetor.Utils.Extensions.Tasks.RunSync(async () => 
-                await Permissions.CheckStatusAsync<Permissions.StorageWrite>());
+                await DependencyService.Get<IPlatformFunctions>().CheckStatusAsync<Permissions.StorageWrite>());
 
             return tres;
         }
 
         public static async Task<PermissionStatus> CheckStoragePermissionAsync(IAlertHandler alh, string nachfragetext)
         {
-            PermissionStatus status = await Permissions.CheckStatusAsync<Permissions.StorageWrite>();
+            PermissionStatus status = await DependencyService.Get<IPlatformFunctions>().CheckStatusAsync<Permissions.StorageWrite>();
 
             if (status != PermissionStatus.Granted)
             {
@@ -171,7 +171,7 @@ namespace Fentetor.App2.Functions
 
                 // The permission request is run on the main thread.
                 status = await ThreadingFunctions.RunOnMainThread(async () =>
-                    await Permissions.RequestAsync<Permissions.StorageWrite>());
+                    await DependencyService.Get<IPlatformFunctions>().RequestAsync<Permissions.StorageWrite>());
             }
 
             return status;

@@ -741,7 +741,7 @@ namespace Fentetor.App2.Services
                 Uuid = mb.Id.ToString(),
                 FormularId = mb.FormularId?.ToString(),
                 AuftragsId = mb.AuftragsId,
-                HandauftragsId = mb.HandauftragsId.ToString(),
+                HandauftragsId = mb.HandauftragsId?.ToString(),
                 ErfasserId = mb.ErfasserId.Value,
                 MaterialId = mb.MaterialId,
                 Materialbezeichnung = mb.Materialbezeichnung,

@@ -65,8 +65,6 @@ namespace Fentetor.App2.Services
 
         private IReadOnlyCollection<(ITermin, Maybe<IAuftragLike>)> GetTerminliste()
         {
-            // Expands series from 30 days before today up to the largest representable date.
-            var dateInterval = ClosedLocalDateInterval.Create(DateTime.Now.ToLocalDate().PlusDays(-30), DateTime.MaxValue.ToLocalDate());
             var terminAuftraege = new List<(ITermin, Maybe<IAuftragLike>)>();
             var termins = _db.GetAlleTermineFuerMitarbeiter(_maIds).ToList();
 
@@ -83,7 +81,9 @@ namespace Fentetor.App2.Services
             var seriesTermins =
                     termins
                     .Where(t => t.WiederholungsintervallId == 1 || t.WiederholungsintervallId == 4 || t.WiederholungsintervallId == 2 || t.WiederholungsintervallId == 5)
-                    .Select( t=> _appointmentItemConverter.Convert(t, dateInterval));
+                    // Without an interval, a series with neither end date nor count ends where
+                    // RecurrenceBaseCreator pads it from today.
+                    .Select( t=> _appointmentItemConverter.Convert(t, Maybe.None<IClosedLocalDateInterval>()));
                 
             foreach (var item in seriesTermins)
             {
@@ -169,17 +169,6 @@ namespace Fentetor.App2.Services
                     (Termin TerminTemp, Maybe<IAuftragLike> AuftragTemp) = (virtTermin, auftragsStamm);
 
                     vTerminliste.Add((TerminTemp, AuftragTemp));
-                }
-
-                // Tombstones are used as positions in the expanded list and are removed in the
-                // stored order. Each removal shifts later entries down by one, so later positions
-                // refer to the already shortened list.
-                if (tuple.vaterTermin.Tombstones.Any())
-                {
-                    foreach (var tomb in tuple.vaterTermin.Tombstones)
-                    {
-                        vTerminliste.RemoveAt(tomb);
-                    }
                 }
             }
 

@@ -154,13 +154,12 @@ namespace Fentetor.App2.ViewModels
 			_database.StoreMitarbeiterMitGruppenfuehrern(null, new List<GruppenfuehrerMitarbeiterWebServiceItem> { grubenmitgliederItem });
 		}
 
-		private void GruppenmitgliederAnzeigenCommand()
+		private async void GruppenmitgliederAnzeigenCommand()
 		{
 			// Without a group leader the text shows "Nada" instead of failing.
 			var gruppenmitglieder = MitarbeiterService.GetGruppenfuehrer(_database, _konfig)?.Gruppenmitglieder;
 			var anzeigeText = $"Gruppenmitglieder:{Environment.NewLine}{(gruppenmitglieder != null ? string.Join(", ", gruppenmitglieder.Select(g => g.Id)) : "Nada")}";
-			// Blocks on the alert task, unlike the async commands.
-			_app.ShowAlert("Top-Info", anzeigeText).GetAwaiter().GetResult();
+			await _app.ShowAlert("Top-Info", anzeigeText);
 		}
 
 		private void MitarbeiterauswahlSpeichernCommand()
@@ -170,11 +169,11 @@ namespace Fentetor.App2.ViewModels
 			MitarbeiterService.SpeichereLetzteMitarbeiterauswahl(ressourcenIds, _database, _konfig);
 		}
 
-		private void MitarbeiterauswahlAnzeigenCommand()
+		private async void MitarbeiterauswahlAnzeigenCommand()
 		{
 			var letzteMitarbeiterauswahl = MitarbeiterService.GetLetzteMitarbeiterauswahl(_database, _konfig);
 			var anzeigeText = $"GetLetzteMitarbeiterauswahl():{Environment.NewLine}{string.Join(", ", letzteMitarbeiterauswahl.Select(ri => ri.Value))}";
-			_app.ShowAlert("Top-Info", anzeigeText).GetAwaiter().GetResult();
+			await _app.ShowAlert("Top-Info", anzeigeText);
 		}
 
 		private async void ZeitdatenErzeugenCommand()

@@ -171,9 +171,8 @@ namespace Fentetor.App2.ViewModels
         public ContentPage InitBearbeitenPage(FormularTabellenzeileEditModel zeile)
         {
             FormularZeitenzeileEditModel formularZeitenzeileEdit = (FormularZeitenzeileEditModel) zeile;
-            // The edit target is found from PosNr, not from the row's place in the list, so this
-            // relies on PosNr 1..n matching the list order.
-            _bearbeiteteZeileIndex = formularZeitenzeileEdit.PosNr - 1;
+            // Found by reference: Equals of the row compares its times, so equal rows would match.
+            _bearbeiteteZeileIndex = Zeilen.ToList().FindIndex(z => ReferenceEquals(z, zeile));
             var vm = new FormularZeitenBearbeitenViewModel(SpaltenKonfig, EingabeUebernehmen, _mitarbeiterliste, _logger)
                      {
                          Zeile = formularZeitenzeileEdit

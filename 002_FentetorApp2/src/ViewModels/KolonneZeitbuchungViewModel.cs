@@ -362,17 +362,13 @@ namespace Fentetor.App2.ViewModels
                 var gebuchteLeistung = team.ZbVm.LeistungAuswahlViewModel.GewaehlteLeistung;
 
                 var aktivesTeam = AktiveTeams.FirstOrDefault(t => t.TeamId == team.TeamId);
-                // A new team with members has no open booking yet. Position search starts now, or
-                // upload is checked right away. The clock-in itself waits until the loop is done.
+                // A new team with members has no open booking yet. The clock-in waits until the
+                // loop is done; position search or upload starts after it.
                 if (aktivesTeam == null && team.Teammitglieder.Any())
                 {
                     // Team ohne Buchung, noch keine Zeitbuchung vorhanden
                     _logger.Debug(GetType(), $"ZeitBuchenAsync() ohne offene Buchung");
                     await SetzeStatusPositionssucheAsync();
-                    if (_positionSuche)
-                        _geohelper.StartePositionsermittlung(UpdatePosition, ProcessPosition);
-                    else
-                        _datenuebertragungViewModel.PruefeUebertragung(EGrund.Zeitbuchung);
                     einzustemplendeTeams.Add(team);
                 }
 
@@ -410,6 +406,8 @@ namespace Fentetor.App2.ViewModels
                             zeitbuchung.AuftragsId = (AuftragId)gebuchtAuftrag.AuftragsId.GetValueOrDefault();
                             zeitbuchung.HandauftragsId = gebuchtAuftrag.HandauftragsId;
                             zeitbuchung.LeistungsId = (LeistungId)gebuchteLeistung.Id;
+                            zeitbuchung.Auftragsbezeichnung = gebuchtAuftrag.Bezeichnung;
+                            zeitbuchung.Leistungsbezeichnung = gebuchteLeistung.Bezeichnung;
                         }
 
                         selbeMinuteTeambuchungen.Add(aktiveTeambuchung);
@@ -436,6 +434,14 @@ namespace Fentetor.App2.ViewModels
             foreach (var item in einzustemplendeTeams)
             {
                 item.TeamEinstempeln(Position, _positionSuche);
+            }
+
+            if (einzustemplendeTeams.Any())
+            {
+                if (_positionSuche)
+                    _geohelper.StartePositionsermittlung(UpdatePosition, ProcessPosition);
+                else
+                    _datenuebertragungViewModel.PruefeUebertragung(EGrund.Zeitbuchung);
             }
 
             // The lists are rebuilt from the database on the main thread, because both are bound

@@ -136,7 +136,7 @@ namespace Fentetor.App2.ViewModels
             AuftragsBaumViewModel abvm = new AuftragsBaumViewModel(_app, _db, _konfig, _logger);
             abvm.GetAuftragsbaumRoot();
 
-            Instant letzterAbgleichzeitpunkt = _db.GetAbgleichzeitpunktOrDefault(Abgleichtyp.Materialbuchungen);
+            Instant letzterAbgleichzeitpunkt = _db.GetAbgleichzeitpunktOrDefault(Abgleichtyp.EingabedatenSenden);
 
             // The row's job is looked up in the full job tree by both ids; if no job matches, null
             // is passed to the path lookup.

@@ -169,7 +169,7 @@ namespace Fentetor.App2.ViewModels
                     Selection.Bemerkung,
                     Selection.Status,
                     now.Zone.Id,
-                    now.ToDateTimeUnspecified()
+                    now.ToDateTimeUtc()
             );
         }
 
@@ -235,7 +235,7 @@ namespace Fentetor.App2.ViewModels
                     model.Bemerkung,
                     model.Status,
                     now.Zone.Id,
-                    now.ToDateTimeUnspecified()
+                    now.ToDateTimeUtc()
                 )
             };
 

@@ -430,7 +430,7 @@ namespace Fentetor.App2.ViewModels
         /// </summary>
         private void UebertrageBuchungen()
         {
-            _datenuebertragungViewModel.PruefeUebertragung(EGrund.Zeitbuchung);
+            _datenuebertragungViewModel.PruefeUebertragung(IstFeierabend ? EGrund.Feierabendbuchung : EGrund.Zeitbuchung);
 
             _stateMachine.FireAsync(Trigger.UebertragungGestartet);
         }

@@ -192,7 +192,7 @@ namespace Fentetor.App2.ViewModels
             });
 
             var unbezahltsumme = new TimeSpan();
-            zeitbuchungen.Where(z => _unbezahlteLeistungenIds.Contains(z.LeistungsId.Value)).ToList().ForEach(ub =>
+            zeitbuchungen.Where(z => _unbezahlteLeistungenIds.Contains(z.LeistungsId.Value) && !_pausenleistungen.Contains(z.LeistungsId.Value)).ToList().ForEach(ub =>
             {
                 unbezahltsumme = ub.Bis.HasValue
                     ? unbezahltsumme.Add(CommonFunctions.CutSeconds(ub.Bis.Value.ToDateTimeUtc()) - CommonFunctions.CutSeconds(ub.Von.ToDateTimeUtc()))

@@ -293,9 +293,8 @@ namespace Fentetor.App2.Views {
 
         /// <summary>
         /// The filtering runs on a worker thread. ItemTemplate and ItemsSource are changed only
-        /// through BeginInvokeOnMainThread, because they are UI properties. The await can finish
-        /// before the posted UI update has run, so a caller reading ItemsSource right after may
-        /// still see the old list.
+        /// on the main thread, because they are UI properties; the worker waits for that, so a
+        /// caller reading ItemsSource after the await sees the new list.
         /// </summary>
         private async Task SearchAsync(string searchText) {
             await Task.Run(setSearchTemplateInsteadOfNormalTemplateCallback)
@@ -306,11 +305,11 @@ namespace Fentetor.App2.Views {
                 // An empty or whitespace-only text restores this level's folder view with the
                 // plain name template.
                 if (string.IsNullOrWhiteSpace(searchText)) {
-                    Device.BeginInvokeOnMainThread(
+                    Device.InvokeOnMainThreadAsync(
                             () => {
                                 _listview.ItemTemplate = GetNormalTemplate();
                                 _listview.ItemsSource = _treenodelist;
-                            });
+                            }).Wait();
                 } else {
                     // The search covers every order in Alle, not just the current folder, and
                     // ignores case. Each row then shows its path parts instead of the bare name.
@@ -323,11 +322,11 @@ namespace Fentetor.App2.Views {
                                                                || i.Detail.ToLower().Contains(searchText.ToLower()))
                                                   .ToList();
 
-                    Device.BeginInvokeOnMainThread(
+                    Device.InvokeOnMainThreadAsync(
                             () => {
                                 _listview.ItemTemplate = GetSearchTemplate();
                                 _listview.ItemsSource = filteredTreenodes;
-                            });
+                            }).Wait();
 
                     _searched = true;
                 }

@@ -57,7 +57,7 @@ namespace Fentetor.Apps.Common.Helper
                     EmailAttachment attachment = new EmailAttachment(filepath, mimetype);
                     message.Attachments.Add(attachment);
                 }
-                Email.ComposeAsync(message);
+                Xamarin.Forms.DependencyService.Get<IPlatformFunctions>().ComposeEmailAsync(message);
             }
             catch (FeatureNotSupportedException ex)
             {

@@ -1,4 +1,6 @@
+using System.Threading.Tasks;
 using Fentetor.Apps.Common.Views;
+using Xamarin.Essentials;
 
 namespace Fentetor.Apps.Common.Interfaces
 {
@@ -8,5 +10,17 @@ namespace Fentetor.Apps.Common.Interfaces
         /// Ends the app through the platform, since shared code cannot do it.
         /// </summary>
         void CloseApp();
+
+        /// <summary>
+        /// Xamarin.Essentials' permission check and request, which need the device.
+        /// </summary>
+        Task<PermissionStatus> CheckStatusAsync<T>() where T : Permissions.BasePermission, new();
+
+        Task<PermissionStatus> RequestAsync<T>() where T : Permissions.BasePermission, new();
+
+        /// <summary>
+        /// Xamarin.Essentials' mail composer, which needs the device.
+        /// </summary>
+        Task ComposeEmailAsync(EmailMessage message);
     }
 }

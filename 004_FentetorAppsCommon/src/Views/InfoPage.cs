@@ -42,6 +42,8 @@ namespace Fentetor.Apps.Common.Views
             // Info als Label
             var labelInfo = new Label { Style = (Style)Application.Current.Resources["labelInfoStyle"] };
             labelInfo.SetBinding(Label.TextProperty, "AppInfo");
+            // A tap on the version info opens the developer functions.
+            labelInfo.GestureRecognizers.Add(new TapGestureRecognizer { Command = new Command(async () => await _infoViewModel.EntwicklerfunktionenAsync()) });
             stack.Children.Add(labelInfo);
 
             // Zugangsdaten
