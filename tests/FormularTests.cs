@@ -162,6 +162,7 @@ namespace Fentetor.Tests
                         db.GetAlleFormulare().Single().Zeitbuchungen.Select(z => (z.MitarbeiterVollerName, z.Von.Value, z.Dauer.ToDuration().TotalMinutes))
                             .OrderBy(z => z.Value).ThenBy(z => z.MitarbeiterVollerName));
                 }
+                Assert.Single(u.Host.Meldungen);
             }
         }
 
@@ -215,6 +216,7 @@ namespace Fentetor.Tests
                     Assert.Contains(gips, f.Materialbuchungen.Select(m => m.Id));
                     Assert.Equal(new[] { andere }, db.GetAlleMaterialbuchungenOhneFormular().Select(m => m.Id));
                 }
+                Assert.Single(u.Host.Meldungen);
             }
         }
 
@@ -255,6 +257,7 @@ namespace Fentetor.Tests
                     Assert.NotNull(Gehalten(u, "materialbuchungen", neu));
                     Assert.NotNull(Gehalten(u, "formulare", db.GetAlleFormulare().Single().Id));
                 }
+                Assert.Equal(2, u.Host.Meldungen.Count);
             }
         }
 
@@ -288,19 +291,26 @@ namespace Fentetor.Tests
         private static ZonedDateTime Ortszeit(LocalDate tag, int stunde) =>
             tag.At(new LocalTime(stunde, 0)).InZoneLeniently(DateTimeZoneProviders.Tzdb.GetSystemDefault());
 
-        /// <summary>The form page for order 1001 (folder Müller GmbH), as chosen on FormularauswahlPage.</summary>
+        /// <summary>The form page for order 1001 (folder Müller GmbH), as chosen on FormularauswahlPage (unless still chosen).</summary>
         private static FormularPage FormularOeffnen(Umgebung u, string titel)
         {
             u.Menue(EMenuId.Formulare);
             var auswahl = u.Seite<FormularauswahlPage>();
-            u.Host.Auf(() => { Nachfahren(auswahl).OfType<AuftragAuswahlControl>().Single().AuftragAuswaehlenCommand.Execute(null); return true; });
-            Zeile<AuftragsbaumItem>(u, u.Seite<AuftragsBaumPage>(), a => a.AuftragsId == 100);
-            u.WarteBis(() => u.Host.Angezeigt is AuftragsBaumPage p && Liste(p).ItemsSource.Cast<AuftragsbaumItem>().All(a => !a.IstOrdner), "Aufträge des Ordners");
-            Zeile<AuftragsbaumItem>(u, (AuftragsBaumPage)u.Host.Angezeigt, a => a.AuftragsId == 1001);
-            u.Seite<FormularauswahlPage>();
-            u.Host.Auf(() => { Tippe(((StackLayout)((ScrollView)auswahl.Content).Content).Children.First(v => v.GestureRecognizers.Any())); return true; });
-            Zeile<IRessourcendatei>(u, u.Seite<FormularListPage>(), d => d.Titel == titel);
-            u.Seite<FormularauswahlPage>();
+            var vm = (FormularauswahlViewModel)auswahl.BindingContext;
+            if (u.Host.Auf(() => vm.AuftragsBaumViewModel.GewaehlterAuftrag) == null)
+            {
+                u.Host.Auf(() => { Nachfahren(auswahl).OfType<AuftragAuswahlControl>().Single().AuftragAuswaehlenCommand.Execute(null); return true; });
+                Zeile<AuftragsbaumItem>(u, u.Seite<AuftragsBaumPage>(), a => a.AuftragsId == 100);
+                u.WarteBis(() => u.Host.Angezeigt is AuftragsBaumPage p && Liste(p).ItemsSource.Cast<AuftragsbaumItem>().All(a => !a.IstOrdner), "Aufträge des Ordners");
+                Zeile<AuftragsbaumItem>(u, (AuftragsBaumPage)u.Host.Angezeigt, a => a.AuftragsId == 1001);
+                u.Seite<FormularauswahlPage>();
+            }
+            if (u.Host.Auf(() => vm.GewaehltesFormularText) != titel)
+            {
+                u.Host.Auf(() => { Tippe(((StackLayout)((ScrollView)auswahl.Content).Content).Children.First(v => v.GestureRecognizers.Any())); return true; });
+                Zeile<IRessourcendatei>(u, u.Seite<FormularListPage>(), d => d.Titel == titel);
+                u.Seite<FormularauswahlPage>();
+            }
             u.Host.Auf(() => { Nachfahren(auswahl).OfType<Button>().Single().SendClicked(); return true; });
             return u.Seite<FormularPage>();
         }

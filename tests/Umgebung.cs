@@ -104,6 +104,7 @@ namespace Fentetor.Tests
             {
                 ArgumentList = { server, "--urls", "https://127.0.0.1:0", "--zertifikat", zertifikat },
                 RedirectStandardOutput = true,
+                RedirectStandardError = true,
                 UseShellExecute = false,
             });
             AppDomain.CurrentDomain.ProcessExit += (s, e) => prozess.Kill();
@@ -114,6 +115,7 @@ namespace Fentetor.Tests
                 if (stelle >= 0)
                 {
                     new Thread(() => prozess.StandardOutput.ReadToEnd()) { IsBackground = true }.Start();
+                    new Thread(() => prozess.StandardError.ReadToEnd()) { IsBackground = true }.Start();
                     return zeile.Substring(stelle + "Now listening on: ".Length).Trim();
                 }
             }
