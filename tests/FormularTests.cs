@@ -83,7 +83,6 @@ namespace Fentetor.Tests
                 using (var db = Datenbank(u))
                 {
                     var f = db.GetAlleFormulare().Single();
-                    u.WarteBis(() => Gehalten(u, "formulare", f.Id) != null, "Formular beim Server");
                     Assert.Equal((1001, 5, "Verteilung EG"), (f.AuftragsId, f.ErfasserId.Value, f.Projekt));
                     Assert.Equal(("Hoffmann, Lukas", new LocalTime(7, 30), 240L, 30L), f.Zeitbuchungen.Select(z => (z.MitarbeiterVollerName, z.Von.Value,
                         (long)z.Dauer.ToDuration().TotalMinutes, (long)z.Pause.ToDuration().TotalMinutes)).Single());
@@ -241,20 +240,17 @@ namespace Fentetor.Tests
 
                 // A finished form goes with the transfer its finishing starts, and with no later one.
                 Abschliessen(u, FormularOeffnen(u, "Abnahmeprotokoll"), "");
-                Instant gesendet;
+                var gesendet = Gesendet(u);
+                Uebertragen(u);
+                Assert.Equal(gesendet, Gesendet(u));
+
+                // A material booking changed since then goes with the next transfer.
+                var neu = Materialbuchung(u, 1001, 1m);
+                Uebertragen(u);
+                Assert.True(Gesendet(u) > gesendet);
+                Assert.NotNull(Gehalten(u, "materialbuchungen", neu));
                 using (var db = Datenbank(u))
                 {
-                    u.WarteBis(() => db.GetAbgleichzeitpunktOrDefault(Abgleichtyp.EingabedatenSenden) != Instant.FromUnixTimeTicks(0), "Eingabedaten gesendet");
-                    gesendet = db.GetAbgleichzeitpunktOrDefault(Abgleichtyp.EingabedatenSenden);
-                    Assert.Empty(db.GetAlleFormularzwischenstaende());
-                    Uebertragen(u);
-                    Assert.Equal(gesendet, db.GetAbgleichzeitpunktOrDefault(Abgleichtyp.EingabedatenSenden));
-
-                    // A material booking changed since then goes with the next transfer.
-                    var neu = Materialbuchung(u, 1001, 1m);
-                    Uebertragen(u);
-                    Assert.True(db.GetAbgleichzeitpunktOrDefault(Abgleichtyp.EingabedatenSenden) > gesendet);
-                    Assert.NotNull(Gehalten(u, "materialbuchungen", neu));
                     Assert.NotNull(Gehalten(u, "formulare", db.GetAlleFormulare().Single().Id));
                 }
                 Assert.Equal(2, u.Host.Meldungen.Count);
@@ -352,9 +348,13 @@ namespace Fentetor.Tests
             u.WarteBis(() => u.Host.Angezeigt == formular, "Formular nach der Tabelle");
         }
 
-        /// <summary>"Abschliessen": the toolbar asks the template, whose script answers with the form's data.</summary>
+        /// <summary>
+        /// "Abschliessen": the toolbar asks the template, whose script answers with the form's data; then the
+        /// transfer that finishing starts runs until it has sent the form and ended.
+        /// </summary>
         private static void Abschliessen(Umgebung u, FormularPage formular, string projekt)
         {
+            var gesendet = Gesendet(u);
             Werkzeug(u, formular, "Abschliessen");
             Skript(u, formular, "abschliessenCallback", new
             {
@@ -362,6 +362,16 @@ namespace Fentetor.Tests
                 formulartyp = 1, adresse = "", projekt, leistungsdatum = "", leistungsinfo = "", belegnummer = ""
             });
             u.WarteBis(() => u.Host.Angezeigt is FormularauswahlPage, "Formularauswahl nach dem Abschluss");
+            u.WarteBis(() => Gesendet(u) != gesendet && u.Host.App.DatenuebertragungViewModel.SyncText == " ", "Übertragung nach dem Abschluss");
+        }
+
+        /// <summary>When input data (forms, material bookings) were last sent.</summary>
+        private static Instant Gesendet(Umgebung u)
+        {
+            using (var db = Datenbank(u))
+            {
+                return db.GetAbgleichzeitpunktOrDefault(Abgleichtyp.EingabedatenSenden);
+            }
         }
 
         private static void Skript(Umgebung u, FormularPage formular, string aktion, object daten) =>

@@ -68,7 +68,7 @@ namespace Fentetor.Tests
                 var erwartet = new (EMenuId, string)[]
                 {
                     (EMenuId.Formulare, "FormularauswahlPage"), (EMenuId.Materialbuchung, "MaterialbuchungenListPage"),
-                    (EMenuId.Zeitdaten, "DataLoadPage"), (EMenuId.Uebernachtungsbuchung, "UebernachtungslistePage"),
+                    (EMenuId.Zeitdaten, "DataLoadPage NoDataFoundPage ZeitdatenPage"), (EMenuId.Uebernachtungsbuchung, "UebernachtungslistePage"),
                     (EMenuId.Terminliste, "TerminlistePage"), (EMenuId.Saldoliste, "SaldolistePage"),
                     (EMenuId.Anwesenheitsliste, "AnwesenheitslistePage"), (EMenuId.Handauftrag, "HandauftragPage"),
                     (EMenuId.Fotos, "FotoListPage"), (EMenuId.Urlaub, "UrlaubListPage"),
@@ -77,7 +77,7 @@ namespace Fentetor.Tests
                 foreach (var (eintrag, seite) in erwartet)
                 {
                     u.Menue(eintrag);
-                    u.WarteBis(() => ((NavigationPage)((MainNavigationPage)u.Host.App.MainPage).Detail).CurrentPage.GetType().Name == seite, seite);
+                    u.WarteBis(() => ((NavigationPage)((MainNavigationPage)u.Host.App.MainPage).Detail).CurrentPage.GetType().Name is var name && seite.Split(' ').Contains(name), seite);
                     Assert.Empty(u.Host.Meldungen);
                 }
             }

@@ -42,7 +42,12 @@ namespace Fentetor.Tests
         public void Dispose()
         {
             Host.Beenden();
-            Directory.Delete(Datenordner, true);
+            // A transfer that is still running may write into the folder for a moment.
+            for (var versuch = 0; Directory.Exists(Datenordner) && versuch < 10; versuch++)
+            {
+                try { Directory.Delete(Datenordner, true); }
+                catch (IOException) { Thread.Sleep(500); }
+            }
         }
 
         /// <summary>Waits until the condition, checked on the main thread, holds.</summary>

@@ -13,7 +13,6 @@ namespace Fentetor.BusinessLayer.Domainmodel.Types
         ErfassungsdatenEmpfangen,
         EingabedatenSenden,
         Komplett,
-        Materialbuchungen,
         ReportAnDispo,
     }
 }
