@@ -60,7 +60,8 @@ namespace Fentetor.Tests
                     return;
                 }
             }
-            throw new TimeoutException($"Nicht erreicht: {was}\n{Ausgabe}");
+            var texte = Host.Auf(() => string.Join(" | ", Nachfahren(Host.Angezeigt).OfType<Label>().Select(l => l.Text)));
+            throw new TimeoutException($"Nicht erreicht: {was}\n{Ausgabe}\n{texte}");
         }
 
         public T Seite<T>() where T : Page

@@ -157,11 +157,14 @@ namespace Fentetor.AndroidHost
     {
         private CancellationTokenSource _cts;
 
+        /// <summary>The transfer started last; the app ends only after it, as Android's foreground service runs on.</summary>
+        internal static Task Laufend { get; private set; } = Task.CompletedTask;
+
         public void StartTask(DatenuebertragungQueueItem datenuebertragungQueueItem, IDatenuebertragungRunner rec, WebServiceRequestHandler handler,
             IReadOnlyCollection<IWebServiceRequest> requests, Logger logger)
         {
             var cts = _cts = new CancellationTokenSource();
-            Task.Run(async () =>
+            Laufend = Task.Run(async () =>
             {
                 logger?.RegisterClient("Datenuebertragung");
                 try

@@ -83,6 +83,16 @@ namespace Fentetor.AndroidHost
 
                 MessagingCenter.Subscribe<Page, AlertArguments>(host, Page.AlertSignalName, (seite, a) =>
                 {
+                    // An alert of an app that has ended (an earlier start in this process) is not shown.
+                    Element oben = seite;
+                    while (oben.Parent != null)
+                    {
+                        oben = oben.Parent;
+                    }
+                    if (oben is Application && oben != host.App)
+                    {
+                        return;
+                    }
                     host.Melde($"Meldung: {a.Title}: {a.Message}");
                     host.Meldungen.Add($"{a.Title}: {a.Message}");
                     a.SetResult(a.Accept != null && host.Bestaetigen(a));
@@ -117,6 +127,10 @@ namespace Fentetor.AndroidHost
         public void Beenden()
         {
             Hauptthread.Ausfuehren(() => App?.SendSleep());
+            for (var ende = DateTime.Now.AddSeconds(30); !DatenuebertragungTask.Laufend.IsCompleted && DateTime.Now < ende;)
+            {
+                DatenuebertragungTask.Laufend.Wait(TimeSpan.FromSeconds(1));
+            }
             // MessagingCenter is one per process: a host started after this one answers the alerts alone.
             MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
             MessagingCenter.Unsubscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName);
