@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using Fentetor.Apps.Common.Logging;
 using Fentetor.BusinessLayer.Data;
 using Fentetor.DatabaseLayer.Common.Interfaces;
@@ -186,17 +187,18 @@ namespace Fentetor.Apps.Common.Konfiguration
 		}
 		public void Laden()
 		{
-			// Defaults are set first. A setting with no database row was deleted by Speichern
-			// because it equalled its default, so it must fall back to that default here.
-			SetDefaults();
-
-			var konfigs = _dbServ.GetKonfigurationen();
-			foreach (var dbkfg in konfigs)
+			// A setting with no database row was deleted by Speichern because it equalled its
+			// default, so it falls back to that default here. Each setting is set once, so a reader
+			// on another thread never sees a stored value reset to its default for a moment.
+			// Database rows whose KeyId has no registered key are skipped.
+			var konfigs = _dbServ.GetKonfigurationen().ToList();
+			foreach (var kvp in _konfigs)
 			{
-				// Database rows whose KeyId has no registered key are skipped.
-				_konfigs.TryGetValue(dbkfg.KeyId, out var mykfg);
-				if (mykfg != null)
-					SetKonfig(mykfg, dbkfg);
+				var dbkfg = konfigs.LastOrDefault(k => k.KeyId == kvp.Key);
+				if (dbkfg != null)
+					SetKonfig(kvp.Value, dbkfg);
+				else
+					kvp.Value.SetDefault();
 			}
 		}
 		/// <summary>
