@@ -67,7 +67,7 @@ namespace Fentetor.Tests
                 u.WarteBis(() => u.Host.Angezeigt is MaterialBaumPage b && Materialien(b).Any(m => m.Bezeichnung.EndsWith("Schukosteckdose")), "Gruppe Elektro");
                 Baum(u, (MaterialBaumPage)u.Host.Angezeigt, "Schukosteckdose");
                 var position = u.Seite<FormularMaterialBearbeitenPage>();
-                u.Host.Auf(() => { Nachfahren(position).OfType<Entry>().First().Text = "3"; Nachfahren(position).OfType<Button>().Single().SendClicked(); return true; });
+                u.Host.Auf(() => { Umgebung.Nachfahren(position).OfType<Entry>().First().Text = "3"; Umgebung.Nachfahren(position).OfType<Button>().Single().SendClicked(); return true; });
                 TabelleFertig(u, formular, u.Seite<FormularMaterialeingabePage>(), "materialeingabeCheckedCallback");
 
                 // Saved for later and opened again from the list.
@@ -128,17 +128,17 @@ namespace Fentetor.Tests
 
                 // A row by hand starts where the last one ended; a pause longer than its time is refused.
                 var zeile = ZeileHinzufuegen(u, zeiten);
-                Assert.Equal(new TimeSpan(7, 0, 0), u.Host.Auf(() => Nachfahren(zeile).OfType<TimePicker>().First().Time));
+                Assert.Equal(new TimeSpan(7, 0, 0), u.Host.Auf(() => Umgebung.Nachfahren(zeile).OfType<TimePicker>().First().Time));
                 Uhrzeiten(u, zeile, null, new TimeSpan(8, 0, 0), new TimeSpan(1, 30, 0));
                 Klicke(u, zeile, "Übernehmen");
                 u.WarteBis(() => u.Host.Meldungen.Contains($"{AppResourcesCommon.PopupHinweis}: {AppResources.FormularFehlerPauseLaenge}"), "Hinweis Pause");
                 Assert.Same(zeile, u.Host.Angezeigt);
                 Uhrzeiten(u, zeile, null, null, new TimeSpan(0, 15, 0));
                 // Max Mustermann worked with the user on this row.
-                u.Host.Auf(() => { Tippe(Nachfahren(zeile).OfType<View>().First(v => v.GestureRecognizers.Any())); return true; });
+                u.Host.Auf(() => { Tippe(Umgebung.Nachfahren(zeile).OfType<View>().First(v => v.GestureRecognizers.Any())); return true; });
                 var mitarbeiter = u.Seite<MitarbeiterAuswahlPage>();
                 Zeile<FormularMitarbeiterModel>(u, mitarbeiter, m => m.MitarbeiterId == 1);
-                u.Host.Auf(() => { Nachfahren(mitarbeiter).OfType<Button>().Single().SendClicked(); return true; });
+                u.Host.Auf(() => { Umgebung.Nachfahren(mitarbeiter).OfType<Button>().Single().SendClicked(); return true; });
                 u.WarteBis(() => u.Host.Angezeigt == zeile, "Zeile nach der Mitarbeiterauswahl");
                 Klicke(u, zeile, "Übernehmen");
                 u.Seite<FormularZeiteneingabePage>();
@@ -147,7 +147,7 @@ namespace Fentetor.Tests
                 u.Host.Auf(() =>
                 {
                     var zelle = ((ViewCell)((ITemplatedItemsView<Cell>)Liste(zeiten)).TemplatedItems[1]).View;
-                    Nachfahren(zelle).OfType<Button>().Single(b => ((FileImageSource)b.ImageSource).File == "button_pfeil_hoch").SendClicked();
+                    Umgebung.Nachfahren(zelle).OfType<Button>().Single(b => ((FileImageSource)b.ImageSource).File == "button_pfeil_hoch").SendClicked();
                     return true;
                 });
                 Zeile<FormularZeitenzeileEditModel>(u, zeiten, z => z.ZeitbuchungsId != null);
@@ -196,14 +196,14 @@ namespace Fentetor.Tests
                 var position = u.Seite<FormularMaterialBearbeitenPage>();
                 u.Host.Auf(() =>
                 {
-                    var felder = Nachfahren(position).OfType<Entry>().ToList();
+                    var felder = Umgebung.Nachfahren(position).OfType<Entry>().ToList();
                     felder[0].Text = "4";
                     felder[1].Text = "Kabelbinder";
-                    Nachfahren(position).OfType<Button>().Single().SendClicked();
+                    Umgebung.Nachfahren(position).OfType<Button>().Single().SendClicked();
                     return true;
                 });
                 u.WarteBis(() => u.Host.Meldungen.Contains($"{AppResourcesCommon.PopupHinweis}: {AppResources.FormularFehlerKeineEinheit}"), "Hinweis Einheit");
-                u.Host.Auf(() => { Nachfahren(position).OfType<Picker>().Single().SelectedItem = "Stk"; Nachfahren(position).OfType<Button>().Single().SendClicked(); return true; });
+                u.Host.Auf(() => { Umgebung.Nachfahren(position).OfType<Picker>().Single().SelectedItem = "Stk"; Umgebung.Nachfahren(position).OfType<Button>().Single().SendClicked(); return true; });
                 TabelleFertig(u, formular, u.Seite<FormularMaterialeingabePage>(), "materialeingabeCheckedCallback");
                 Abschliessen(u, formular, "");
 
@@ -231,11 +231,11 @@ namespace Fentetor.Tests
                 var zwischenstaende = (FormularauswahlViewModel)auswahl.BindingContext;
                 u.WarteBis(() => zwischenstaende.Zwischenstaende?.Count == 1, "Zwischenstand in der Liste");
                 u.Host.Bestaetigen = a => false;
-                u.Host.Auf(() => { Tippe(Nachfahren(Zwischenstand(auswahl)).OfType<Image>().Single()); return true; });
+                u.Host.Auf(() => { Tippe(Umgebung.Nachfahren(Zwischenstand(auswahl)).OfType<Image>().Single()); return true; });
                 u.WarteBis(() => u.Host.Meldungen.Count == 1, "Rückfrage");
                 Assert.Single(zwischenstaende.Zwischenstaende);
                 u.Host.Bestaetigen = a => true;
-                u.Host.Auf(() => { Tippe(Nachfahren(Zwischenstand(auswahl)).OfType<Image>().Single()); return true; });
+                u.Host.Auf(() => { Tippe(Umgebung.Nachfahren(Zwischenstand(auswahl)).OfType<Image>().Single()); return true; });
                 u.WarteBis(() => zwischenstaende.Zwischenstaende.Count == 0, "Zwischenstand verworfen");
 
                 // A finished form goes with the transfer its finishing starts, and with no later one.
@@ -295,7 +295,7 @@ namespace Fentetor.Tests
             var vm = (FormularauswahlViewModel)auswahl.BindingContext;
             if (u.Host.Auf(() => vm.AuftragsBaumViewModel.GewaehlterAuftrag) == null)
             {
-                u.Host.Auf(() => { Nachfahren(auswahl).OfType<AuftragAuswahlControl>().Single().AuftragAuswaehlenCommand.Execute(null); return true; });
+                u.Host.Auf(() => { Umgebung.Nachfahren(auswahl).OfType<AuftragAuswahlControl>().Single().AuftragAuswaehlenCommand.Execute(null); return true; });
                 Zeile<AuftragsbaumItem>(u, u.Seite<AuftragsBaumPage>(), a => a.AuftragsId == 100);
                 u.WarteBis(() => u.Host.Angezeigt is AuftragsBaumPage p && Liste(p).ItemsSource.Cast<AuftragsbaumItem>().All(a => !a.IstOrdner), "Aufträge des Ordners");
                 Zeile<AuftragsbaumItem>(u, (AuftragsBaumPage)u.Host.Angezeigt, a => a.AuftragsId == 1001);
@@ -307,7 +307,7 @@ namespace Fentetor.Tests
                 Zeile<IRessourcendatei>(u, u.Seite<FormularListPage>(), d => d.Titel == titel);
                 u.Seite<FormularauswahlPage>();
             }
-            u.Host.Auf(() => { Nachfahren(auswahl).OfType<Button>().Single().SendClicked(); return true; });
+            u.Host.Auf(() => { Umgebung.Nachfahren(auswahl).OfType<Button>().Single().SendClicked(); return true; });
             return u.Seite<FormularPage>();
         }
 
@@ -332,7 +332,7 @@ namespace Fentetor.Tests
         /// <summary>Von, Bis and Pause as picked; null leaves a picker as it is.</summary>
         private static void Uhrzeiten(Umgebung u, FormularZeitenBearbeitenPage zeile, params TimeSpan?[] zeiten) => u.Host.Auf(() =>
         {
-            var picker = Nachfahren(zeile).OfType<TimePicker>().ToList();
+            var picker = Umgebung.Nachfahren(zeile).OfType<TimePicker>().ToList();
             for (var i = 0; i < zeiten.Length; i++)
             {
                 picker[i].Time = zeiten[i] ?? picker[i].Time;
@@ -383,7 +383,7 @@ namespace Fentetor.Tests
             u.Host.Auf(() => { ((IMenuItemController)seite.ToolbarItems.Single(welches)).Activate(); return true; });
 
         private static void Klicke(Umgebung u, Page seite, string text) =>
-            u.Host.Auf(() => { Nachfahren(seite).OfType<Button>().Single(b => b.Text == text).SendClicked(); return true; });
+            u.Host.Auf(() => { Umgebung.Nachfahren(seite).OfType<Button>().Single(b => b.Text == text).SendClicked(); return true; });
 
         private static void Zeile<T>(Umgebung u, Page seite, Func<T, bool> welche) => u.Host.Auf(() =>
         {
@@ -396,13 +396,13 @@ namespace Fentetor.Tests
             u.Host.Auf(() => { seite.OnMaterialsbaumItemTapped(Materialien(seite).Single(m => m.Bezeichnung.EndsWith(bezeichnung))); return true; });
 
         private static IEnumerable<MaterialbaumItem> Materialien(MaterialBaumPage seite) =>
-            Nachfahren(seite).OfType<CollectionView>().Single().ItemsSource.Cast<MaterialbaumItem>();
+            Umgebung.Nachfahren(seite).OfType<CollectionView>().Single().ItemsSource.Cast<MaterialbaumItem>();
 
         /// <summary>The first row of the interim states on FormularauswahlPage.</summary>
         private static View Zwischenstand(FormularauswahlPage auswahl) =>
-            ((ViewCell)((ITemplatedItemsView<Cell>)Nachfahren(auswahl).OfType<ListView>().Single(l => l.HasUnevenRows)).TemplatedItems[0]).View;
+            ((ViewCell)((ITemplatedItemsView<Cell>)Umgebung.Nachfahren(auswahl).OfType<ListView>().Single(l => l.HasUnevenRows)).TemplatedItems[0]).View;
 
-        private static ListView Liste(Page seite) => Nachfahren(seite).OfType<ListView>().First();
+        private static ListView Liste(Page seite) => Umgebung.Nachfahren(seite).OfType<ListView>().First();
 
         private static void Tippe(View v)
         {
@@ -412,21 +412,14 @@ namespace Fentetor.Tests
             }
         }
 
-        private static IEnumerable<Element> Nachfahren(Element element) =>
-            new[] { element }.Concat(element.LogicalChildren.SelectMany(Nachfahren));
-
         /// <summary>The app's database, opened beside the app.</summary>
         private static Database Datenbank(Umgebung u) =>
-            new Database(new SQLite.SQLiteConnection(Path.Combine(u.Datenordner, "Documents", "FentetorApp2.db3")), new Logger(null, null, "logs"));
+            new Database(new SQLite.SQLiteConnection(u.Datenbankdatei), new Logger(null, null, "logs"));
 
         /// <summary>The entry with the uuid in a list of what the server holds (GET /test/gehalten), or null.</summary>
         private static JObject Gehalten(Umgebung u, string liste, Guid uuid)
         {
-            using (var client = new HttpClient())
-            {
-                var gehalten = JObject.Parse(client.GetStringAsync(Environment.GetEnvironmentVariable("FENTETOR_GATEWAY") + "/test/gehalten").Result);
-                return gehalten[liste].OfType<JObject>().SingleOrDefault(e => (string)e["uuid"] == uuid.ToString());
-            }
+            return Umgebung.Gehalten()[liste].OfType<JObject>().SingleOrDefault(e => (string)e["uuid"] == uuid.ToString());
         }
     }
 }

@@ -42,14 +42,14 @@ namespace Fentetor.Tests
 
                 Tu(u, () => Tippe(liste, 0));
                 u.WarteBis(() => vm.Fotos.Single().IstUebertragen, "Fotos übertragen");
-                var medien = Gehalten()["medien"].Where(m => new[] { "Zählerschrank", "Hausanschluss" }.Contains((string)m["remark"])).OrderBy(m => (string)m["filename"]).ToList();
+                var medien = Umgebung.Gehalten()["medien"].Where(m => new[] { "Zählerschrank", "Hausanschluss" }.Contains((string)m["remark"])).OrderBy(m => (string)m["filename"]).ToList();
                 Assert.Equal(new[] { "Zählerschrank", "Hausanschluss" }, medien.Select(m => (string)m["remark"]));
                 Assert.All(medien, m => Assert.Equal((1001, 1, 5), ((int)m["positionId"], (int)m["activityId"], (int)m["mitarbeiterId"])));
                 var gps = medien.Select(m => Gps(u, Convert.FromBase64String(((string)m["data"]).Split(',')[1]))).ToList();
                 Assert.Equal(new[] { 52.52, 48.137 }, gps.Select(g => Math.Round(g.Value.latitude, 3)));
 
                 // The sent entry opens read-only, with the positions read from the stored files' Exif.
-                Tu(u, () => Nachfahren(liste).OfType<ListView>().Single().NotifyRowTapped(0, null));
+                Tu(u, () => Umgebung.Nachfahren(liste).OfType<ListView>().Single().NotifyRowTapped(0, null));
                 edit = u.Seite<FotoEditPage>();
                 Assert.Empty(edit.ToolbarItems);
                 Assert.Equal(new[] { 13.405, 11.575 }, u.Host.Auf(() => vm.FotoPages.Select(p => Math.Round(p.GetFoto().Koordinate.Longitude.Value, 3)).ToList()));
@@ -84,7 +84,7 @@ namespace Fentetor.Tests
                 Assert.Single(Directory.GetFiles(medienordner, "*.jpg", SearchOption.AllDirectories));
 
                 // Removing the only photo of an entry (confirmed) saves at once and drops the entry.
-                Tu(u, () => { liste.FotoViewModel.DatenNeuLaden(); Nachfahren(liste).OfType<ListView>().Single().NotifyRowTapped(0, null); });
+                Tu(u, () => { liste.FotoViewModel.DatenNeuLaden(); Umgebung.Nachfahren(liste).OfType<ListView>().Single().NotifyRowTapped(0, null); });
                 u.Seite<FotoEditPage>();
                 Tu(u, () => liste.FotoViewModel.RemoveCurrentItemCommand.Execute(null));
                 u.WarteBis(() => u.Host.Angezeigt is FotoListPage l && l != liste && !l.FotoViewModel.Fotos.Any(), "leere Fotoliste");
@@ -101,14 +101,14 @@ namespace Fentetor.Tests
                 var heute = DateTime.Today;
                 UrlaubsantragStellen(u, () =>
                 {
-                    var datum = Nachfahren(u.Host.Angezeigt).OfType<DatePicker>().ToList();
+                    var datum = Umgebung.Nachfahren(u.Host.Angezeigt).OfType<DatePicker>().ToList();
                     datum[0].Date = heute.AddDays(10);
                     // An end before the start pulls the start back to it.
                     datum[1].Date = heute.AddDays(5);
                     Assert.Equal(heute.AddDays(5), datum[0].Date);
                     datum[1].Date = heute.AddDays(7);
-                    Nachfahren(u.Host.Angezeigt).OfType<Picker>().Single().SelectedIndex = 1;
-                    var editoren = Nachfahren(u.Host.Angezeigt).OfType<Editor>().ToList();
+                    Umgebung.Nachfahren(u.Host.Angezeigt).OfType<Picker>().Single().SelectedIndex = 1;
+                    var editoren = Umgebung.Nachfahren(u.Host.Angezeigt).OfType<Editor>().ToList();
                     editoren[0].Text = "Familienfeier";
                     editoren[1].Text = "Anna Schmidt";
                 });
@@ -136,7 +136,7 @@ namespace Fentetor.Tests
             using (var u = new Umgebung())
             {
                 u.Anmelden();
-                UrlaubsantragStellen(u, () => Nachfahren(u.Host.Angezeigt).OfType<Editor>().First().Text = "Umzug");
+                UrlaubsantragStellen(u, () => Umgebung.Nachfahren(u.Host.Angezeigt).OfType<Editor>().First().Text = "Umzug");
                 u.WarteBis(() => Urlaubsantrag("Umzug") != null, "Urlaubsantrag beim Server");
                 // Cancelling asks first: "no" keeps the request and the page, "yes" cancels it and goes back.
                 u.Host.Bestaetigen = a => false;
@@ -165,10 +165,10 @@ namespace Fentetor.Tests
                     Uebernachtungen(u, liste));
 
                 // An entry opens read-only with its values and goes back unchanged.
-                Tu(u, () => u.Host.App.UebernachtungsbuchungViewModel.GoToEdit.Execute(((IEnumerable<object>)Nachfahren(liste).OfType<CollectionView>().Single().ItemsSource).Last()));
+                Tu(u, () => u.Host.App.UebernachtungsbuchungViewModel.GoToEdit.Execute(((IEnumerable<object>)Umgebung.Nachfahren(liste).OfType<CollectionView>().Single().ItemsSource).Last()));
                 var edit = u.Seite<UebernachtungEditPage>();
-                Assert.Equal((heute, 1, false), u.Host.Auf(() => (Nachfahren(edit).OfType<DatePicker>().First().Date, Nachfahren(edit).OfType<Picker>().Single().SelectedIndex,
-                    Nachfahren(edit).OfType<Button>().Single().IsVisible)));
+                Assert.Equal((heute, 1, false), u.Host.Auf(() => (Umgebung.Nachfahren(edit).OfType<DatePicker>().First().Date, Umgebung.Nachfahren(edit).OfType<Picker>().Single().SelectedIndex,
+                    Umgebung.Nachfahren(edit).OfType<Button>().Single().IsVisible)));
                 Tu(u, () => edit.OnNavigationBackButtonPressed());
                 u.Seite<UebernachtungslistePage>();
 
@@ -199,8 +199,8 @@ namespace Fentetor.Tests
                     u.WarteBis(() => u.Host.Meldungen.Count == 1, "Meldung");
                     Assert.Contains(Fentetor.App2.Resources.AppResources.UngueltigeUebernachtungsdatum, u.Host.Meldungen[0]);
                     u.Host.Bestaetigen = a => false;
-                    Tu(u, () => Nachfahren(u.Host.Angezeigt).OfType<DatePicker>().Last().Date = heute.AddDays(12));
-                    Tu(u, () => ((IButtonController)Nachfahren(u.Host.Angezeigt).OfType<Button>().Single()).SendClicked());
+                    Tu(u, () => Umgebung.Nachfahren(u.Host.Angezeigt).OfType<DatePicker>().Last().Date = heute.AddDays(12));
+                    Tu(u, () => ((IButtonController)Umgebung.Nachfahren(u.Host.Angezeigt).OfType<Button>().Single()).SendClicked());
                     u.WarteBis(() => u.Host.Meldungen.Count == 2, "Rückfrage");
                     Assert.Equal(2, Uebernachtungen(u, liste).Count);
 
@@ -211,7 +211,7 @@ namespace Fentetor.Tests
                     u.Host.Bestaetigen = a => true;
                     u.Menue(EMenuId.Uebernachtungsbuchung);
                     liste = u.Seite<UebernachtungslistePage>();
-                    Tu(u, () => u.Host.App.UebernachtungsbuchungViewModel.Delete.Execute(((IEnumerable<object>)Nachfahren(liste).OfType<CollectionView>().Single().ItemsSource).First()));
+                    Tu(u, () => u.Host.App.UebernachtungsbuchungViewModel.Delete.Execute(((IEnumerable<object>)Umgebung.Nachfahren(liste).OfType<CollectionView>().Single().ItemsSource).First()));
                     u.WarteBis(() => Uebernachtungen(u, liste).Count == 1, "Storno");
                     u.Menue(EMenuId.Datenuebertragung);
                     u.WarteBis(() => Uebernachtungen("Hotel am Ring").Any(ub => (int)ub["statusId"] == 5), "Storno beim Server");
@@ -250,7 +250,7 @@ namespace Fentetor.Tests
             u.Menue(EMenuId.Urlaub);
             Tu(u, () => Tippe(u.Seite<UrlaubListPage>(), 0));
             u.Seite<UrlaubEditPage>();
-            Tu(u, () => { eingeben(); ((IButtonController)Nachfahren(u.Host.Angezeigt).OfType<Button>().Single()).SendClicked(); });
+            Tu(u, () => { eingeben(); ((IButtonController)Umgebung.Nachfahren(u.Host.Angezeigt).OfType<Button>().Single()).SendClicked(); });
             u.Seite<UrlaubListPage>();
         }
 
@@ -260,11 +260,11 @@ namespace Fentetor.Tests
             var liste = u.Seite<UrlaubListPage>();
             Tu(u, () =>
             {
-                var listView = Nachfahren(liste).OfType<ListView>().Single();
+                var listView = Umgebung.Nachfahren(liste).OfType<ListView>().Single();
                 listView.NotifyRowTapped(listView.ItemsSource.Cast<UrlaubsantragGuiItem>().ToList().FindIndex(a => a.BemerkungAntragsteller == "Umzug"), null);
             });
             var edit = u.Seite<UrlaubEditPage>();
-            Tu(u, () => ((IButtonController)Nachfahren(edit).OfType<Button>().Single()).SendClicked());
+            Tu(u, () => ((IButtonController)Umgebung.Nachfahren(edit).OfType<Button>().Single()).SendClicked());
             return edit;
         }
 
@@ -273,12 +273,12 @@ namespace Fentetor.Tests
         {
             u.Menue(EMenuId.Urlaub);
             var liste = u.Seite<UrlaubListPage>();
-            return u.Host.Auf(() => Nachfahren(liste).OfType<ListView>().Single().ItemsSource.Cast<UrlaubsantragGuiItem>().Single(a => a.BemerkungAntragsteller == bemerkung));
+            return u.Host.Auf(() => Umgebung.Nachfahren(liste).OfType<ListView>().Single().ItemsSource.Cast<UrlaubsantragGuiItem>().Single(a => a.BemerkungAntragsteller == bemerkung));
         }
 
         /// <summary>The server holds the requests of every test of the run; this one has the applicant's remark.</summary>
         private static JToken Urlaubsantrag(string bemerkung) =>
-            Gehalten()["urlaubsantraege"].SingleOrDefault(ua => (string)ua["bemerkungAntragsteller"] == bemerkung);
+            Umgebung.Gehalten()["urlaubsantraege"].SingleOrDefault(ua => (string)ua["bemerkungAntragsteller"] == bemerkung);
 
         /// <summary>New overnight stay of the second kind from von to bis with the remark; returns the list page.</summary>
         private static UebernachtungslistePage UebernachtungBuchen(Umgebung u, DateTime von, DateTime bis, string bemerkung)
@@ -288,22 +288,22 @@ namespace Fentetor.Tests
             var edit = u.Seite<UebernachtungEditPage>();
             Tu(u, () =>
             {
-                var datum = Nachfahren(edit).OfType<DatePicker>().ToList();
+                var datum = Umgebung.Nachfahren(edit).OfType<DatePicker>().ToList();
                 datum[0].Date = von;
                 datum[1].Date = bis;
-                Nachfahren(edit).OfType<Picker>().Single().SelectedIndex = 1;
-                Nachfahren(edit).OfType<Entry>().Single().Text = bemerkung;
-                ((IButtonController)Nachfahren(edit).OfType<Button>().Single()).SendClicked();
+                Umgebung.Nachfahren(edit).OfType<Picker>().Single().SelectedIndex = 1;
+                Umgebung.Nachfahren(edit).OfType<Entry>().Single().Text = bemerkung;
+                ((IButtonController)Umgebung.Nachfahren(edit).OfType<Button>().Single()).SendClicked();
             });
             return liste;
         }
 
         private static List<string> Uebernachtungen(Umgebung u, UebernachtungslistePage liste) => u.Host.Auf(() =>
-            ((IEnumerable<object>)Nachfahren(liste).OfType<CollectionView>().Single().ItemsSource).Cast<UebernachtungsbuchungListItem>()
+            ((IEnumerable<object>)Umgebung.Nachfahren(liste).OfType<CollectionView>().Single().ItemsSource).Cast<UebernachtungsbuchungListItem>()
                 .Select(ub => $"{ub.DatumText} {ub.UebernachtungsartBez} {ub.StatusString} {ub.Bemerkung}").ToList());
 
         private static IEnumerable<JToken> Uebernachtungen(string bemerkung) =>
-            Gehalten()["uebernachtungsbuchungen"].Where(ub => (string)ub["bemerkung"] == bemerkung);
+            Umgebung.Gehalten()["uebernachtungsbuchungen"].Where(ub => (string)ub["bemerkung"] == bemerkung);
 
         /// <summary>A JPEG with the GPS position in its Exif, in the data folder.</summary>
         private static string Bild(Umgebung u, string name, float breite, float laenge)
@@ -331,14 +331,6 @@ namespace Fentetor.Tests
             }
         }
 
-        private static JObject Gehalten()
-        {
-            using (var http = new System.Net.Http.HttpClient())
-            {
-                return JObject.Parse(http.GetStringAsync(Environment.GetEnvironmentVariable("FENTETOR_GATEWAY") + "/test/gehalten").Result);
-            }
-        }
-
         /// <summary>File names and the overnight stays' time stamps count whole seconds.</summary>
         private static void NaechsteSekunde(Umgebung u)
         {
@@ -353,13 +345,10 @@ namespace Fentetor.Tests
         /// <summary>Waits for the row with the text (Bezeichnung) in the list on screen and taps it.</summary>
         private static void Zeile(Umgebung u, string text)
         {
-            int Index() => Nachfahren(u.Host.Angezeigt).OfType<ListView>().FirstOrDefault()?.ItemsSource.Cast<object>().ToList()
+            int Index() => Umgebung.Nachfahren(u.Host.Angezeigt).OfType<ListView>().FirstOrDefault()?.ItemsSource.Cast<object>().ToList()
                 .FindIndex(z => (string)z.GetType().GetProperty("Bezeichnung").GetValue(z) == text) ?? -1;
             u.WarteBis(() => Index() >= 0, text);
-            Tu(u, () => Nachfahren(u.Host.Angezeigt).OfType<ListView>().First().NotifyRowTapped(Index(), null));
+            Tu(u, () => Umgebung.Nachfahren(u.Host.Angezeigt).OfType<ListView>().First().NotifyRowTapped(Index(), null));
         }
-
-        private static IEnumerable<Element> Nachfahren(Element element) =>
-            new[] { element }.Concat(element.LogicalChildren.SelectMany(Nachfahren));
     }
 }

@@ -41,13 +41,13 @@ namespace Fentetor.Tests
                 // The carousel page of the team shows the members' tiles.
                 Assert.Equal(4, u.Host.Auf(() =>
                 {
-                    var inhalt = (View)Alle(seite).OfType<CarouselViewControl>().Single().ItemTemplate.CreateContent();
+                    var inhalt = (View)Umgebung.Nachfahren(seite).OfType<CarouselViewControl>().Single().ItemTemplate.CreateContent();
                     inhalt.BindingContext = team1;
-                    return Alle(inhalt).OfType<MitarbeiterKachelControl>().Count();
+                    return Umgebung.Nachfahren(inhalt).OfType<MitarbeiterKachelControl>().Count();
                 }));
                 Waehle(u, team1, "Müller GmbH", "Neubau Elektro", "Montage");
                 Buchen(u, seite, vm, 4);
-                u.WarteBis(() => Gehalten()["zeitbuchungen"].Count(zb => Abfrage(u, "SELECT Uuid FROM Zeitbuchung").Contains((string)zb["uuid"])) == 4, "Einstempeln beim Server");
+                u.WarteBis(() => Umgebung.Gehalten()["zeitbuchungen"].Count(zb => Abfrage(u, "SELECT Uuid FROM Zeitbuchung").Contains((string)zb["uuid"])) == 4, "Einstempeln beim Server");
 
                 // A second team: Wagner's tile taken over from the first team, on another order with travel time.
                 Zurueck(u);
@@ -65,20 +65,20 @@ namespace Fentetor.Tests
                 var wagnerTeam = u.Host.Auf(() => vm.Teams.Single(t => t.Teammitglieder.Any(m => m.Nachname == "Wagner")));
                 u.Host.Auf(() =>
                 {
-                    var control = Alle(uebersicht).OfType<TeamControl>().Single(c => ((TeamViewModel)c.BindingContext).TeamId == wagnerTeam.TeamId);
-                    ((IButtonController)Alle(control).OfType<ImageButton>().Single()).SendClicked();
+                    var control = Umgebung.Nachfahren(uebersicht).OfType<TeamControl>().Single(c => ((TeamViewModel)c.BindingContext).TeamId == wagnerTeam.TeamId);
+                    ((IButtonController)Umgebung.Nachfahren(control).OfType<ImageButton>().Single()).SendClicked();
                     return true;
                 });
                 u.Seite<KolonneZeitbuchungPage>();
-                Assert.Equal(u.Host.Auf(() => vm.Teams.IndexOf(wagnerTeam)), u.Host.Auf(() => Alle(seite).OfType<CarouselViewControl>().Single().Position));
+                Assert.Equal(u.Host.Auf(() => vm.Teams.IndexOf(wagnerTeam)), u.Host.Auf(() => Umgebung.Nachfahren(seite).OfType<CarouselViewControl>().Single().Position));
 
                 // Extra details for Wagner's team: kilometres and a remark.
                 u.Host.Auf(() => { vm.ZusatzinformationenBearbeitenCommand.Execute(wagnerTeam); return true; });
                 var zusatz = u.Seite<KolonnenbuchungZusatzinfoPage>();
                 u.Host.Auf(() =>
                 {
-                    Alle(zusatz).OfType<Fentetor.Apps.Common.Controls.NumericEntry>().Single().Text = "42";
-                    Alle(zusatz).OfType<Editor>().Single().Text = "Kabel verlegt";
+                    Umgebung.Nachfahren(zusatz).OfType<Fentetor.Apps.Common.Controls.NumericEntry>().Single().Text = "42";
+                    Umgebung.Nachfahren(zusatz).OfType<Editor>().Single().Text = "Kabel verlegt";
                     return true;
                 });
                 Symbol(u, zusatz, null);
@@ -104,7 +104,7 @@ namespace Fentetor.Tests
                     uuids = db.QueryScalars<string>("SELECT Uuid FROM Zeitbuchung");
                 }
 
-                var gehalten = Gehalten();
+                var gehalten = Umgebung.Gehalten();
                 var buchungen = gehalten["zeitbuchungen"].Where(zb => uuids.Contains((string)zb["uuid"])).ToList();
                 Assert.All(buchungen, zb => Assert.NotEqual(JTokenType.Null, zb["bisTimeStamp"].Type));
                 Func<int, string[]> leistungen = id => buchungen.Where(zb => (int)zb["mitarbeiterId"] == id)
@@ -128,7 +128,7 @@ namespace Fentetor.Tests
                 var auswahl = u.Seite<KolonneMitarbeiterauswahlPage>();
                 Action<string, string> suche = (text, erwartet) =>
                 {
-                    u.Host.Auf(() => Alle(auswahl).OfType<SearchBar>().Single().Text = text);
+                    u.Host.Auf(() => Umgebung.Nachfahren(auswahl).OfType<SearchBar>().Single().Text = text);
                     u.WarteBis(() => string.Join(",", auswahl.Kacheln.Select(k => k.Mitarbeiter.Nachname)) == erwartet, $"Suche {text}: {erwartet}");
                 };
 
@@ -178,7 +178,7 @@ namespace Fentetor.Tests
                     u.WarteBis(() => u.Host.Meldungen.Count == meldungen.Count, text);
                     Assert.Equal(meldungen, u.Host.Meldungen);
                 };
-                Action buchen = () => u.Host.Auf(() => { ((IButtonController)Alle(seite).OfType<Button>().Single()).SendClicked(); return true; });
+                Action buchen = () => u.Host.Auf(() => { ((IButtonController)Umgebung.Nachfahren(seite).OfType<Button>().Single()).SendClicked(); return true; });
 
                 erwarte(buchen, AppResources.KolonneFehlerKeineAuswahl);
                 erwarte(() => Symbol(u, seite, "menue_feierabend.png"), AppResources.FeierabendKeineBuchung);
@@ -199,7 +199,7 @@ namespace Fentetor.Tests
                 erwarte(buchen, AppResources.KolonneBemerkungFehlt);
                 u.Host.Auf(() => { vm.ZusatzinformationenBearbeitenCommand.Execute(vm.Teams.Single()); return true; });
                 var zusatz = u.Seite<KolonnenbuchungZusatzinfoPage>();
-                u.Host.Auf(() => Alle(zusatz).OfType<Editor>().Single().Text = "Heizung entlüftet");
+                u.Host.Auf(() => Umgebung.Nachfahren(zusatz).OfType<Editor>().Single().Text = "Heizung entlüftet");
                 Symbol(u, zusatz, null);
                 u.Seite<KolonneZeitbuchungPage>();
                 buchen();
@@ -211,7 +211,7 @@ namespace Fentetor.Tests
 
         /// <summary>Taps the button with this text on the page.</summary>
         private static void Knopf(Umgebung u, Page seite, string text) =>
-            u.Host.Auf(() => { ((IButtonController)Alle(seite).OfType<Button>().Single(b => b.Text == text)).SendClicked(); return true; });
+            u.Host.Auf(() => { ((IButtonController)Umgebung.Nachfahren(seite).OfType<Button>().Single(b => b.Text == text)).SendClicked(); return true; });
 
         /// <summary>Taps the toolbar item with this icon (null: the first item).</summary>
         private static void Symbol(Umgebung u, Page seite, string bild) => u.Host.Auf(() =>
@@ -243,7 +243,7 @@ namespace Fentetor.Tests
                     u.Host.Auf(() => { team.ZbVm.LeistungAuswahlViewModel.LeistungAuswaehlenCommand.Execute(null); return true; });
                 }
                 var name = pfad[i];
-                Func<ListView> liste = () => Alle(u.Host.Angezeigt).OfType<ListView>().SingleOrDefault(l => l.ItemsSource.Cast<object>().Any(o => Bezeichnung(o) == name));
+                Func<ListView> liste = () => Umgebung.Nachfahren(u.Host.Angezeigt).OfType<ListView>().SingleOrDefault(l => l.ItemsSource.Cast<object>().Any(o => Bezeichnung(o) == name));
                 u.WarteBis(() => liste() != null, name);
                 u.Host.Auf(() => { liste().NotifyRowTapped(liste().ItemsSource.Cast<object>().ToList().FindIndex(o => Bezeichnung(o) == name), null); return true; });
             }
@@ -255,12 +255,12 @@ namespace Fentetor.Tests
         /// <summary>Taps "Buchen" and waits until the booking is done and this many employees are clocked in.</summary>
         private static void Buchen(Umgebung u, KolonneZeitbuchungPage seite, KolonneZeitbuchungViewModel vm, int eingestempelt)
         {
-            u.Host.Auf(() => { ((IButtonController)Alle(seite).OfType<Button>().Single()).SendClicked(); return true; });
+            u.Host.Auf(() => { ((IButtonController)Umgebung.Nachfahren(seite).OfType<Button>().Single()).SendClicked(); return true; });
             u.WarteBis(() => vm.BuchenMoeglich && vm.AktiveTeams.Sum(t => t.Teammitglieder.Count) == eingestempelt
                 && vm.Teams.Count == vm.AktiveTeams.Count, "gebucht");
         }
 
-        private static SQLiteConnection Datenbank(Umgebung u) => new SQLiteConnection(Path.Combine(u.Datenordner, "Documents", "FentetorApp2.db3"));
+        private static SQLiteConnection Datenbank(Umgebung u) => new SQLiteConnection(u.Datenbankdatei);
 
         private static string Abfrage(Umgebung u, string sql)
         {
@@ -278,15 +278,5 @@ namespace Fentetor.Tests
                 db.Execute("UPDATE Zeitbuchung SET VonInstant = VonInstant - 6000000000, BisInstant = BisInstant - 6000000000");
             }
         }
-
-        private static JObject Gehalten()
-        {
-            using (var http = new HttpClient())
-            {
-                return JObject.Parse(http.GetStringAsync(Environment.GetEnvironmentVariable("FENTETOR_GATEWAY") + "/test/gehalten").Result);
-            }
-        }
-
-        private static IEnumerable<Element> Alle(Element element) => new[] { element }.Concat(element.LogicalChildren.SelectMany(Alle));
     }
 }

@@ -25,9 +25,6 @@ namespace Fentetor.Tests
         private static IDatabaseService Db() =>
             (IDatabaseService)typeof(App).GetField("_database", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 
-        private static JObject Gehalten() =>
-            JObject.Parse(new HttpClient().GetStringAsync(Environment.GetEnvironmentVariable("FENTETOR_GATEWAY") + "/test/gehalten").Result);
-
         private static void Tippe(Umgebung u, ToolbarItem item) => u.Host.Auf(() => { ((IMenuItemController)item).Activate(); return true; });
 
         /// <summary>The rows of a tree page's list (a ListView or a CollectionView below the search bar).</summary>
@@ -65,11 +62,9 @@ namespace Fentetor.Tests
         private static void Uebernehmen(Umgebung u, params string[] zahlen)
         {
             var seite = u.Seite<MaterialBearbeitenPage>();
-            u.Host.Auf(() => Nachfahren(seite).OfType<NumericEntry>().Zip(zahlen, (feld, zahl) => feld.Text = zahl).ToList());
+            u.Host.Auf(() => Umgebung.Nachfahren(seite).OfType<NumericEntry>().Zip(zahlen, (feld, zahl) => feld.Text = zahl).ToList());
             Tippe(u, seite.ToolbarItems.Single());
         }
-
-        private static IEnumerable<Element> Nachfahren(Element element) => new[] { element }.Concat(element.LogicalChildren.SelectMany(Nachfahren));
 
         private static MaterialBearbeitenViewModel Zeile(Umgebung u, string material) =>
             u.Host.Auf(() => u.Host.App.MaterialbuchungenViewModel.Materialbuchungen.SelectMany(g => g).Single(m => m.Materialbezeichnung == material));
@@ -106,11 +101,11 @@ namespace Fentetor.Tests
                 u.Seite<MaterialbuchungenListPage>();
 
                 Uebertragen(u);
-                var gesendet = Gehalten()["handauftraege"].Single(h => (string)h["uuid"] == ha.Uuid.ToString());
+                var gesendet = Umgebung.Gehalten()["handauftraege"].Single(h => (string)h["uuid"] == ha.Uuid.ToString());
                 Assert.Equal((name, 2, 5), ((string)gesendet["bezeichnung"], (int)gesendet["syncstatusId"], (int)gesendet["mitarbeiterId"]));
                 ha = u.Host.Auf(() => Db().GetHandauftragByUuid(ha.Uuid));
                 Assert.Equal((true, Handauftragsstatus.Uebernommen), (ha.IstUebertragen, ha.Handauftragsstatus));
-                Assert.Contains(Gehalten()["materialbuchungen"], m => (string)m["handauftragsId"] == ha.Uuid.ToString() && (string)m["materialbezeichnung"] == "Schutt");
+                Assert.Contains(Umgebung.Gehalten()["materialbuchungen"], m => (string)m["handauftragsId"] == ha.Uuid.ToString() && (string)m["materialbezeichnung"] == "Schutt");
                 Assert.Empty(u.Host.Meldungen);
             }
         }
@@ -197,10 +192,10 @@ namespace Fentetor.Tests
                 Assert.False(Zeile(u, "Schukosteckdose").IstUebertragen);
 
                 Uebertragen(u);
-                var gesendet = (JObject)Gehalten()["materialbuchungen"].Single(m => (string)m["uuid"] == mb.Id.ToString());
+                var gesendet = (JObject)Umgebung.Gehalten()["materialbuchungen"].Single(m => (string)m["uuid"] == mb.Id.ToString());
                 Assert.Equal((1001, null, 5, 3m, 3.2m, 10m), ((int)gesendet["auftragsId"], (string)gesendet["handauftragsId"], (int)gesendet["erfasserId"],
                     (decimal)gesendet["menge"], (decimal)gesendet["einkaufspreis"], (decimal)gesendet["rabattInProzent"]));
-                Assert.DoesNotContain(Gehalten()["materialbuchungen"], m => (string)m["materialbezeichnung"] == "Kabelbinder");
+                Assert.DoesNotContain(Umgebung.Gehalten()["materialbuchungen"], m => (string)m["materialbezeichnung"] == "Kabelbinder");
 
                 // Transferred bookings are marked so in the list and can no longer be opened.
                 u.Menue(EMenuId.Materialbuchung);

@@ -29,19 +29,16 @@ namespace Fentetor.Tests
     {
         private static readonly string Server = Environment.GetEnvironmentVariable("FENTETOR_GATEWAY");
 
-        private static JObject Gehalten() => JObject.Parse(new HttpClient().GetStringAsync(Server + "/test/gehalten").Result);
-
         private static void Ausfall(bool an) => new HttpClient().PostAsync(Server + "/test/ausfall?an=" + (an ? "true" : "false"), null).Result.EnsureSuccessStatusCode();
 
         private static T Db<T>(Umgebung u, string sql, params object[] werte)
         {
-            using (var db = new SQLiteConnection(Path.Combine(u.Datenordner, "Documents", "FentetorApp2.db3")))
+            using (var db = new SQLiteConnection(u.Datenbankdatei))
             {
                 return db.ExecuteScalar<T>(sql, werte);
             }
         }
 
-        private static IEnumerable<Element> Alle(Element e) => new[] { e }.Concat(e.LogicalChildren.SelectMany(Alle));
 
         private static Page Oben(Umgebung u) => ((NavigationPage)((MainNavigationPage)u.Host.App.MainPage).Detail).CurrentPage;
 
@@ -52,13 +49,13 @@ namespace Fentetor.Tests
         /// <summary>Taps the view with a tap gesture that shows (or is) the label chosen.</summary>
         private static void Tippe(Umgebung u, Page seite, Func<Label, bool> label) => u.Host.Auf(() =>
         {
-            var ansicht = Alle(seite).OfType<View>().First(v => v.GestureRecognizers.Any() && Alle(v).OfType<Label>().Any(label));
+            var ansicht = Umgebung.Nachfahren(seite).OfType<View>().First(v => v.GestureRecognizers.Any() && Umgebung.Nachfahren(v).OfType<Label>().Any(label));
             ansicht.GestureRecognizers.OfType<TapGestureRecognizer>().First().SendTapped(ansicht);
             return true;
         });
 
         private static Switch Schalter(Page seite, string text) =>
-            Alle(seite).OfType<StackLayout>().First(s => s.Children.OfType<Label>().Any(l => l.Text == text)).Children.OfType<Switch>().Single();
+            Umgebung.Nachfahren(seite).OfType<StackLayout>().First(s => s.Children.OfType<Label>().Any(l => l.Text == text)).Children.OfType<Switch>().Single();
 
         private static void Angemeldet(Umgebung u, string geraeteId = "105")
         {
@@ -91,7 +88,7 @@ namespace Fentetor.Tests
             Tippe(u, zvm.ZeitBuchenCommand);
             u.WarteBis(() => Db<int>(u, "select count(*) from Zeitbuchung where AuftragsId = ? and LeistungsId = 1 and IstUebertragen", auftragId) == 1, "Buchung übertragen");
             var uuid = Db<string>(u, "select Uuid from Zeitbuchung where AuftragsId = ?", auftragId);
-            Assert.Contains(Gehalten()["zeitbuchungen"], z => (string)z["uuid"] == uuid && (int)z["auftragsId"] == auftragId && (int)z["leistungsId"] == 1);
+            Assert.Contains(Umgebung.Gehalten()["zeitbuchungen"], z => (string)z["uuid"] == uuid && (int)z["auftragsId"] == auftragId && (int)z["leistungsId"] == 1);
             return uuid;
         }
 
@@ -170,17 +167,17 @@ namespace Fentetor.Tests
                 var system = u.Host.Auf(() => ((EinstellungenTabbedPage)Oben(u)).Children[1]);
                 u.Host.Auf(() => ((EinstellungenViewModel)system.BindingContext).Entsperrwort = "AppZ17");
                 Werkzeug(u, system);
-                u.WarteBis(() => Alle(system).OfType<Label>().Any(l => l.Text == AppResourcesCommon.EinstellungenDatenuebertragung), "entsperrt");
+                u.WarteBis(() => Umgebung.Nachfahren(system).OfType<Label>().Any(l => l.Text == AppResourcesCommon.EinstellungenDatenuebertragung), "entsperrt");
                 Tippe(u, system, l => l.Text == AppResourcesCommon.EinstellungenEditTitel);
                 var uebertragung = u.Seite<EinstellungenDatenuebertragungPage>();
                 // The third switch: send time data after a booking.
-                u.Host.Auf(() => Alle(uebertragung).OfType<Switch>().ElementAt(2).IsToggled = false);
-                u.Host.Auf(() => Alle(uebertragung).OfType<TimePicker>().Single().Time = TimeSpan.FromMinutes(90));
+                u.Host.Auf(() => Umgebung.Nachfahren(uebertragung).OfType<Switch>().ElementAt(2).IsToggled = false);
+                u.Host.Auf(() => Umgebung.Nachfahren(uebertragung).OfType<TimePicker>().Single().Time = TimeSpan.FromMinutes(90));
                 Werkzeug(u, uebertragung);
                 u.WarteBis(() => Oben(u) is ZeitbuchungPage, "Hauptmenü nach dem Speichern");
 
                 // What the database holds, and the transfer after a booking, which reads it, sends no time data.
-                using (var db = new Database(new SQLiteConnection(Path.Combine(u.Datenordner, "Documents", "FentetorApp2.db3")), new Logger(null, null, "logs")))
+                using (var db = new Database(new SQLiteConnection(u.Datenbankdatei), new Logger(null, null, "logs")))
                 {
                     var konfig = new AppKonfig(db, null);
                     Assert.Equal((false, true, false, 90), (konfig.Get(AppKonfig.BenutzerFormularPausenmeldung), konfig.Get(AppKonfig.TageOhneTermineUeberspringen),

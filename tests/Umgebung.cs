@@ -98,8 +98,21 @@ namespace Fentetor.Tests
             });
         }
 
-        private static System.Collections.Generic.IEnumerable<Element> Nachfahren(Element element) =>
+        /// <summary>An element and all below it.</summary>
+        public static System.Collections.Generic.IEnumerable<Element> Nachfahren(Element element) =>
             new[] { element }.Concat(element.LogicalChildren.SelectMany(Nachfahren));
+
+        /// <summary>All that the server replacement holds from the apps (GET /test/gehalten).</summary>
+        public static Newtonsoft.Json.Linq.JObject Gehalten()
+        {
+            using (var http = new System.Net.Http.HttpClient())
+            {
+                return Newtonsoft.Json.Linq.JObject.Parse(http.GetStringAsync(ServerUrl.Value + "/test/gehalten").Result);
+            }
+        }
+
+        /// <summary>The app's database file.</summary>
+        public string Datenbankdatei => Path.Combine(Datenordner, "Documents", "FentetorApp2.db3");
 
         private static string StarteServer()
         {

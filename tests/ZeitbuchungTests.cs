@@ -42,7 +42,7 @@ namespace Fentetor.Tests
         /// <summary>The bookings in the app's database (without the replaced copies), oldest first.</summary>
         private static List<Zeile> Buchungen(Umgebung u)
         {
-            using (var db = new SQLiteConnection(Path.Combine(u.Datenordner, "Documents", "FentetorApp2.db3"), SQLiteOpenFlags.ReadOnly))
+            using (var db = new SQLiteConnection(u.Datenbankdatei, SQLiteOpenFlags.ReadOnly))
             {
                 return db.Query<Zeile>("SELECT * FROM Zeitbuchung WHERE Status <> 'Geloescht' ORDER BY VonInstant");
             }
@@ -65,7 +65,7 @@ namespace Fentetor.Tests
 
         private static void Sql(Umgebung u, string sql, params object[] werte)
         {
-            using (var db = new SQLiteConnection(Path.Combine(u.Datenordner, "Documents", "FentetorApp2.db3")) { BusyTimeout = TimeSpan.FromSeconds(5) })
+            using (var db = new SQLiteConnection(u.Datenbankdatei) { BusyTimeout = TimeSpan.FromSeconds(5) })
             {
                 db.Execute(sql, werte);
             }
@@ -73,7 +73,7 @@ namespace Fentetor.Tests
 
         /// <summary>The booking with this uuid as the server replacement holds it.</summary>
         private static JToken Gehalten(string uuid) =>
-            JObject.Parse(new HttpClient().GetStringAsync(Environment.GetEnvironmentVariable("FENTETOR_GATEWAY") + "/test/gehalten").Result)["zeitbuchungen"]
+            Umgebung.Gehalten()["zeitbuchungen"]
                 .SingleOrDefault(z => (string)z["uuid"] == uuid);
 
         /// <summary>Sets the remark field in the first settings, saves the access data and opens the time booking page.</summary>
