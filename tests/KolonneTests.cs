@@ -113,6 +113,9 @@ namespace Fentetor.Tests
                 Assert.Equal(new[] { "Neubau Elektro/Montage" }, leistungen(3));
                 Assert.Equal(new[] { "Leitungsbau 3/Fahrzeit", "Neubau Elektro/Montage" }, leistungen(4));
                 Assert.Contains(buchungen, zb => (int)zb["mitarbeiterId"] == 4 && (string)zb["bemerkung"] == "Kabel verlegt" && (int?)zb["gefahreneKilometer"] == 42);
+                // Only the crew's end of day closes bookings as end of work, not a team's switch.
+                Assert.Equal(new[] { "Leitungsbau 3", "Wartung Heizung", "Wartung Heizung" },
+                    buchungen.Where(zb => (bool)zb["istFeierabend"]).Select(zb => (string)zb["auftragsbezeichnung"]).OrderBy(s => s));
                 // Each booking lies in its team booking inside a group of the group leader.
                 var teambuchungen = gehalten["zeitbuchungsgruppen"].Where(g => (int)g["erfasserId"] == 1).SelectMany(g => g["teams"]).SelectMany(t => t["teambuchungen"]).Select(tb => (string)tb["id"]).ToList();
                 Assert.All(buchungen, zb => Assert.Contains((string)zb["teambuchungId"], teambuchungen));

@@ -86,6 +86,14 @@ namespace Fentetor.Tests
 
                 // The time booking opens with it chosen; a material booking chooses it in the order tree.
                 Assert.Equal(ha.Uuid, u.Host.Auf(() => u.Host.App.ZeitbuchungViewModel.AuftragsbaumViewModel.GewaehlterAuftrag.HandauftragsId));
+                // A second new one is chosen in its place.
+                u.Menue(EMenuId.Handauftrag);
+                var zweite = u.Seite<HandauftragPage>();
+                u.Host.Auf(() => u.Host.App.HandauftragViewModel.HandauftragBezeichnung = name + " B");
+                Tippe(u, zweite.ToolbarItems.Single());
+                u.Seite<ZeitbuchungPage>();
+                Assert.Equal(u.Host.Auf(() => Db().GetHandauftraege().Single(h => h.Bezeichnung == name + " B").Uuid),
+                    u.Host.Auf(() => u.Host.App.ZeitbuchungViewModel.AuftragsbaumViewModel.GewaehlterAuftrag.HandauftragsId));
                 u.Menue(EMenuId.Materialbuchung);
                 Tippe(u, u.Seite<MaterialbuchungenListPage>().ToolbarItems.Single());
                 Tippe(u, u.Seite<MaterialBaumPage>().ToolbarItems.Single());

@@ -100,6 +100,12 @@ namespace Fentetor.Tests
                 Angemeldet(u);
                 var vm = Terminliste(u, new DateTime(2026, 12, 15));
                 Assert.Equal(new[] { "Wochenbesprechung" }, Betreffe(u, vm));
+                // The info of a series shows the date tapped.
+                Tippe(u, vm.InfoCommand, u.Host.Auf(() => vm.TerminlisteItems.Single()));
+                var serie = u.Seite<TerminInfoPage>();
+                Assert.Equal("15.12.2026", ((TerminInfoViewModel)serie.BindingContext).Datum);
+                u.Host.Auf(() => serie.Navigation.PopAsync());
+                u.Seite<TerminlistePage>();
                 Tippe(u, vm.PlusCommand);
                 Assert.Empty(Betreffe(u, vm));
                 Tippe(u, vm.PlusCommand);
@@ -223,6 +229,23 @@ namespace Fentetor.Tests
                 Tippe(u, entwickler.Entwicklerfunktionen.Single(f => f.Item1 == "Gruppenmitglieder anzeigen").Item2);
                 u.WarteBis(() => u.Host.Meldungen.Count == 2, "Anzeige");
                 Assert.Equal("Top-Info: Gruppenmitglieder:" + Environment.NewLine + "Nada", u.Host.Meldungen[1]);
+                // 40 days of 20 bookings each, in the device's (German) time zone.
+                Tippe(u, entwickler.Entwicklerfunktionen.Single(f => f.Item1 == "Zeitbuchungen erzeugen").Item2);
+                u.WarteBis(() => u.Host.Meldungen.Count == 3, "Zeitbuchungen angelegt");
+                Assert.Equal("Zeitbuchungen angelegt: Es wurden 800 Zeitbuchungen angelegt", u.Host.Meldungen[2]);
+                Assert.Equal(800, Db<int>(u, "select count(*) from Zeitbuchung where Status <> 'Geloescht'"));
+
+                // The privacy statement and the icons' licence open their pages.
+                u.Host.Auf(() => info.Navigation.PopAsync());
+                u.Seite<Fentetor.Apps.Common.Views.InfoPage>();
+                Tippe(u, info, l => l.Text == AppResourcesCommon.InfoButtonDatenschutz);
+                var html = ((HtmlWebViewSource)((WebView)u.Seite<Fentetor.Apps.Common.Views.DatenschutzerklaerungPage>().Content).Source).Html;
+                Assert.Contains("<h1>Datenschutzerklärung</h1>", html);
+                u.Host.Auf(() => info.Navigation.PopAsync());
+                u.Seite<Fentetor.Apps.Common.Views.InfoPage>();
+                Tippe(u, info, l => l.Text == "Lizenz Material Design Icons");
+                var lizenz = (Label)((ScrollView)u.Seite<Fentetor.Apps.Common.Views.MaterialDesignLicensePage>().Content).Content;
+                Assert.Contains("Apache License, Version 2.0", lizenz.Text);
             }
         }
 

@@ -59,6 +59,12 @@ namespace Fentetor.AndroidHost
             Environment.SetEnvironmentVariable("HOME", Datenordner);
             Directory.CreateDirectory(Path.Combine(Datenordner, "Documents"));
             CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = new CultureInfo("de-DE");
+            // The devices run in the German time zone; TZ, where set, names another.
+            if (Environment.GetEnvironmentVariable("TZ") == null)
+            {
+                Environment.SetEnvironmentVariable("TZ", "Europe/Berlin");
+                TimeZoneInfo.ClearCachedData();
+            }
 
             var host = new Host(ausgabe);
             host.Hauptthread.Ausfuehren(() =>

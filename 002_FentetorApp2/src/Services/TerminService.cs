@@ -1,4 +1,5 @@
 using System;
+using NodaTime;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -187,11 +188,12 @@ namespace Fentetor.App2.Services
             return terminAuftragPath;
         }
 
-        public (ITermin Termin, Maybe<IAuftragLike> Auftrag) GetTerminTupleByTerminId(TerminId id)
+        public (ITermin Termin, Maybe<IAuftragLike> Auftrag) GetTerminTupleByTerminId(TerminId id, LocalDateTime von)
         {
+            // The occurrences of a series share its id; their start tells them apart.
             return
                 Terminliste
-                .FirstOrDefault(t => t.Item1.Id == id);
+                .FirstOrDefault(t => t.Item1.Id == id && t.Item1.Von == von);
         }
 
 

@@ -613,7 +613,7 @@ namespace Fentetor.App2.ViewModels
                         geaendertesTeam.AusserHaus = gebuchteLeistung.Verpflegungsmehraufwand == EVerpflegungsmehraufwand.AusserHaus;
                     }
 
-                    geaendertesTeam.BuchungenAbschliessen(geaendertesTeam.Bemerkung, bisDateTime, Position, _positionSuche, geaendertesTeam.AusserHaus, geaendertesTeam.GefahreneKilometer);
+                    geaendertesTeam.BuchungenAbschliessen(geaendertesTeam.Bemerkung, bisDateTime, Position, _positionSuche, geaendertesTeam.AusserHaus, geaendertesTeam.GefahreneKilometer, true);
                 }
 
                 if (_positionSuche && !nachAbschluss)

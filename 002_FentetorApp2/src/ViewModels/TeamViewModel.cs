@@ -144,12 +144,12 @@ namespace Fentetor.App2.ViewModels
                 .Select(otb => otb.Zeitbuchungen.FirstOrDefault()).FirstOrDefault()?.Bemerkung;
         }
 
-        public void BuchungenAbschliessen(string bemerkung, ZonedDateTime bisDateTime, IGeoposition position, bool positionSuche, bool ausserHaus, int?gefahreneKilometer)
+        public void BuchungenAbschliessen(string bemerkung, ZonedDateTime bisDateTime, IGeoposition position, bool positionSuche, bool ausserHaus, int?gefahreneKilometer, bool istFeierabend = false)
         {
             // If no open team booking exists for this TeamId, the call does nothing.
             var tb = _zbs.GetOffeneTeambuchungen().FirstOrDefault(ot => ot.TeamId == TeamId);
             if(tb==null) return;
-            _zbs.TeambuchungAbschliessen(tb, bisDateTime, bemerkung, position,positionSuche,true,ausserHaus,gefahreneKilometer);
+            _zbs.TeambuchungAbschliessen(tb, bisDateTime, bemerkung, position,positionSuche,istFeierabend,ausserHaus,gefahreneKilometer);
         }
 
         public void TeambuchungAnlegen(IGeoposition position, bool positionSuche)

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using NodaTime;
 using System.Linq;
 using Xamarin.Forms;
 using Fentetor.BusinessLayer.Domainmodel.Identities;
@@ -16,6 +17,7 @@ namespace Fentetor.App2.ViewModels
         public IEnumerable<string> AuftragPfad { get; set; }
         public bool AuftragAktiv { get; set; }
         public string Datum { get; set; }
+        public LocalDateTime Von { get; set; }
         public bool IsSearch { get; set; }  
 
         public TerminListItem(TerminId id, string vonUhrZeit, string bisUhrZeit, string datum, string betreff, Color artFarbe, IEnumerable<string> auftragPfad, bool isSearch)

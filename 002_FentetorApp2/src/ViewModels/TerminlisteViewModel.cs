@@ -256,11 +256,11 @@ namespace Fentetor.App2.ViewModels
 
             var datum = t.Von.Date.ToString("D", System.Globalization.CultureInfo.CurrentCulture);
 
-            return new TerminListItem(t.Id, urspruengliche, immer, datum, t.Betreff, artFarbe, t.AuftragPfad, isSearch);
+            return new TerminListItem(t.Id, urspruengliche, immer, datum, t.Betreff, artFarbe, t.AuftragPfad, isSearch) { Von = t.Von };
         }
         private async Task OeffenInfoPageAsync(TerminListItem item)
         {
-            var itemPage = new TerminInfoPage(new TerminInfoViewModel(_terminService.GetTerminTupleByTerminId(item.Id), _terminService, _zeitbuchungViewModel, _app, _db, _log, _konfig));
+            var itemPage = new TerminInfoPage(new TerminInfoViewModel(_terminService.GetTerminTupleByTerminId(item.Id, item.Von), _terminService, _zeitbuchungViewModel, _app, _db, _log, _konfig));
             await _app.OeffnePageAsync(itemPage);
         }
         /// <summary>
@@ -291,7 +291,7 @@ namespace Fentetor.App2.ViewModels
         /// </summary>
         private async Task OeffenBuchungPageAsync(TerminListItem item)
         {
-            var termin = _terminService.GetTerminTupleByTerminId(item.Id);
+            var termin = _terminService.GetTerminTupleByTerminId(item.Id, item.Von);
 
             if (termin.Item2.IsDefined())
             {

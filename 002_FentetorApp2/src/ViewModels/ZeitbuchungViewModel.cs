@@ -448,11 +448,11 @@ namespace Fentetor.App2.ViewModels
                 }
                 else
                 {
-                    // Selects the Handauftrag with the highest Id. If none exists, the selection
-                    // stays unchanged.
+                    // Selects the Handauftrag with the highest Id, the one just saved. If none
+                    // exists, the selection stays unchanged.
                     var ha = _database.GetHandauftraege().OrderByDescending(h => h.Id).FirstOrDefault();
                     if(ha != null)
-                        AuftragsbaumViewModel.SetzeGewaehltenAuftrag(null, ha.Uuid, zuruecksetzen);
+                        AuftragsbaumViewModel.SetzeGewaehltenAuftrag(null, ha.Uuid, true);
                 }
 
                 SetzeStatusMessage(OffeneBuchung);
