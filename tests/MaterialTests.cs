@@ -69,31 +69,35 @@ namespace Fentetor.Tests
         private static MaterialBearbeitenViewModel Zeile(Umgebung u, string material) =>
             u.Host.Auf(() => u.Host.App.MaterialbuchungenViewModel.Materialbuchungen.SelectMany(g => g).Single(m => m.Materialbezeichnung == material));
 
+        /// <summary>Opens the manual order page from the menu, enters the name and taps Speichern.</summary>
+        private static void HandauftragSpeichern(Umgebung u, string bezeichnung)
+        {
+            u.Menue(EMenuId.Handauftrag);
+            var seite = u.Seite<HandauftragPage>();
+            u.Host.Auf(() => u.Host.App.HandauftragViewModel.HandauftragBezeichnung = bezeichnung);
+            Tippe(u, seite.ToolbarItems.Single());
+        }
+
+        private static Guid? Gewaehlt(Umgebung u) => u.Host.Auf(() => u.Host.App.ZeitbuchungViewModel.AuftragsbaumViewModel.GewaehlterAuftrag.HandauftragsId);
+
         [Fact]
         public void HandauftragWirdAngelegtFuerBuchungenGewaehltUndUebertragen()
         {
             using (var u = new Umgebung())
             {
                 u.Anmelden();
-                u.Menue(EMenuId.Handauftrag);
-                var seite = u.Seite<HandauftragPage>();
                 var name = "Baustelle " + Guid.NewGuid().ToString("N").Substring(0, 6);
-                u.Host.Auf(() => u.Host.App.HandauftragViewModel.HandauftragBezeichnung = " " + name + " ");
-                Tippe(u, seite.ToolbarItems.Single());
+                HandauftragSpeichern(u, " " + name + " ");
                 u.Seite<ZeitbuchungPage>();
                 var ha = u.Host.Auf(() => Db().GetHandauftraege().Single(h => h.Bezeichnung == name));
                 Assert.Equal((name, false, Handauftragsstatus.Neu), (ha.Bezeichnung, ha.IstUebertragen, ha.Handauftragsstatus));
 
                 // The time booking opens with it chosen; a material booking chooses it in the order tree.
-                Assert.Equal(ha.Uuid, u.Host.Auf(() => u.Host.App.ZeitbuchungViewModel.AuftragsbaumViewModel.GewaehlterAuftrag.HandauftragsId));
+                Assert.Equal(ha.Uuid, Gewaehlt(u));
                 // A second new one is chosen in its place.
-                u.Menue(EMenuId.Handauftrag);
-                var zweite = u.Seite<HandauftragPage>();
-                u.Host.Auf(() => u.Host.App.HandauftragViewModel.HandauftragBezeichnung = name + " B");
-                Tippe(u, zweite.ToolbarItems.Single());
+                HandauftragSpeichern(u, name + " B");
                 u.Seite<ZeitbuchungPage>();
-                Assert.Equal(u.Host.Auf(() => Db().GetHandauftraege().Single(h => h.Bezeichnung == name + " B").Uuid),
-                    u.Host.Auf(() => u.Host.App.ZeitbuchungViewModel.AuftragsbaumViewModel.GewaehlterAuftrag.HandauftragsId));
+                Assert.Equal(u.Host.Auf(() => Db().GetHandauftraege().Single(h => h.Bezeichnung == name + " B").Uuid), Gewaehlt(u));
                 u.Menue(EMenuId.Materialbuchung);
                 Tippe(u, u.Seite<MaterialbuchungenListPage>().ToolbarItems.Single());
                 Tippe(u, u.Seite<MaterialBaumPage>().ToolbarItems.Single());
@@ -133,11 +137,8 @@ namespace Fentetor.Tests
                     (name, AppResources.HandauftragSchonVorhanden),
                 })
                 {
-                    u.Menue(EMenuId.Handauftrag);
-                    var seite = u.Seite<HandauftragPage>();
                     u.Host.Meldungen.Clear();
-                    u.Host.Auf(() => u.Host.App.HandauftragViewModel.HandauftragBezeichnung = eingabe);
-                    Tippe(u, seite.ToolbarItems.Single());
+                    HandauftragSpeichern(u, eingabe);
                     if (meldung == null)
                     {
                         u.Seite<ZeitbuchungPage>();
