@@ -240,7 +240,8 @@ namespace Fentetor.App2.Controls
                 Mode = ColumnStackMode.Collapsed;
 
                 AddChildren();
-                AddExpandButton();
+                if (ItemsSource.Count > ColumnCount * CollapsedRowCount)
+                    AddExpandButton();
             }
         }
     }
