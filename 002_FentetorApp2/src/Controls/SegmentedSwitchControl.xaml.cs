@@ -90,10 +90,10 @@ namespace Fentetor.App2.Controls
 
         public SegmentedSwitchControl()
         {
-            // The XAML binds to this control's own properties, so the context must be set before
-            // InitializeComponent builds the bindings.
-            BindingContext = this;
+            // The XAML binds to this control's own properties, so the content's context is set to
+            // the control once InitializeComponent has built it; the control keeps the page's context.
             InitializeComponent();
+            Content.BindingContext = this;
             // Applies the default Checked state to the labels once the named elements exist;
             // calling this before InitializeComponent would find them unset.
             SetRunningFrameAndTextLabels();
@@ -154,6 +154,7 @@ namespace Fentetor.App2.Controls
             BindingMode.TwoWay,
             propertyChanged: (bindable, value, newValue) =>
             {
+                ((SegmentedSwitchControl)bindable).OnPropertyChanged(nameof(PartWidth));
                 ((SegmentedSwitchControl)bindable).SetRunningFrameAndTextLabels();
             });
     }
