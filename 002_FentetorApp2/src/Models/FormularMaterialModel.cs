@@ -94,8 +94,8 @@ namespace Fentetor.App2.Models
         /// </returns>
         public static bool operator ==(FormularMaterialModel left, FormularMaterialModel right)
         {
-            // A null left operand always gives false, so null == null is false here.
-            return !ReferenceEquals(left, null) && left.Equals(right);
+            // Two null operands compare equal; a single null operand compares unequal.
+            return Equals(left, right);
         }
 
         /// <summary>
@@ -108,9 +108,9 @@ namespace Fentetor.App2.Models
         /// </returns>
         public static bool operator !=(FormularMaterialModel left, FormularMaterialModel right)
         {
-            // A null left operand always gives true, so null != null is true. This mirrors the ==
+            // Two null operands are not unequal; a single null operand is. This mirrors the ==
             // operator above.
-            return ReferenceEquals(left, null) || !left.Equals(right);
+            return !Equals(left, right);
         }
 
         /// <summary>
