@@ -140,10 +140,10 @@ namespace Fentetor.App2.Models
                 // 5 * 99.44 / 100 * (100 - 10) = 447.48. There is no rounding.
                 const decimal hundert = 100;
                 var menge = Menge * Verkaufspreis / hundert;
-                // Lifted decimal arithmetic: if Menge, Verkaufspreis or RabattInProzent is null,
-                // the whole result is null. A row with no discount value therefore has no total,
-                // not the undiscounted total.
-                var mengeLessRabatt = hundert - RabattInProzent;
+                // Lifted decimal arithmetic: if Menge or Verkaufspreis is null,
+                // the whole result is null. A row with no discount value gets
+                // the undiscounted total.
+                var mengeLessRabatt = hundert - (RabattInProzent ?? 0);
                 var gesamtpreis = menge*mengeLessRabatt;
                 return gesamtpreis;
             }
