@@ -165,8 +165,8 @@ namespace Fentetor.App2.Models
         /// </returns>
         public static bool operator ==(FormularMitarbeiterModel left, FormularMitarbeiterModel right)
         {
-            // A null left operand always gives false, including null == null.
-            return !ReferenceEquals(left, null) && left.Equals(right);
+            // Two null operands are equal; one null operand gives false.
+            return Equals(left, right);
         }
 
         /// <summary>
@@ -179,8 +179,8 @@ namespace Fentetor.App2.Models
         /// </returns>
         public static bool operator !=(FormularMitarbeiterModel left, FormularMitarbeiterModel right)
         {
-            // A null left operand always gives true, including null != null.
-            return ReferenceEquals(left, null) || !left.Equals(right);
+            // Two null operands are equal; one null operand gives true.
+            return !Equals(left, right);
         }
 
         /// <summary>

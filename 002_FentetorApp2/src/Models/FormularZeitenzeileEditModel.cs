@@ -268,13 +268,12 @@ namespace Fentetor.App2.Models
 
         public static bool operator ==(FormularZeitenzeileEditModel left, FormularZeitenzeileEditModel right)
         {
-            return !ReferenceEquals(left, null) && left.Equals(right);
+            return Equals(left, right);
         }
 
         public static bool operator !=(FormularZeitenzeileEditModel left, FormularZeitenzeileEditModel right)
         {
-            // A null left operand always gives false, so it is not the negation of ==.
-            return !ReferenceEquals(left, null) && !left.Equals(right);
+            return !Equals(left, right);
         }
 
         public override string ToString()
