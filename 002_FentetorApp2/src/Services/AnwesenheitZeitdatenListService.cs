@@ -52,21 +52,18 @@ namespace Fentetor.App2.Services
 
             var zeitlist = CreateListIZeitbuchungFromServiceItem(zeitlisteService);
 
-            // The loop stops once the day number equals the start day, so the start day itself
-            // never gets an entry; if start and end share a day number, only the end day is
-            // processed.
+            // The loop runs until the start day has been processed, so every day of the range
+            // gets an entry.
             do
             {
-                // Matches only the day of the month, not month or year, so for a range spanning
-                // more than one month, bookings from another month with the same day number fall
-                // into this day.
-                var templist = zeitlist.Where(z => z.Von.Day == _tag.Day).ToList();
+                // Matches the full calendar date of the booking start.
+                var templist = zeitlist.Where(z => z.Von.Date == _tag).ToList();
                 // Adds exactly one element per processed day, null when that day has no bookings,
                 // so indexes stay aligned with days.
                 NeueListeVerarbeiten(templist, _tag); //Übergibt eine Liste für 1 Tag von 00:00 - 23:59
                 _tag = _tag.Minus(Period.FromDays(1));
             }
-            while (_tag.Day != range.Von.Day);
+            while (_tag >= range.Von);
 
             return _zdvmList;
         }
