@@ -657,6 +657,11 @@ namespace Fentetor.App2.Services
                 List<FormularWebServiceItem> wsform = formulare.Select(CreateFormularWebServiceItem).ToList();
 
                 PdfsHinzufuegen(wsform);
+                // If forms were dropped, the send time stays at its previous value so they are selected again.
+                if (wsform.Count < formulare.Count)
+                {
+                    eingRequest.Abgleichzeitpunkt = abgleichSeit;
+                }
 
                 eingRequest.FormulareGesendet = wsform;
                 resanz = 1;
