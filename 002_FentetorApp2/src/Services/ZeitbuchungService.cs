@@ -143,7 +143,10 @@ namespace Fentetor.App2.Services
             // Uuid is shared, the lookup there finds this non-deleted copy.
             if (positionSuche && neueBuchung.Uuid != Guid.Empty)
             {
-                _idsBuchungenDiePosBisBrauchen.Add(neueBuchung.Uuid);
+                lock (_idsBuchungenDiePosBisBrauchen)
+                {
+                    _idsBuchungenDiePosBisBrauchen.Add(neueBuchung.Uuid);
+                }
             }
 
             _logger.Info(GetType(), $"BeendeOffeneBuchung(): Setze offene Buchung auf gelöscht:{Environment.NewLine}{buchung}{Environment.NewLine}Setze Kopie auf abgeschlossen:{Environment.NewLine}{neueBuchung}");
@@ -177,7 +180,10 @@ namespace Fentetor.App2.Services
             // later PosVon.
             if (positionSuche && neueBuchung.Uuid != Guid.Empty)
             {
-                _idsBuchungenDiePosVonBrauchen.Add(neueBuchung.Uuid);
+                lock (_idsBuchungenDiePosVonBrauchen)
+                {
+                    _idsBuchungenDiePosVonBrauchen.Add(neueBuchung.Uuid);
+                }
             }
 
             _logger.Debug(GetType(), $"ErzeugeNeueBuchung(), neue Buchung:{Environment.NewLine}{neueBuchung}");
