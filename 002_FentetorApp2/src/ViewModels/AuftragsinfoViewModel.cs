@@ -123,9 +123,8 @@ namespace Fentetor.App2.ViewModels
         /// <returns>Gib true zurück, wenn der Auftrag eine Position oder gültige Adresse besitzt.</returns>
         public bool HatPositionOderAdresse()
         {
-            // Requires LadeAuftragsdaten to have loaded a job first; otherwise the null-forgiving
-            // access throws.
-            return _auftrag!.Kundendaten.Adresse.Geokoordinate.IsSome() || !_auftrag!.Kundendaten.Adresse.IstUngueltig();
+            // Without a loaded job there is neither position nor address.
+            return _auftrag != null && (_auftrag.Kundendaten.Adresse.Geokoordinate.IsSome() || !_auftrag.Kundendaten.Adresse.IstUngueltig());
         }
 
         private async Task OnNavigateCommandAsync()
@@ -198,7 +197,10 @@ namespace Fentetor.App2.ViewModels
 
         private void OnMailCommand()
         {
-            // Throws if no job has been loaded, unlike the navigate command, which returns early.
+            // Returns early if no job has been loaded, like the navigate command.
+            if (_auftrag == null)
+                return;
+
             if (!string.IsNullOrWhiteSpace(_auftrag!.Kundendaten.Emailadresse))
             {
                 MailFunctions.SendeMail(_app, _logger, false, _auftrag!.Kundendaten.Emailadresse);
