@@ -165,6 +165,7 @@ namespace Fentetor.App2.ViewModels
                 else if (!ZugangsdatenGeaendert())
                 {
                     _logger.Info(GetType(), "SpeichernAsync(), Zugangsdaten unverändert");
+                    AenderungenSpeichern(false);
                     SpeichereEinstellungen();
                     _app.DatenNeuLaden();
                 }
