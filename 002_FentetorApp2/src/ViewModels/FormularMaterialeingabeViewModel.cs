@@ -319,7 +319,12 @@ namespace Fentetor.App2.ViewModels
             // in the list, so both cases leave the order unchanged.
             if (selectedIndex > 0)
             {
+                var oben = Zeilen[selectedIndex - 1];
+                var posNr = zeile.PosNr;
+                zeile.PosNr = oben.PosNr;
+                oben.PosNr = posNr;
                 Zeilen.Move(selectedIndex, selectedIndex - 1);
+                CreateGuiItems(Zeilen);
             }
         }
 

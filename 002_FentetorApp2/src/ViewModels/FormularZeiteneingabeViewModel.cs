@@ -137,7 +137,7 @@ namespace Fentetor.App2.ViewModels
 
         /// <summary>
         /// Moves a row one place up; the first row (index 0) or a row not in the list (index -1)
-        /// stays where it is. PosNr values are not renumbered here.
+        /// stays where it is. The two rows swap their PosNr, which orders the saved rows.
         /// </summary>
         void OnVerschiebenCommand(object sender)
         {
@@ -146,6 +146,10 @@ namespace Fentetor.App2.ViewModels
             var index = Zeilen.IndexOf(zeile);
             if (index > 0)
             {
+                var oben = (FormularZeitenzeileEditModel)Zeilen[index - 1];
+                var posNr = zeile.PosNr;
+                zeile.PosNr = oben.PosNr;
+                oben.PosNr = posNr;
                 Zeilen.Move(index, index - 1);
             }
         }
