@@ -104,6 +104,10 @@ namespace Fentetor.App2.ViewModels
             // as well.
             _idsToDelete.Add(item.FotoDbId);
             FotoPages.Remove(item);
+            if (CurrentIndex >= FotoPages.Count)
+            {
+                CurrentIndex = FotoPages.Count - 1;
+            }
             // Removing the last page triggers Speichern directly. Speichern must have a subscriber
             // at that point, since it is invoked without a null check.
             if (!FotoPages.Any())
