@@ -128,7 +128,7 @@ namespace Fentetor.App2.ViewModels
             {
                 return false;
             }
-            _worker = new Task(async () =>
+            var starter = new Task<Task>(async () =>
             {
                 // Access and device details are logged first, so they end up inside the zipped log
                 // files.
@@ -186,8 +186,12 @@ namespace Fentetor.App2.ViewModels
                 }
 
             });
-            _worker.Start();
-            Task.WaitAll(_worker);
+            _worker = starter.Unwrap();
+            starter.Start();
+            // The main thread waits until the zip is written, as before; the rest (alert, finally)
+            // is awaited so its exceptions are observed.
+            Task.WaitAll(starter);
+            await _worker;
             return true;
         }
 
