@@ -322,8 +322,18 @@ namespace Fentetor.App2.ViewModels
                 case Validierungsstatus.ValidierungOk:
                     // Booking runs on a background task so the alerts and the UI thread are not
                     // blocked. BuchenMoeglich guards against a second start while it runs.
-                    var task = new Task(async () => { await ZeitBuchenAsync(); });
-                    task.Start();
+                    var task = Task.Run(async () =>
+                    {
+                        try
+                        {
+                            await ZeitBuchenAsync();
+                        }
+                        catch (Exception exception)
+                        {
+                            _logger.Error(GetType(), $"{exception.GetType().Name}: {exception.Message} @@@ {exception.StackTrace}");
+                            BuchenMoeglich = true;
+                        }
+                    });
                     break;
 
                 case Validierungsstatus.KeinAuftragLeistung:
@@ -532,8 +542,18 @@ namespace Fentetor.App2.ViewModels
         public void FeierabendBuchen()
         {
             // Runs in the background. Alerts inside are awaited through _app.
-            var task = new Task(async () => { await FeierabendBuchenAsync(); });
-            task.Start();
+            var task = Task.Run(async () =>
+            {
+                try
+                {
+                    await FeierabendBuchenAsync();
+                }
+                catch (Exception exception)
+                {
+                    _logger.Error(GetType(), $"{exception.GetType().Name}: {exception.Message} @@@ {exception.StackTrace}");
+                    BuchenMoeglich = true;
+                }
+            });
         }
 
         private async Task FeierabendBuchenAsync()
@@ -583,9 +603,12 @@ namespace Fentetor.App2.ViewModels
             // The main page is set before the selection and the active teams are cleared.
             await _app.SetzeMainPageAsync();
             BuchenMoeglich = true;
-            Teams[0].ZbVm.AuftragsbaumViewModel.GewaehlterAuftrag = null;
-            Teams[0].ZbVm.LeistungAuswahlViewModel.GewaehlteLeistung = null;
-            AktiveTeams.Clear();
+            await Device.InvokeOnMainThreadAsync(() =>
+            {
+                Teams[0].ZbVm.AuftragsbaumViewModel.GewaehlterAuftrag = null;
+                Teams[0].ZbVm.LeistungAuswahlViewModel.GewaehlteLeistung = null;
+                AktiveTeams.Clear();
+            });
         }
 
         private async Task FeierabendbuchungDurchfuehrenAsync(bool nachAbschluss, ZonedDateTime bisDateTime)
