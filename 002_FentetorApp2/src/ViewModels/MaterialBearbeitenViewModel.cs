@@ -144,6 +144,7 @@ namespace Fentetor.App2.ViewModels
             ErfasserId = mb.ErfasserId.Value;
             Menge = mb.Menge;
             Einzelpreis = mb.Einkaufspreis;
+            Verkaufspreis = mb.Verkaufspreis;
             RabattInProzent = mb.RabattInProzent;
             LetzteAenderungInstant = mb.LetzteAenderung;
             // An entry changed exactly at the sync instant is not treated as transferred, because
@@ -290,7 +291,7 @@ namespace Fentetor.App2.ViewModels
                 Mengeneinheit,
                 Menge ?? 0,
                 Einzelpreis ?? 0,
-                0,
+                Verkaufspreis ?? 0,
                 RabattInProzent ?? 0,
                 CommonFunctions.GetNow().ToInstant());
 
