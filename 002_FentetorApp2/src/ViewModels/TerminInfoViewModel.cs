@@ -138,12 +138,16 @@ namespace Fentetor.App2.ViewModels
 					Verantwortlicher = verantwortliche.VollerName;
 			}
 
-			// First throws if Artliste has no entry with the appointment's TerminartId, so every
-			// appointment type must be in that list.
-			var art = _terminService.Artliste.First(ta => ta.Id == _termin.TerminartId.Value);
-			Terminart = art.Bezeichnung;
-
-			ArtFarbe = (Color)art.Farbe;
+			// If Artliste has no entry with the appointment's TerminartId, the type stays empty
+			// and the default colour is used.
+			var art = _terminService.Artliste.FirstOrDefault(ta => ta.Id == _termin.TerminartId.Value);
+			if (art != null)
+			{
+				Terminart = art.Bezeichnung;
+				ArtFarbe = (Color)art.Farbe;
+			}
+			else
+				ArtFarbe = Color.Default;
 
 			if (!string.IsNullOrEmpty(_termin.Ort))
 				TerminOrt = _termin.Ort;
