@@ -37,6 +37,7 @@ namespace Fentetor.App2.ViewModels
                 }
 				// The "d" pattern with a null provider uses the current culture.
 				DatumText = _datumVon.ToString("d", null) + " - " + _datumBis.ToString("d", null);
+				OnPropertyChanged(nameof(DatumText));
             }
         }
 
@@ -57,11 +58,12 @@ namespace Fentetor.App2.ViewModels
 					OnPropertyChanged(nameof(DatumVon));
 				}
 				DatumText = _datumVon.ToString("d", null) + " - " + _datumBis.ToString("d", null);
+				OnPropertyChanged(nameof(DatumText));
 			}
 		}
 		/// <summary>
-		/// DatumText sends no change notification of its own, so the displayed text can fall behind
-		/// until another notification causes a refresh.
+		/// DatumText sends no change notification of its own; the date setters raise it after
+		/// updating the text.
 		/// </summary>
 		public string DatumText { get; set; }
 		public RessourceId RessourceId { get; set; }
