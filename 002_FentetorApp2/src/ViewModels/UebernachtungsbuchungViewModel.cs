@@ -46,9 +46,9 @@ namespace Fentetor.App2.ViewModels
         /// </summary>
         public UebernachtungsbuchungViewModel()
         { 
-            // ArtList queries the database on every access, so reading it here needs a database
-            // service.
-            NurEineArt = ArtList.Count == 1;
+            // ArtList queries the database on every access, so it is only read here when a
+            // database service is present.
+            NurEineArt = _db != null && ArtList.Count == 1;
                 
         }
 
@@ -91,9 +91,9 @@ namespace Fentetor.App2.ViewModels
                 foreach (var ub in Ubl)
                 {
                     // The index must be set before the name lookup below. If a booking refers to a
-                    // type missing from ArtList, IndexOf yields -1 and ElementAt throws.
+                    // type missing from ArtList, IndexOf yields -1 and the name is left empty.
                     ub.UebernachtungsartIndex = ArtList.IndexOf(ua => ua.Id == ub.UebernachtungsartId);
-                    ub.UebernachtungsartBez = ArtList.ElementAt(ub.UebernachtungsartIndex).Bezeichnung;
+                    ub.UebernachtungsartBez = ub.UebernachtungsartIndex >= 0 ? ArtList.ElementAt(ub.UebernachtungsartIndex).Bezeichnung : string.Empty;
                     alleTage.Add(ub.DatumVon);
                 }
 
@@ -128,9 +128,8 @@ namespace Fentetor.App2.ViewModels
 
             // DatumBis is exclusive: one booking is created per night from DatumVon up to the day
             // before DatumBis, e.g. 3rd to 5th gives the nights of the 3rd and 4th. If DatumBis
-            // equals DatumVon nothing is stored, and if DatumBis lies before DatumVon the loop
-            // never reaches it.
-            while (!datumBis.Equals(datum))
+            // equals DatumVon or lies before DatumVon nothing is stored.
+            while (datum < datumBis)
             {
                 // A night that already has an active booking rejects the whole range, and nothing
                 // is stored, because the list is only written after the loop.
