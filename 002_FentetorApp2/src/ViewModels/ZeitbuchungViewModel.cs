@@ -654,7 +654,17 @@ namespace Fentetor.App2.ViewModels
             }
             else
             {
-                ZeitbuchungDurchfuehren();
+                try
+                {
+                    ZeitbuchungDurchfuehren();
+                }
+                catch(Exception exception)
+                {
+                    _logger.Error(GetType(),
+                        $"{exception.GetType().Name}: {exception.Message} @@@ {exception.StackTrace}");
+                    await _app.ShowAlert(AppResourcesCommon.PopupFehler,
+                        string.Format(AppResources.ZeitbuchungFehler, exception.GetType().Name, exception.Message));
+                }
             }
 
             // Fired after saving whether or not it succeeded. Feierabend errors are caught inside,
@@ -738,7 +748,7 @@ namespace Fentetor.App2.ViewModels
 
                                         // Fired before the page closes. The transition saves the
                                         // bookings, so a failure in it lands in the catch block,
-                                        // which fires AbschliessenAbbrechen.
+                                        // which fires AbschliessenAbbrechen if the state permits it.
                                         await TriggerStateMachineAsync(Trigger.ZeitbuchungAbschliessen);
                                         await _app.SchliesseAktuellePageAsync(false);
                                     }
@@ -749,7 +759,8 @@ namespace Fentetor.App2.ViewModels
                                         await _app.ShowAlert(AppResourcesCommon.PopupFehler,
                                             string.Format(AppResources.ZeitbuchungFehler, exception.GetType().Name,
                                                 exception.Message));
-                                        await TriggerStateMachineAsync(Trigger.AbschliessenAbbrechen);
+                                        if(_stateMachine.CanFire(Trigger.AbschliessenAbbrechen))
+                                            await TriggerStateMachineAsync(Trigger.AbschliessenAbbrechen);
                                     }
                                 });
             task.Start();
@@ -936,7 +947,18 @@ namespace Fentetor.App2.ViewModels
             _logger.Debug(GetType(), "ProcessPosition() pos: " + pos);
             Position = pos;
             StandortText = GeopositionHelper.UpdateStandortText(pos, true);
-            _stateMachine.FireAsync(Trigger.PositionEmpfangen);
+            Device.BeginInvokeOnMainThread(async () =>
+            {
+                try
+                {
+                    await _stateMachine.FireAsync(Trigger.PositionEmpfangen);
+                }
+                catch(Exception exception)
+                {
+                    _logger.Error(GetType(),
+                        $"{exception.GetType().Name}: {exception.Message} @@@ {exception.StackTrace}");
+                }
+            });
         }
     }
 }
