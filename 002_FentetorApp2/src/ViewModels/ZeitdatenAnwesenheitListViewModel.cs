@@ -244,7 +244,7 @@ namespace Fentetor.App2.ViewModels
         }
 
         /// <summary>
-        /// UnbezahlteArbeitszeitText is not included here.
+        /// UnbezahlteArbeitszeitText is included here.
         /// </summary>
         private void Refresh()
         {
@@ -254,6 +254,7 @@ namespace Fentetor.App2.ViewModels
             OnPropertyChanged(nameof(BisText));
             OnPropertyChanged(nameof(PausenzeitText));
             OnPropertyChanged(nameof(ArbeitszeitText));
+            OnPropertyChanged(nameof(UnbezahlteArbeitszeitText));
         }
     }
 }
