@@ -78,9 +78,9 @@ namespace Fentetor.App2.ViewModels
                         _geladeneOffeneBuchungVon = offeneBuchung?.Von;
                     }
 
-                    // The start is midnight of the chosen date taken as UTC. With ZeitdatenTage =
+                    // The start is midnight of the chosen date in the current time zone. With ZeitdatenTage =
                     // 7 and now Wednesday 15:00, loading begins at the previous Wednesday 00:00.
-                    var von = (nurHeute ? heute.Date : heute.Minus(Duration.FromDays(_konfig.Get<int>(AppKonfig.ZeitdatenTage))).Date).AtMidnight().InUtc().ToInstant();
+                    var von = (nurHeute ? heute.Date : heute.Minus(Duration.FromDays(_konfig.Get<int>(AppKonfig.ZeitdatenTage))).Date).AtStartOfDayInZone(heute.Zone).ToInstant();
                     // Bookings are sorted newest first by instant, then grouped by their own local
                     // date, so each day's list keeps that newest-first order.
                     var zeitbuchungenNachTagen = _db.GetZeitbuchungenAbZeitpunktFuerMitarbeiter(von, mitarbeiterId)
@@ -108,17 +108,20 @@ namespace Fentetor.App2.ViewModels
                             // Only today's day entry is updated in place. It is found by any
                             // booking dated today, and its bookings are replaced with the fresh
                             // ones from the database.
-                            var zdvm = ZeitdatenDetailsViewModels.FirstOrDefault(vm => vm.Zeitbuchungen.Any(zb => zb.Von.Date == heute.Date));
-                            if (zdvm != null) // wenn im memory cache schon vorhanden, dort neue Daten aus DB reinschreiben
+                            CC.InvokeOnMainThreadAsync(() =>
                             {
-                                zdvm.Zeitbuchungen = zbTagDict.Value;
-                            }
-                            else
-                            {
-                                // A day not yet shown goes in at index 0, the top, because it is
-                                // the newest.
-                                ZeitdatenDetailsViewModels.Insert(0, new ZeitdatenDetailsViewModel(bhDatum, zbTagDict.Value, pauseLeistungsIds, unbezahlteLeistungsIds));
-                            }
+                                var zdvm = ZeitdatenDetailsViewModels.FirstOrDefault(vm => vm.Zeitbuchungen.Any(zb => zb.Von.Date == heute.Date));
+                                if (zdvm != null) // wenn im memory cache schon vorhanden, dort neue Daten aus DB reinschreiben
+                                {
+                                    zdvm.Zeitbuchungen = zbTagDict.Value;
+                                }
+                                else
+                                {
+                                    // A day not yet shown goes in at index 0, the top, because it is
+                                    // the newest.
+                                    ZeitdatenDetailsViewModels.Insert(0, new ZeitdatenDetailsViewModel(bhDatum, zbTagDict.Value, pauseLeistungsIds, unbezahlteLeistungsIds));
+                                }
+                            }).GetAwaiter().GetResult();
                         }
                         else
                         {
@@ -132,9 +135,9 @@ namespace Fentetor.App2.ViewModels
                     }
                     // This is the last index, so it is -1 when no days were loaded.
                     AnzhalZdvm = ZeitdatenDetailsViewModels.Count -1;
-                    // Only the list property is announced. Replacing the list items collection
-                    // raises no notification.
+                    // Both collection properties are announced.
                     OnPropertyChanged(nameof(ZeitdatenDetailsViewModels)); // Liste liegt hier im ViewModel, nicht in der View
+                    OnPropertyChanged(nameof(ZeitdatenListitems));
                 }
                 catch (Exception ex)
                 {
