@@ -50,6 +50,8 @@ namespace Fentetor.App2.Views
 
             // FirstOrDefault leaves the selection null when no cost centre matches the search
             // result's Revier; the same applies to the next two lookups.
+            Device.BeginInvokeOnMainThread(() =>
+            {
             Kostenstelle= WorkflowKopfHandler.GetAlleKostenStellen().FirstOrDefault(x => x.Kostenstelle == model.Revier);
             Unterklasse= WorkflowKopfHandler.GetAlleUnterklassen().FirstOrDefault(x =>x.Unterklasse == model.Unterklasse);
             Sortiment= WorkflowKopfHandler.GetAlleSortimente().FirstOrDefault(x=>x.Sortimentsnummer == model.Sortimentsnummer);
@@ -58,6 +60,7 @@ namespace Fentetor.App2.Views
 
             // A description "Draht" with booking type "Zugang" is shown as "Draht (Zugang)".
             BezeichnungEntry.Text = $"{model.Bezeichnung} ({model.Buchungsart})";
+            });
         }
         #endregion
 
