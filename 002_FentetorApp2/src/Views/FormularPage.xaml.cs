@@ -471,16 +471,17 @@ namespace Fentetor.App2.Views
                             var count = htmlFormElements.Count(i => i.Name == htmlInput.Name);
                             // GetRange(index, count) expects all elements with this name to sit
                             // next to each other, starting at index. That holds when they were
-                            // read in document order. Only the first checked entry in the group is
-                            // restored, at its position within the group.
+                            // read in document order. Each checked entry in the group is
+                            // restored at its position within the group.
                             if (count > 1)  // More than 1 input with the same name. Probably a list of checkboxes foreach row in a table
                             {
                                 var group = htmlFormElements.GetRange(index, count);
-                                var element = group.FirstOrDefault(i => Convert.ToBoolean(i.Value));
-                                if (element != null)
+                                for (int pos = 0; pos < group.Count; pos++)
                                 {
-                                    var pos = group.IndexOf(element);
-                                    await _hybridView.EvaluateJavaScriptAsync("document.getElementsByName(\"" + htmlInput.Name + "\")" + String.Format("[{0}].checked = \"{1}\"", pos, true));
+                                    if (Convert.ToBoolean(group[pos].Value))
+                                    {
+                                        await _hybridView.EvaluateJavaScriptAsync("document.getElementsByName(\"" + htmlInput.Name + "\")" + String.Format("[{0}].checked = \"{1}\"", pos, true));
+                                    }
                                 }
 
                                 // Skips the rest of the group. The loop's own increment then moves
