@@ -64,6 +64,21 @@ namespace Fentetor.App2.Views
             }
         }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+
+            _fvmn.Speichern -= SpeichernButton_OnClicked;
+            _fvmn.Speichern += SpeichernButton_OnClicked;
+        }
+
+        protected override void OnDisappearing()
+        {
+            _fvmn.Speichern -= SpeichernButton_OnClicked;
+
+            base.OnDisappearing();
+        }
+
         protected override void OnSizeAllocated(double width, double height)
         {
             base.OnSizeAllocated(width, height);
