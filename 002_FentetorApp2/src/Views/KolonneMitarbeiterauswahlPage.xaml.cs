@@ -104,7 +104,6 @@ namespace Fentetor.App2.Views
             else if (Gefiltert)
             {
                 await SearchAsync("");
-                Gefiltert = false;
             }
         }
 
@@ -211,12 +210,15 @@ namespace Fentetor.App2.Views
             {
                 if (string.IsNullOrWhiteSpace(searchText))
                 {
-                    Gefiltert = false;
-                    Kacheln = new ObservableCollection<MitarbeiterKachelViewModel>(_alleMitarbeiter);
+                    Device.BeginInvokeOnMainThread(() =>
+                    {
+                        Gefiltert = false;
+                        Kacheln = new ObservableCollection<MitarbeiterKachelViewModel>(_alleMitarbeiter);
+                    });
                     return;
                 }
 
-                Gefiltert = true;
+                Device.BeginInvokeOnMainThread(() => Gefiltert = true);
 
                 var neueListe = new ObservableCollection<MitarbeiterKachelViewModel>();
                 // Commas split the input into several terms that are OR-ed together. For example,
@@ -249,7 +251,7 @@ namespace Fentetor.App2.Views
                     }
                 }
 
-                Kacheln = neueListe;
+                Device.BeginInvokeOnMainThread(() => Kacheln = neueListe);
             });
         }
 
