@@ -72,6 +72,7 @@ namespace Fentetor.App2.Views
         private readonly App _app;
 
         private readonly LocalDate _defaultDate;
+        private readonly LocalDate _defaultDatumBis;
         private readonly int _defaultArtIndex;
         private readonly string _defaultBemerkung;
         private readonly bool _anlegen;
@@ -86,6 +87,7 @@ namespace Fentetor.App2.Views
             _app = app;
 
             _defaultDate = _ubvm.Selection.DatumVon;
+            _defaultDatumBis = _ubvm.Selection.DatumBis;
             _defaultArtIndex = _ubvm.Selection.UebernachtungsartIndex;
             _defaultBemerkung = _ubvm.Selection.Bemerkung;
 
@@ -205,12 +207,12 @@ namespace Fentetor.App2.Views
         }
 
         /// <summary>
-        /// DatumBis is not compared, so a changed end date alone does not count as an unsaved
-        /// change.
+        /// Any changed field, including the end date, counts as an unsaved change.
         /// </summary>
         private bool AenderungenVorhanden()
         {
             return _ubvm.Selection.DatumVon != _defaultDate
+                   || _ubvm.Selection.DatumBis != _defaultDatumBis
                    || _ubvm.Selection.UebernachtungsartIndex != _defaultArtIndex
                    || _ubvm.Selection.Bemerkung != _defaultBemerkung;
         }
@@ -218,6 +220,7 @@ namespace Fentetor.App2.Views
         private void AenderungenZuruecksetzen()
         {
             _ubvm.Selection.DatumVon = _defaultDate;
+            _ubvm.Selection.DatumBis = _defaultDatumBis;
             _ubvm.Selection.UebernachtungsartIndex = _defaultArtIndex;
             _ubvm.Selection.Bemerkung = _defaultBemerkung;
         }
