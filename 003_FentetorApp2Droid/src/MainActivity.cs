@@ -177,7 +177,7 @@ namespace Fentetor.App2.Droid
                                     }
                                 }
                             }
-                            catch (NotValidImageFileException ex)
+                            catch (Exception ex)
                             {
 
                             }
@@ -185,7 +185,7 @@ namespace Fentetor.App2.Droid
                             // Runs whether or not GPS was found: a missing or unreadable EXIF
                             // block only leaves the coordinates null, it never drops the photo.
                             byte[] bytes = new byte[stream.Length];
-                            Task.Run(async () => await stream.ReadAsync(bytes, 0, (int)stream.Length)).Wait();
+                            Task.Run(async () => { int offset = 0, read; while (offset < bytes.Length && (read = await stream.ReadAsync(bytes, offset, bytes.Length - offset)) > 0) offset += read; }).Wait();
 
                             // Geokoordinate.CreateReadOnly(...).GetOrNull() receives the nullable
                             // coordinates, including when both are null.
@@ -232,16 +232,16 @@ namespace Fentetor.App2.Droid
                                 }
                             }
                         }
-                        catch (NotValidImageFileException ex)
+                        catch (Exception ex)
                         {
 
                         }
 
                         byte[] bytes = new byte[stream.Length];
-                        // Sizes the buffer from stream.Length and issues one ReadAsync, so it
-                        // relies on the stream reporting its length and on that one read filling
-                        // the buffer; Wait blocks the UI thread until the read ends.
-                        Task.Run(async () => await stream.ReadAsync(bytes, 0, (int)stream.Length)).Wait();
+                        // Sizes the buffer from stream.Length and reads until it is full or the
+                        // stream ends, so it relies on the stream reporting its length; Wait
+                        // blocks the UI thread until the read ends.
+                        Task.Run(async () => { int offset = 0, read; while (offset < bytes.Length && (read = await stream.ReadAsync(bytes, offset, bytes.Length - offset)) > 0) offset += read; }).Wait();
 
                         results.Add(new FotoModel(bytes, Geokoordinate.CreateReadOnly(Latitude, Longitude).GetOrNull()));
                     }
