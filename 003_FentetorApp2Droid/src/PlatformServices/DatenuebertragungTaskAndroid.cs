@@ -102,11 +102,10 @@ namespace Fentetor.App2.Droid.PlatformServices
 
 									StopForeground(true);
 
-									Activity activity = CrossCurrentActivity.Current.Activity;
-									Intent stopIntent = new Intent(activity, typeof(DatenuebertragungTaskAndroid));
-									// Stops through the current activity, so a foreground activity
-									// must exist when the transfer ends.
-									activity.StopService(stopIntent);
+									Intent stopIntent = new Intent(this, typeof(DatenuebertragungTaskAndroid));
+									// Stops through the service itself, so no foreground activity
+									// is needed when the transfer ends.
+									StopService(stopIntent);
 								}
 							}, _cts.Token);
 
