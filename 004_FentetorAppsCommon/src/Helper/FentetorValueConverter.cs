@@ -79,7 +79,7 @@ namespace Fentetor.Apps.Common.Helper
                     if (targetType == typeof(TimeSpan)) return duration.ToTimeSpan();
                     // Falls ein Format angegeben ist, wird das Objekt kopiert und das Format bestimmt
                     // Beispiel: Text="{Binding Anreisedatum, StringFormat='{0:dd. MMMM}'}"
-                    if (targetType == typeof(string)) return duration.ToString("hh:mm 'h'", null);
+                    if (targetType == typeof(string)) return duration.ToString("HH:mm 'h'", null);
                     break;
                 }
                 case Period period:
@@ -89,7 +89,7 @@ namespace Fentetor.Apps.Common.Helper
                     if (targetType == typeof(TimeSpan)) return period.ToDuration().ToTimeSpan();
                     // Falls ein Format angegeben ist, wird das Objekt kopiert und das Format bestimmt
                     // Beispiel: Text="{Binding Anreisedatum, StringFormat='{0:dd. MMMM}'}"
-                    if (targetType == typeof(string)) return period.ToDuration().ToString("hh:mm 'h'", null);
+                    if (targetType == typeof(string)) return period.ToDuration().ToString("HH:mm 'h'", null);
                     break;
                 }
                 case DateTime time:
