@@ -51,8 +51,8 @@ namespace Fentetor.Apps.Common.Droid.CustomRenderer
             if (numericEntry.AllowFraction)
             {
                 // ungewöhnlich: Filter ist stärker als InputType
-                _native.KeyListener = Android.Text.Method.DigitsKeyListener.GetInstance($"1234567890{System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator}");
-                _native.InputType = Android.Text.InputTypes.ClassNumber | Android.Text.InputTypes.NumberFlagDecimal;
+                _native.KeyListener = Android.Text.Method.DigitsKeyListener.GetInstance($"{(numericEntry.AllowNegative ? "-" : "")}1234567890{System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator}");
+                _native.InputType = Android.Text.InputTypes.ClassNumber | Android.Text.InputTypes.NumberFlagDecimal | (numericEntry.AllowNegative ? Android.Text.InputTypes.NumberFlagSigned : (Android.Text.InputTypes)0);
             }
 
             if (e.NewElement.FontFamily == null)
@@ -104,14 +104,13 @@ namespace Fentetor.Apps.Common.Droid.CustomRenderer
                 {
                     _native.InputType |= Android.Text.InputTypes.NumberFlagDecimal;
                     // ungewöhnlich: Filter ist stärker als InputType
-                    _native.KeyListener = Android.Text.Method.DigitsKeyListener.GetInstance($"1234567890{System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator}");
+                    _native.KeyListener = Android.Text.Method.DigitsKeyListener.GetInstance($"{(numericEntry.AllowNegative ? "-" : "")}1234567890{System.Globalization.CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator}");
                 }
                 else
                 {
                     _native.InputType &= ~Android.Text.InputTypes.NumberFlagDecimal;
-                    // Resetting the listener to digits only also removes the minus sign, even when
-                    // AllowNegative is still true.
-                    _native.KeyListener = Android.Text.Method.DigitsKeyListener.GetInstance($"1234567890");
+                    // The listener keeps the minus sign while AllowNegative is true.
+                    _native.KeyListener = Android.Text.Method.DigitsKeyListener.GetInstance($"{(numericEntry.AllowNegative ? "-" : "")}1234567890");
                 }
             }
         }
