@@ -44,10 +44,12 @@ namespace Fentetor.Apps.Common.Droid.PlatformServices
             options.InSampleSize = 1;
             options.InJustDecodeBounds = false;
             Bitmap bitmap = await BitmapFactory.DecodeFileAsync(fileName, options);
+            Bitmap original = bitmap;
             Matrix matrix = new Matrix();
 
             Android.Media.ExifInterface ei = new Android.Media.ExifInterface(fileName);
             int orientation = ei.GetAttributeInt(Android.Media.ExifInterface.TagOrientation, (int)Android.Media.Orientation.Normal);
+            ei.Dispose();
 
             // Rotation and scale are applied in one CreateBitmap call, so only one intermediate
             // bitmap is made.
@@ -102,8 +104,21 @@ namespace Fentetor.Apps.Common.Droid.PlatformServices
 
             using (MemoryStream ms = new MemoryStream())
             {
-                await bitmap.CompressAsync(Bitmap.CompressFormat.Jpeg, quality, ms);
-                return ms.ToArray();
+                try
+                {
+                    await bitmap.CompressAsync(Bitmap.CompressFormat.Jpeg, quality, ms);
+                    return ms.ToArray();
+                }
+                finally
+                {
+                    if (!ReferenceEquals(bitmap, original))
+                    {
+                        original.Recycle();
+                        original.Dispose();
+                    }
+                    bitmap.Recycle();
+                    bitmap.Dispose();
+                }
             }
         }
 
@@ -119,6 +134,8 @@ namespace Fentetor.Apps.Common.Droid.PlatformServices
 
             if (originalWidth < width && originalHeight < height)
             {
+                originalImage.Recycle();
+                originalImage.Dispose();
                 return imageData;
             }
 
@@ -143,8 +160,21 @@ namespace Fentetor.Apps.Common.Droid.PlatformServices
 
             using (MemoryStream ms = new MemoryStream())
             {
-                await scaledImage.CompressAsync(Bitmap.CompressFormat.Jpeg, quality, ms);
-                return ms.ToArray();
+                try
+                {
+                    await scaledImage.CompressAsync(Bitmap.CompressFormat.Jpeg, quality, ms);
+                    return ms.ToArray();
+                }
+                finally
+                {
+                    if (!ReferenceEquals(scaledImage, originalImage))
+                    {
+                        originalImage.Recycle();
+                        originalImage.Dispose();
+                    }
+                    scaledImage.Recycle();
+                    scaledImage.Dispose();
+                }
             }
         }
     }
