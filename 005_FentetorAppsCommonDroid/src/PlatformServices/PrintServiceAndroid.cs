@@ -79,10 +79,10 @@ namespace Fentetor.Apps.Common.Droid.PlatformServices
             var file = new Java.IO.File(filepath);
 
             // CreateNewFile does nothing if the file already exists, so an earlier PDF with the
-            // same name is opened rather than replaced.
+            // same name is opened and truncated.
             file.CreateNewFile();
 
-            return ParcelFileDescriptor.Open(file, ParcelFileMode.ReadWrite);
+            return ParcelFileDescriptor.Open(file, ParcelFileMode.ReadWrite | ParcelFileMode.Truncate);
         }
     }
 }
