@@ -53,7 +53,7 @@ namespace Fentetor.BusinessLayer.Data.Tagged
 
         /// <summary>
         /// Values count as equal when they differ by less than 1e-6, e.g. 1.0000005 == 1.0. The
-        /// hash below uses the exact value.
+        /// hash below is the same for every value, so values equal within the tolerance share a hash.
         /// </summary>
         public bool Equals(TaggedDouble<TUnit> other) => Math.Abs(Value - other.Value) < 0.000001;
         public override bool Equals(object obj)
@@ -63,7 +63,7 @@ namespace Fentetor.BusinessLayer.Data.Tagged
                 TaggedDouble<TUnit> c => Equals(c),
                 _ => false
             };
-        public override int GetHashCode() => Value.GetHashCode();
+        public override int GetHashCode() => 0;
         public static bool operator ==(TaggedDouble<TUnit> left, TaggedDouble<TUnit> right) => left.Equals(right);
         public static bool operator !=(TaggedDouble<TUnit> left, TaggedDouble<TUnit> right) => !left.Equals(right);
 
