@@ -73,7 +73,7 @@ namespace Fentetor.BusinessLayer.Data
             IDictionary<T, TreeNode<T>> elementToTreeNodeMap,
             ILookup<T, T> childToParentLookup)
         {
-            if (grandparent is null)
+            if (grandparent is null || !elementToTreeNodeMap.ContainsKey(grandparent))
                 return;
             var gpNode = elementToTreeNodeMap[grandparent];
             var gpNodeUpdated = AppendOrUpdate(gpNode, oldParent, updatedParent);
