@@ -77,7 +77,7 @@ namespace Fentetor.BusinessLayer.Domainmodel.Implementation
 		{
 			return 
 				Geokoordinate.Create(gpsBreite, gpsLaenge)
-				.Select(coord => new { coord, zeitstempel = ToInstant(gpsZeitstempel.FromNullable().GetOrDefault(), gpsZeitzone)})
+				.Select(coord => new { coord, zeitstempel = ToInstant(gpsZeitstempel.GetValueOrDefault(), gpsZeitzone).Where(_ => gpsZeitstempel.HasValue)})
 				.Select(c => new 
 				{ 
 					c.coord, 
