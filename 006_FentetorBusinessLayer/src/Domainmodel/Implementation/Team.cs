@@ -20,7 +20,7 @@ namespace Fentetor.BusinessLayer.Domainmodel.Implementation
 		}
 
 		/// <summary>
-		/// Leaves Teammitglieder and Teambuchungen null, so ToString and GetTeamdetails cannot be
+		/// Leaves Teammitglieder and Teambuchungen null, so GetTeamdetails cannot be
 		/// used until they are set.
 		/// </summary>
 		public Team(Guid id, Guid zeitbuchungsgruppeId)
@@ -40,8 +40,8 @@ namespace Fentetor.BusinessLayer.Domainmodel.Implementation
 		public override string ToString()
         {
 			var idstr = string.Format("Id={0}, ZeitbuchungsgruppeId={1}, ", Id, ZeitbuchungsgruppeId);
-			// Teammitglieder is counted without a null check, unlike Teambuchungen.
-			var tmstr = string.Format("Teammitglieder.Count()={0}, ", Teammitglieder.Count());
+			// Teammitglieder is counted with a null check, like Teambuchungen.
+			var tmstr = string.Format("Teammitglieder.Count()={0}, ", Teammitglieder?.Count());
 			var tbstr = string.Format("Teambuchungen?.Count()={0}", Teambuchungen?.Count());
 
 			return idstr + tmstr + tbstr;
