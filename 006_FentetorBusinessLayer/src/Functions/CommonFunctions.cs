@@ -88,7 +88,7 @@ namespace Fentetor.BusinessLayer.Functions
 				posBreite = (double)og.Koordinate.Latitude;
 				posLaenge = (double)og.Koordinate.Longitude;
 				posZeitstempelInstant = og.Zeitstempel.ToNullable();
-				posGenauigkeit = (int)(double)(og.Genauigkeit.ToNullable() + (TaggedDouble<Meter>)0.5).Value;
+				posGenauigkeit = og.Genauigkeit.ToNullable().HasValue ? (int)(double)(og.Genauigkeit.ToNullable() + (TaggedDouble<Meter>)0.5).Value : (int?)null;
 				posStatus = og.Ermittlungsverfahren.GetOrNull();
 			}
 		}
@@ -114,7 +114,7 @@ namespace Fentetor.BusinessLayer.Functions
 			{
 				return new NichtErfassteGeoposition((ENichtErfassteGeopositionStatus)Enum.Parse(typeof(ENichtErfassteGeopositionStatus), posStatus));
 			}
-			return new ErfassteGeoposition(new Geokoordinate((TaggedDouble<Grad>)posBreite.Value, (TaggedDouble<Grad>)posLaenge.Value), Instant.FromUnixTimeTicks(posZeitstempelInstant.Value), new TaggedDouble<Meter>(posGenauigkeit.Value), posStatus);
+			return new ErfassteGeoposition(new Geokoordinate((TaggedDouble<Grad>)posBreite.Value, (TaggedDouble<Grad>)posLaenge.Value), posZeitstempelInstant.FromNullable().Select(Instant.FromUnixTimeTicks), posGenauigkeit.FromNullable().Select(g => new TaggedDouble<Meter>(g)), posStatus);
 		}
 
 		public static int PackVersionAsInteger(Assembly assembly)
