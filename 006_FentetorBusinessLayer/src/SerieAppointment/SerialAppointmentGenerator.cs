@@ -72,11 +72,11 @@ namespace Fentetor.BusinessLayer.SerieAppointment
                     return new MonthInstanceAppointment(recurrenceBase, value.Interval.Value, instance.Value,
                         _appointmentItem.DayOfMonth, _appointmentItem.IsWeekDays);
 
-                // Without a DayOfMonth the start date's month number is passed as the third
+                // Without a DayOfMonth the start date's day is passed as the third
                 // argument.
                 case var value when value.RecurrenceTypeId == YearlyRecurrenceTypeId &&
                                     value.Instance == null && value.Interval != null:
-                    return new YearlyAppointment(recurrenceBase, value.Interval.Value, value.DayOfMonth ?? _appointmentItem.StartTime.Month);
+                    return new YearlyAppointment(recurrenceBase, value.Interval.Value, value.DayOfMonth ?? _appointmentItem.StartTime.Day);
 
                 case var value when value.RecurrenceTypeId == YearlyRecurrenceTypeId &&
                                     value.Instance != null && value.Interval != null && instance != null:
