@@ -81,9 +81,8 @@ namespace Fentetor.BusinessLayer.WebServiceAccess.Items
         {
             // Same rule as VonTimeStamp: a null end is written as null.
             get => InstantEnd?.ToUnixTimeMilliseconds().ToString();
-            // long.Parse throws on null or non-numeric text, so a missing end value fails
-            // deserialisation.
-            set => InstantEnd = Instant.FromUnixTimeMilliseconds(long.Parse(value));
+            // A null end is read back as null; long.Parse throws on non-numeric text.
+            set => InstantEnd = value == null ? (Instant?)null : Instant.FromUnixTimeMilliseconds(long.Parse(value));
         }
 
         [JsonProperty("bisZeitzone")]
