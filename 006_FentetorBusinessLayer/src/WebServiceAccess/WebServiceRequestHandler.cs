@@ -53,7 +53,15 @@ namespace Fentetor.BusinessLayer.WebServiceAccess
 				_queue.Enqueue(request);
 			}
 
-			await ProcessQueue(progressReceiver, token);
+			try
+			{
+				await ProcessQueue(progressReceiver, token);
+			}
+			catch
+			{
+				_queue.Clear();
+				throw;
+			}
 		}
 
 		private async Task ProcessQueue(IProgress<ProgressReport> progressReceiver, CancellationToken token)
@@ -134,7 +142,7 @@ namespace Fentetor.BusinessLayer.WebServiceAccess
 		/// <returns>Vollständige Uri</returns>
 		private Uri CreateRequestUri(IWebServiceRequest r)
 		{
-			string uncodedString = $"&firmenId={_firmenId}&kennwort={_kennwort}&geraeteId={r.GeraeteId ?? _geraeteId}&geraeteTyp={(int)(r.Geraetetyp ?? _geraetetyp)}&softwareVersion={_swVersion}";
+			string uncodedString = $"&firmenId={_firmenId}&kennwort={Uri.EscapeDataString(_kennwort ?? string.Empty)}&geraeteId={r.GeraeteId ?? _geraeteId}&geraeteTyp={(int)(r.Geraetetyp ?? _geraetetyp)}&softwareVersion={_swVersion}";
 
 			StringBuilder sb = new StringBuilder();
 			sb.AppendFormat("{0}{1}?requestTimeStamp={2}&modus={3}{4}", r.Address ?? _serverUrl, r.UriPath, DateTime.UtcNow.ToUnixTimestampMillis(), r.Modus, uncodedString);
@@ -144,11 +152,11 @@ namespace Fentetor.BusinessLayer.WebServiceAccess
 			{
 				foreach (KeyValuePair<string, string> pair in additionalParameters)
 				{
-					sb.Append("&").Append(pair.Key).Append("=").Append(pair.Value);
+					sb.Append("&").Append(Uri.EscapeDataString(pair.Key)).Append("=").Append(Uri.EscapeDataString(pair.Value ?? string.Empty));
 				}
 			}
 
-			return new Uri(Uri.EscapeUriString(sb.ToString()));
+			return new Uri(sb.ToString());
 		}
 
 		private static async Task<StreamContent> CompressAsync(Stream streamIn)
