@@ -358,7 +358,7 @@ namespace Fentetor.DatabaseLayer.SQLite
         {
             // GetTeam also reads the members and bookings. It assumes both child lists are filled
             // when a team is found.
-            var team = _dbConn.GetWithChildren<DBTables.Team>(teamId, true);
+            var team = _dbConn.FindWithChildren<DBTables.Team>(teamId, true);
             if (team == null) { 
                 return null;
             }

@@ -18,7 +18,7 @@ namespace SQLiteNetExtensions.Extensions
     /// </summary>
     public static class SQLiteExtensions
     {
-        public static T GetWithChildren<T>(this SQLiteConnection conn, object pk, bool recursive = false) where T : new()
+        public static T FindWithChildren<T>(this SQLiteConnection conn, object pk, bool recursive = false) where T : new()
         {
             var map = conn.GetMapping(typeof(T));
             var obj = conn.Find(Wert(pk, map.PK.ColumnType), map);
