@@ -357,7 +357,7 @@ namespace Fentetor.DatabaseLayer.SQLite
                 StatusId = (int)ub.Status,
                 Uebertragen = ub.Uebertragen,
                 UebernachtungsartId = ub.UebernachtungsartId,
-                ZeitstempelUtc = ub.ZeitstempelUtc.ToString("s"),
+                ZeitstempelUtc = ub.ZeitstempelUtc.ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss.fffffff", System.Globalization.DateTimeFormatInfo.InvariantInfo),
                 ZeitstempelZone = ub.ZeitstempelZone
             };
         }
