@@ -212,6 +212,8 @@ namespace Fentetor.DatabaseLayer.SQLite
             var datenbankaenderungen = new Schemaupdate().Datenbankaenderungen;
 
             _dbConn.BeginTransaction();
+            try
+            {
 
             // The rows already recorded in AngewendeteDatenbankaenderung are the only source for
             // which changes the database has. An empty table makes the method commit and return
@@ -300,6 +302,12 @@ namespace Fentetor.DatabaseLayer.SQLite
             StoreDatenabgleich(datenabgleich);
 
             _dbConn.Commit();
+            }
+            catch
+            {
+                _dbConn.Rollback();
+                throw;
+            }
         }
 
         private void SchemaUpdatesAngewendetSetzen(bool runInTransaction)
