@@ -164,7 +164,7 @@ namespace Fentetor.DatabaseLayer.SQLite
             {
                 Id = ap.Id,
                 AuftragsId = ap.AuftragId,
-                LeistungsIds = string.Join(",", ap.LeistungsIds),
+                LeistungsIds = string.Join(",", ap.LeistungsIds ?? new int[0]),
                 NurZugeordneteLeistungen = ap.NurZugeordneteLeistungen
             };
             return arbeitsplan;

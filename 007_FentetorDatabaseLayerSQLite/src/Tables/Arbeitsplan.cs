@@ -39,8 +39,12 @@ namespace Fentetor.DatabaseLayer.SQLite.Tables
             // LeistungsIds is read as a comma-separated list of integers, for example "3,7,12"
             // gives 3, 7, 12.
             var ids = new List<int>();
-            // A null LeistungsIds throws at Split. An empty string yields one empty element, and
-            // int.Parse throws on it.
+            // A null or empty LeistungsIds yields an empty list.
+            if (string.IsNullOrEmpty(this.LeistungsIds))
+            {
+                return ids;
+            }
+
             foreach (string id in this.LeistungsIds.Split(','))
             {
                 // Spaces around a number are accepted by int.Parse, but any non-numeric entry
