@@ -122,7 +122,7 @@ namespace Fentetor.DatabaseLayer.SQLite.Tables
         /// <summary>
         ///     Gets or sets die Ressource.
         /// </summary>
-        [ManyToMany(typeof(MitarbeiterTermin), CascadeOperations = CascadeOperation.All)]
+        [ManyToMany(typeof(MitarbeiterTermin), CascadeOperations = CascadeOperation.CascadeRead | CascadeOperation.CascadeInsert)]
         public List<Mitarbeiter> Ressources { get; set; }
 
         /// <summary>
