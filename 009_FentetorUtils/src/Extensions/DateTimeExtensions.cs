@@ -323,7 +323,7 @@ namespace Fentetor.Utils.Extensions
             // that belong to week 1 resolve into the following week-year.
             var jahr = WeekYearRules.Iso.GetWeekYear(LocalDate.FromDateTime(datum));
             var woche = datum.KalenderwocheIso8601();
-            var dow = (IsoDayOfWeek)((int)CultureInfo.CurrentCulture.DateTimeFormat.FirstDayOfWeek + 6);
+            var dow = IsoDayOfWeek.Sunday;
             var date = WeekYearRules.Iso.GetLocalDate(jahr, woche, dow);
             return date.FromLocalDate();
         }
