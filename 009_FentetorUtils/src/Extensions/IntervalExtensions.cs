@@ -74,9 +74,9 @@ namespace Fentetor.Utils.Extensions
             Check.NotNull(interval, nameof(interval));
             Check.NotNull(makeInterval, nameof(makeInterval));
             
-            // The start point counts as contained, which would produce an empty first piece
-            // From..From.
-            if (!interval.Contains(point))
+            // The start point counts as contained, but splitting there would produce an empty
+            // first piece From..From, so the original interval is returned alone.
+            if (!interval.Contains(point) || interval.From.CompareTo(point) == 0)
                 return new List<TI> { interval };
 
             // The first piece ends at the split point and the second starts there, so both share
