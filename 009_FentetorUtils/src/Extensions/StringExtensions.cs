@@ -73,8 +73,8 @@ namespace Fentetor.Utils.Extensions {
             // words.
             Check.NotNull(word, nameof(word));
 
-            // This group of endings adds "n", so "Aktion" becomes "Aktionen" and "Ablage" becomes
-            // "Ablagen".
+            // A word ending in "e" adds "n" and the other endings of this group add "en", so
+            // "Aktion" becomes "Aktionen" and "Ablage" becomes "Ablagen".
             if (word.EndsWith("e") || word.EndsWith(
                     "al",
                     "är",
@@ -100,7 +100,7 @@ namespace Fentetor.Utils.Extensions {
                     "on",
                     "sal",
                     "ut"))
-                return word + "n";
+                return word.EndsWith("e") ? word + "n" : word + "en";
 
             // Words ending in "el", "er" or "en" stay the same in the plural, so "Fehler" stays
             // "Fehler".
