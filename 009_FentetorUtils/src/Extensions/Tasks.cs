@@ -42,7 +42,12 @@ namespace Fentetor.Utils.Extensions {
 		/// <param name="taskParams">The tasks to wait for.</param>
 		/// <returns>A task that represents a <see cref="Task.WhenAll"/> of <paramref name="taskParams"/> task that also finishes when cancellation occurs.</returns>
 		public static Task WhenAllCancelable(CancellationToken cancellationToken, params Task[] taskParams) =>
-			Task.WhenAny(Task.WhenAll(taskParams), Task.Delay(-1, cancellationToken));
+			WhenAllCancelableCore(Task.WhenAll(taskParams), cancellationToken);
+
+		private static async Task WhenAllCancelableCore(Task all, CancellationToken cancellationToken) {
+			if (await Task.WhenAny(all, Task.Delay(-1, cancellationToken)).ConfigureAwait(false) == all)
+				await all.ConfigureAwait(false);
+		}
 
 		/// <summary>Waits for all tasks to complete and returns the task wrapped as an in-order tuple of their results.</summary>
 		/// <typeparam name="T1">The type of the first task.</typeparam>
