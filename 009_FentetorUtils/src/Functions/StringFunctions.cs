@@ -36,7 +36,7 @@ namespace Fentetor.Utils.Functions
                 return Maybe.None();
             }
 
-            var reg = new Regex("(-?)(\\d+)[,:.](\\d.)");
+            var reg = new Regex("(-?)(\\d+)[,:.](\\d\\d?)");
             var match = reg.Match(text);
 
             if (!match.Success)
@@ -46,7 +46,8 @@ namespace Fentetor.Utils.Functions
 
             var factor = match.Groups[1].Value == "-" ? -1 : 1;
             var hour = int.Parse(match.Groups[2].Value);
-            var minute = int.Parse(match.Groups[3].Value);
+            // A single digit after the separator counts as tenths in hundredths mode: "1,5" gives 1 h 30 min.
+            var minute = int.Parse(echtzeitminuten ? match.Groups[3].Value : match.Groups[3].Value.PadRight(2, '0'));
 
             // Without echtzeitminuten, the minute part counts hundredths of an hour and is scaled
             // by 3/5: "1,50" gives 1 h 30 min.
