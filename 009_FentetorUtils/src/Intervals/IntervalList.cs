@@ -144,7 +144,8 @@ namespace Fentetor.Utils.Intervals
 
             internal Boolean Overlaps(TKey from, TKey to)
             {
-                return ContainsKey(from) || ContainsToKey(to);
+                TKey a = _from;
+                return a.CompareTo(to) < 0 && from.CompareTo(_to) < 0;
             }
 
             internal Maybe<TExtraKey> GetStart<TExtraKey>(TExtraKey key, Func<TExtraKey, TKey, Ordering> compare,
