@@ -121,7 +121,7 @@ namespace Fentetor.Utils.Intervals
             
             // Only one piece can be returned, so when the subtrahend lies strictly inside, the
             // part after it is dropped. Example: 1-10 minus 4-6 gives 1-4.
-            if (minuend.Contains(subtrahend) || minuend.From <= subtrahend.From)
+            if ((minuend.Contains(subtrahend) || minuend.From <= subtrahend.From) && minuend.From != subtrahend.From)
             {
                 return Period.Create(minuend.From, subtrahend.From);
             }
