@@ -28,9 +28,9 @@ namespace Fentetor.Utils.Intervals
             // An end of 00:00 is read as 24:00, so 22:00-00:00 lasts two hours instead of wrapping
             // around the clock.
             To = to == MinTime ? MaxTime : to;
-            // Wrapping ranges add a day to the end. Example: 22:00-02:00 gives 26h - 22h = 4
-            // hours.
-            Duration = To >= From ? To - @From : To.Add(MaxTime) - From;
+            // Wrapping ranges, equal bounds included, add a day to the end. Example: 22:00-02:00
+            // gives 26h - 22h = 4 hours, 08:00-08:00 gives 24 hours.
+            Duration = To > From ? To - @From : To.Add(MaxTime) - From;
         }
 
         private static bool IsInvalidTime(TimeSpan time)
