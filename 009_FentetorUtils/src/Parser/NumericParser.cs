@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 using Fentetor.Utils.Containers;
 
@@ -15,9 +16,9 @@ namespace Fentetor.Utils.Parser
             // Surrounding whitespace is ignored. TryParse must also fail when the grammar matches
             // only a prefix for the result to be None; otherwise the trailing text is dropped.
             return
-                DecimalParser
+                DecimalParser.End()
                 .TryParse(input.Trim())
-                .Ensure(p => p.WasSuccessful)
+                .Ensure(p => p.WasSuccessful && input.IndexOfAny("0123456789".ToCharArray()) >= 0)
                 .Select(p => p.Value);
         }
 
@@ -45,10 +46,10 @@ namespace Fentetor.Utils.Parser
             from beforeSep in Parse.Text(Parse.Digit.Many())
             from sep in Parse.Chars(".,").Optional()
             from afterSep in Parse.Text(Parse.Digit.Many())
-            let integer = beforeSep.Length == 0 ? 0 : int.Parse(beforeSep)
+            let integer = beforeSep.Length == 0 ? 0m : decimal.Parse(beforeSep, CultureInfo.InvariantCulture)
             let signFactor = (sign.IsDefined ? -1 : 1)
-            let fractional = afterSep.Length == 0 ? 0 : int.Parse(afterSep)
-            let mantissa =  fractional / Math.Pow(10, afterSep.Length)
+            let fractional = afterSep.Length == 0 ? 0m : decimal.Parse("0." + afterSep, CultureInfo.InvariantCulture)
+            let mantissa =  fractional
             select (decimal)signFactor * (decimal)(integer + mantissa);
     }
 }
