@@ -67,6 +67,9 @@ namespace Fentetor.Tests
         public void StammdatenUndTerminlisteWerdenGelesenWieGespeichert()
         {
             var s = Stammdaten();
+            // Work plans without services: an empty list and none at all.
+            s.Arbeitsplaene.ElementAt(1).LeistungsIds = null;
+            s.Arbeitsplaene.ElementAt(2).LeistungsIds = new int[0];
             _db.StoreMitarbeiterMitGruppenfuehrern(s.Mitarbeiter, s.GruppenfuehrerMitarbeiter);
             _db.StoreAuftragsdaten(s.Auftragsordner, s.Auftraege, s.Arbeitsplaene, s.Leistungen, s.Fehlzeiten, s.Saldolisten);
             _db.StoreTerminliste(s.Terminliste);
@@ -74,6 +77,9 @@ namespace Fentetor.Tests
             var auftrag = s.Auftraege.First();
             Assert.Equal(auftrag.Bezeichnung, _db.GetAuftragById(new AuftragId(auftrag.Id)).Bezeichnung);
             Assert.Equal(s.Auftraege.Count, _db.GetAlleAuftraege().Count());
+            Assert.Equal(new[] { 1, 2, 3, 4 }, _db.GetArbeitsplanFuerAuftrag(new AuftragId(1001)).GetLeistungsIds());
+            Assert.Empty(_db.GetArbeitsplanFuerAuftrag(new AuftragId(1002)).GetLeistungsIds());
+            Assert.Empty(_db.GetArbeitsplanFuerAuftrag(new AuftragId(1003)).GetLeistungsIds());
             Assert.NotNull(_db.GetSaldolisteFuerMitarbeiter(new RessourceId(s.Saldolisten.First().RessourceId)));
             var termine = _db.GetAlleTermineFuerMitarbeiter(new[] { new RessourceId(1) }).ToList();
             Assert.Contains(termine, t => t.Betreff == s.Terminliste.First().Betreff && t.Ressources.Contains(5));

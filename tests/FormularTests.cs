@@ -188,6 +188,10 @@ namespace Fentetor.Tests
                     return true;
                 });
                 u.Seite<FormularMaterialeingabePage>();
+                // The line taken over has no discount and is priced in full: 2 kg at 1.20.
+                var preise = u.Host.Auf(() => JObject.Parse(((FormularMaterialeingabeViewModel)material.BindingContext).GetDatenJson())
+                    .Descendants().OfType<JProperty>().Where(p => p.Name == "Gesamtpreis").Select(p => (decimal?)p.Value).ToList());
+                Assert.Equal(new decimal?[] { 2.4m }, preise);
 
                 // A line by hand (the tree's "+") is refused without a unit.
                 Werkzeug(u, material, t => ((FileImageSource)t.IconImageSource)?.File == "button_plus_weiss.png");

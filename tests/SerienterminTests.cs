@@ -37,6 +37,13 @@ namespace Fentetor.Tests
         }
 
         [Fact]
+        public void JaehrlichOhneTagDesMonatsAmTagDesStarts()
+        {
+            var item = Serie(new LocalDateTime(2026, 3, 17, 9, 0), 5, 1, null, 3, null, null);
+            Assert.Equal(new[] { new LocalDate(2026, 3, 17), new LocalDate(2027, 3, 17), new LocalDate(2028, 3, 17) }, Termine(item));
+        }
+
+        [Fact]
         public void UngueltigeSerieErgibtKeineTermine()
         {
             var ohneWochentag = Serie(new LocalDateTime(2026, 12, 1, 9, 0), 2, 1, new System.DateTime(2026, 12, 16), null, false, false);

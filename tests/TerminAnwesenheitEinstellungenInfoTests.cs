@@ -198,6 +198,19 @@ namespace Fentetor.Tests
                 Tippe(u, vm.PlusCommand);
                 Assert.Equal(new[] { "Baustellenbegehung" }, Betreffe(u, vm));
                 Assert.Empty(u.Host.Meldungen);
+
+                // A new password alone is saved, and the next transfer sends it.
+                u.Menue(EMenuId.Einstellungen);
+                u.WarteBis(() => Oben(u) is EinstellungenTabbedPage, "Einstellungen");
+                system = u.Host.Auf(() => ((EinstellungenTabbedPage)Oben(u)).Children[1]);
+                u.Host.Auf(() => ((EinstellungenViewModel)system.BindingContext).Entsperrwort = "AppZ17");
+                Werkzeug(u, system);
+                u.WarteBis(() => Umgebung.Nachfahren(system).OfType<Label>().Any(l => l.Text == AppResourcesCommon.EinstellungenDatenuebertragung), "entsperrt");
+                u.Host.Auf(() => ((EinstellungenViewModel)system.BindingContext).Kennwort = "Neu999");
+                Werkzeug(u, system);
+                u.Menue(EMenuId.Datenuebertragung);
+                u.WarteBis(() => u.Host.Meldungen.Any(), "Meldung");
+                Assert.Contains(AppResourcesCommon.DatenuebertragungFehlerZugangsdaten, u.Host.Meldungen.Single());
             }
         }
 
@@ -315,6 +328,12 @@ namespace Fentetor.Tests
                 Assert.True(u.Host.Auf(() => vm.TerminlisteItems.Single().IsSearch));
                 Tippe(u, vm.SearchEnableCommand);
                 Assert.Empty(Betreffe(u, vm));
+
+                // An appointment of a type missing from the list of types opens its info without a type.
+                Db<int>(u, "update Termin set TerminartId = 99 where Betreff = ?", "Baustellenbegehung");
+                u.Host.Auf(() => { vm.DatumAngezeigt = new DateTime(2026, 12, 17); vm.DatenNeuLaden(); return true; });
+                Tippe(u, vm.InfoCommand, u.Host.Auf(() => vm.TerminlisteItems.Single()));
+                Assert.Equal("", ((TerminInfoViewModel)u.Seite<TerminInfoPage>().BindingContext).Terminart);
             }
         }
 
