@@ -1,4 +1,4 @@
-// Stand-ins for the app's Android platform services (003/005) that need a device: no location, no
+// Stand-ins for the app's Android platform services (Fentetor.App2.Droid, Fentetor.Apps.Common.Droid) that need a device: no location, no
 // camera or gallery of its own, toasts printed, plain PDF output, images passed through unscaled.
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-// Stand-in for 005's HybridWebViewRenderer: this machine has no web view, so the form template is not
+// Stand-in for the HybridWebViewRenderer of Fentetor.Apps.Common.Droid: this machine has no web view, so the form template is not
 // loaded and its script never runs. Attached once to each HybridWebView the host shows, it reports the
 // page loaded (as OnPageFinished does) and answers scripts as an empty page would.
 using System;
