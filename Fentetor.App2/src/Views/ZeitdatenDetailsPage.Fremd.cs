@@ -1,4 +1,4 @@
-// Out of the build (Compile Remove): lines 15-52 and 220-225 of ZeitdatenDetailsPage.2, code of another program (ClassSession, FentetorDbContext, ...).
+// Out of the build (Compile Remove): lines 15-52 and 220-225 of ZeitdatenDetailsPage.Aufbau.cs, code of another program (ClassSession, FentetorDbContext, ...).
 using System;
 using Fentetor.Apps.Common.Base;
 using Fentetor.BusinessLayer;

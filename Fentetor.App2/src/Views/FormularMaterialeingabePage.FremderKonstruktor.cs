@@ -1,4 +1,4 @@
-// Out of the build (Compile Remove): .2's parameterless constructor; it calls a view model constructor that does not exist.
+// Out of the build (Compile Remove): the parameterless constructor of FormularMaterialeingabePage.Aufbau.cs; it calls a view model constructor that does not exist.
 using Xamarin.Forms;
 
 using Fentetor.App2.ViewModels;
