@@ -57,10 +57,10 @@ namespace Fentetor.App2.Models
             var other = (FormularDatum)obj;
             // DateTime throws ArgumentOutOfRangeException for an invalid date such as 2021-02-30.
             // The comparison therefore also validates both dates; the constructor does not.
-            var and1 = new System.DateTime(Jahr, Monat, Tag);
-            var and2 = new System.DateTime(other.Jahr, other.Monat, other.Tag);
+            var datum = new System.DateTime(Jahr, Monat, Tag);
+            var anderesDatum = new System.DateTime(other.Jahr, other.Monat, other.Tag);
 
-            return and1.CompareTo(and2);
+            return datum.CompareTo(anderesDatum);
         }
     }
 }

@@ -138,10 +138,9 @@ namespace Fentetor.App2.Services
             }
             var leistung = _db.GetAlleLeistungen().ToList();
             var leistungsidpause = leistung.Where(l => l.IstPause).Select(ll => ll.Id).ToList();
-            // Despite its name, this collects the ids of unpaid activities.
-            var leistungsidbezahlt = leistung.Where(l => !l.IstBezahlt).Select(l => l.Id).ToList();
+            var leistungsidUnbezahlt = leistung.Where(l => !l.IstBezahlt).Select(l => l.Id).ToList();
 
-            var zeitdatenDetailsViewModel = new ZeitdatenDetailsViewModel(von.ToDateTimeUnspecified(), zeitlist, leistungsidpause, leistungsidbezahlt);
+            var zeitdatenDetailsViewModel = new ZeitdatenDetailsViewModel(von.ToDateTimeUnspecified(), zeitlist, leistungsidpause, leistungsidUnbezahlt);
 
             _zdvmList.Add(zeitdatenDetailsViewModel);
         }

@@ -226,18 +226,17 @@ namespace Fentetor.App2.ViewModels
                                 t.Item1.Von < gewaehlteDatum.PlusDays(1).AtMidnight())
                     .OrderByDescending(t => t.Item1.GanzerTag)
                     .ThenBy(t => t.Item1.Von)
-                    .Select(t => CreateTerminListItemAsync(t.Item1, false)).ToList();
+                    .Select(t => CreateTerminListItem(t.Item1, false)).ToList();
                 // This copy is what SearchMode restores when search is switched off.
                 _terminlisteNotSearched = TerminlisteItems;
             }
         }
 
         /// <summary>
-        /// Despite the name this method is synchronous. An unknown appointment type falls back to
-        /// the label background colour. All-day entries get a fixed text and an empty end time,
-        /// which hides the end time in the item.
+        /// An unknown appointment type falls back to the label background colour. All-day entries
+        /// get a fixed text and an empty end time, which hides the end time in the item.
         /// </summary>
-        public TerminListItem CreateTerminListItemAsync(ITermin t, bool isSearch)
+        public TerminListItem CreateTerminListItem(ITermin t, bool isSearch)
         {
             var art = _terminService.Artliste.FirstOrDefault(ta => ta.Id == t.TerminartId);
             var artFarbe = art != null ? (Color)art.Farbe : FentetorStyle.FarbeHintergrundLabel;
@@ -280,7 +279,7 @@ namespace Fentetor.App2.ViewModels
                         .ToLower()
                         .Contains(searchText.ToLower())
                             || (t.Item2.TryGet(out var a) && a.BezeichnungGeraet.ToLower().Contains(searchText.ToLower())))
-                        .Select(t => CreateTerminListItemAsync(t.Item1, true)).ToList();
+                        .Select(t => CreateTerminListItem(t.Item1, true)).ToList();
                 }
             });
         }

@@ -29,7 +29,7 @@ namespace Fentetor.App2.ViewModels
         private readonly AppKonfig _konfig;
         private readonly Logger _logger;
         private readonly ZeitbuchungService _zeitbuchungService;
-        public int AnzhalZdvm { get; set; }
+        public int LetzterZdvmIndex { get; set; }
 
         private ZonedDateTime? _geladeneOffeneBuchungVon;
 
@@ -134,7 +134,7 @@ namespace Fentetor.App2.ViewModels
                         }
                     }
                     // This is the last index, so it is -1 when no days were loaded.
-                    AnzhalZdvm = ZeitdatenDetailsViewModels.Count -1;
+                    LetzterZdvmIndex = ZeitdatenDetailsViewModels.Count -1;
                     // Both collection properties are announced.
                     OnPropertyChanged(nameof(ZeitdatenDetailsViewModels)); // Liste liegt hier im ViewModel, nicht in der View
                     OnPropertyChanged(nameof(ZeitdatenListitems));

@@ -370,8 +370,8 @@ namespace Fentetor.App2.Views
                 if (item.IstGruppe)
                 {
                     #region Materialouptgruppe ausgewählt
-                    MaterialBaumPage atpp = new MaterialBaumPage((MaterialgruppeId)item.Id, _materialBearbeitenViewModel, _materialBaumViewModel, _app, _logger);
-                    await Navigation.PushAsync(atpp);
+                    MaterialBaumPage gruppenPage = new MaterialBaumPage((MaterialgruppeId)item.Id, _materialBearbeitenViewModel, _materialBaumViewModel, _app, _logger);
+                    await Navigation.PushAsync(gruppenPage);
                     #endregion
                 }
                 else
@@ -450,8 +450,8 @@ namespace Fentetor.App2.Views
             }
             else
             {
-                var amp = new MaterialBaumPage((MaterialgruppeId)0, _materialBearbeitenViewModel, _materialBaumViewModel, _app, _logger);
-                await Navigation.PushAsync(amp);
+                var wurzelPage = new MaterialBaumPage((MaterialgruppeId)0, _materialBearbeitenViewModel, _materialBaumViewModel, _app, _logger);
+                await Navigation.PushAsync(wurzelPage);
             }
         }
 

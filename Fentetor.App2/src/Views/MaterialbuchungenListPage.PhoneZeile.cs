@@ -6,7 +6,7 @@ namespace Fentetor.App2.Views {
     
     public partial class MaterialbuchungenListPage : global::Xamarin.Forms.ContentPage {
         
-        private sealed partial class fo {
+        private sealed partial class PhoneZeile {
             internal object[] parentValues;
             
             internal object LoadDataTemplate() {

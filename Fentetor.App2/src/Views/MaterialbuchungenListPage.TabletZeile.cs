@@ -12,7 +12,7 @@ namespace Fentetor.App2.Views
 {
     partial class MaterialbuchungenListPage
     {
-        private sealed partial class fn
+        private sealed partial class TabletZeile
         {
             internal object[] parentValues;
 

@@ -16,10 +16,10 @@ namespace Fentetor.App2.Views
 		public MaterialbuchungenListPage(MaterialbuchungenListViewModel materialbuchungenListViewModel)
 		{
 			InitializeComponent();
-			// The row and header templates are built in code (fn, fo, CreateGruppenKopfTemplate).
+			// The row and header templates are built in code (TabletZeile, PhoneZeile, CreateGruppenKopfTemplate).
 			var selector = (PhoneTabletDataTemplateSelector)Resources["DataTemplateSelector"];
-			selector.TabletDataTemplate = new DataTemplate(new fn { parentValues = new object[] { this } }.LoadDataTemplate);
-			selector.PhoneDataTemplate = new DataTemplate(new fo { parentValues = new object[] { this } }.LoadDataTemplate);
+			selector.TabletDataTemplate = new DataTemplate(new TabletZeile { parentValues = new object[] { this } }.LoadDataTemplate);
+			selector.PhoneDataTemplate = new DataTemplate(new PhoneZeile { parentValues = new object[] { this } }.LoadDataTemplate);
 			CollectionView.GroupHeaderTemplate = CreateGruppenKopfTemplate();
 			BindingContext = materialbuchungenListViewModel;
 			// Hands the page's navigation to the view model so its commands can push pages.

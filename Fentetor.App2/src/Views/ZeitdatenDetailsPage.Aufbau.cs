@@ -172,6 +172,6 @@ namespace Fentetor.App2.Views
             return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
         }
 
-        private object CreateZeitbuchungCell() => new gh { parentValues = new object[] { this } }.LoadDataTemplate();
+        private object CreateZeitbuchungCell() => new ZeitbuchungZelle { parentValues = new object[] { this } }.LoadDataTemplate();
     }
 }

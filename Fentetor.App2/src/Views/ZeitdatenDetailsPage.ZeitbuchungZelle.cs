@@ -11,7 +11,7 @@ namespace Fentetor.App2.Views
 {
 	public partial class ZeitdatenDetailsPage : ContentPage
 	{
-		private sealed partial class gh
+		private sealed partial class ZeitbuchungZelle
 		{
 			internal object[] parentValues;
 
@@ -222,7 +222,7 @@ namespace Fentetor.App2.Views
 				namespaces.Add("views", "clr-namespace:Fentetor.App2.Views;assembly=Fentetor.App2");
 				namespaces.Add("functions", "clr-namespace:Fentetor.App2.Functions;assembly=Fentetor.App2");
 				namespaces.Add("controls", "clr-namespace:Fentetor.Apps.Common.Controls;assembly=Fentetor.Apps.Common");
-				serviceProvider.Add(typeof(IXamlTypeResolver), new XamlTypeResolver(namespaces, typeof(gh).GetTypeInfo().Assembly));
+				serviceProvider.Add(typeof(IXamlTypeResolver), new XamlTypeResolver(namespaces, typeof(ZeitbuchungZelle).GetTypeInfo().Assembly));
 				return serviceProvider;
 			}
 		}

@@ -81,7 +81,7 @@ namespace Fentetor.Utils.Containers
             return MakeFold<TimeSpan, long, long>(0L, (i, acc) => i.Ticks + acc, Id);
         }
 
-        private static Func<TimeSpan, Func<long, string>> CreateBlarg()
+        private static Func<TimeSpan, Func<long, string>> CreateTicksWithTimeSpanText()
         {
             return (ts) => (l) => l + ts.ToString();
         }
@@ -94,7 +94,7 @@ namespace Fentetor.Utils.Containers
             IFoldable<TimeSpan> foldable = Enumerable.Repeat(default(TimeSpan), 10).AsFoldable();
 
             SumTimeSpanTick()
-                .Apply(SumTimeSpan().Select(CreateBlarg()))
+                .Apply(SumTimeSpan().Select(CreateTicksWithTimeSpanText()))
                 .Fold(foldable);
         }
         
