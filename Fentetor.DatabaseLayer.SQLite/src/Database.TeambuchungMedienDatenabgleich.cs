@@ -11,7 +11,7 @@ using BODomainimpl = Fentetor.BusinessLayer.Domainmodel.Implementation;
 using Fentetor.DatabaseLayer.SQLite.Tables;
 using NodaTime.Text;
 using SQLiteNetExtensions.Extensions;
-using Tableimp = Fentetor.DatabaseLayer.SQLite.Tables;
+using DBTables = Fentetor.DatabaseLayer.SQLite.Tables;
 
 #region Codeanalyse
 // ReSharper disable ArrangeThisQualifier
@@ -49,9 +49,9 @@ namespace Fentetor.DatabaseLayer.SQLite
             }
         }
 
-        private static Tableimp.Teambuchung CreateDBTablesTeambuchung(ITeambuchung teambuchung)
+        private static DBTables.Teambuchung CreateDBTablesTeambuchung(ITeambuchung teambuchung)
         {
-            return new Tableimp.Teambuchung
+            return new DBTables.Teambuchung
             {
                 Id = teambuchung.Id != Guid.Empty ? teambuchung.Id.ToString() : "",
                 TeamId = teambuchung.TeamId.ToString(),
@@ -71,7 +71,7 @@ namespace Fentetor.DatabaseLayer.SQLite
             
             // The ids are turned into strings because the table keeps UUIDs as text. The false
             // flag loads children one level only.
-            return _dbConn.GetAllWithChildren<Tableimp.Teambuchung>(t => stringGuids.Contains(t.Id), false)
+            return _dbConn.GetAllWithChildren<DBTables.Teambuchung>(t => stringGuids.Contains(t.Id), false)
                 .Select(dbobj =>
                 {
                     return CreateBOImplTeambuchung(dbobj);
@@ -79,7 +79,7 @@ namespace Fentetor.DatabaseLayer.SQLite
                 .ToList();
         }
 
-        private static BODomainimpl.Teambuchung CreateBOImplTeambuchung(Tableimp.Teambuchung dbobj)
+        private static BODomainimpl.Teambuchung CreateBOImplTeambuchung(DBTables.Teambuchung dbobj)
         {
             return new BODomainimpl.Teambuchung(
                 Guid.Parse(dbobj.Id), 
@@ -102,13 +102,13 @@ namespace Fentetor.DatabaseLayer.SQLite
         public void StoreZeitbuchungsgruppe(IZeitbuchungsgruppe zbg)
         {
             // Leere starnge als Id sollen unterschiedliche Uuid-Objekte ergeben
-            var tb = new Tableimp.Zeitbuchungsgruppe
+            var tb = new DBTables.Zeitbuchungsgruppe
                             {
                                 Id = zbg.Id != Guid.Empty ? zbg.Id.ToString() : "",
                                 Datum = LocalDatePattern.Iso.Format(zbg.Datum),
                                 ErfasserId = zbg.ErfasserId.Value,
                                 Teams = zbg.Teams?.Select(t =>
-                                                                new Tableimp.Team
+                                                                new DBTables.Team
                                                                 {
                                                                     Id = t.Id.ToString(),
                                                                     ZeitbuchungsgruppeId = t.ZeitbuchungsgruppeId.ToString()
@@ -142,7 +142,7 @@ namespace Fentetor.DatabaseLayer.SQLite
 
             // True loads the children recursively, so teams come with their members and team
             // bookings.
-            return _dbConn.GetAllWithChildren<Tableimp.Zeitbuchungsgruppe>(zbg => teambuchungenIds.Contains(zbg.Id), true)
+            return _dbConn.GetAllWithChildren<DBTables.Zeitbuchungsgruppe>(zbg => teambuchungenIds.Contains(zbg.Id), true)
                 .Select(dbobj =>
                 {
                     return CreateBOImplZeitbuchungsgruppe(dbobj);
@@ -154,7 +154,7 @@ namespace Fentetor.DatabaseLayer.SQLite
         {
             var zbgStringIds = zbgIds.Select(id => id.ToString());
 
-            return _dbConn.GetAllWithChildren<Tableimp.Zeitbuchungsgruppe>(zbg => zbgStringIds.Contains(zbg.Id), true)
+            return _dbConn.GetAllWithChildren<DBTables.Zeitbuchungsgruppe>(zbg => zbgStringIds.Contains(zbg.Id), true)
                 .Select(dbobj =>
                 {
                     return CreateBOImplZeitbuchungsgruppe(dbobj);
@@ -162,7 +162,7 @@ namespace Fentetor.DatabaseLayer.SQLite
                 .ToList();
         }
 
-        private static BODomainimpl.Zeitbuchungsgruppe CreateBOImplZeitbuchungsgruppe(Tableimp.Zeitbuchungsgruppe dbobj)
+        private static BODomainimpl.Zeitbuchungsgruppe CreateBOImplZeitbuchungsgruppe(DBTables.Zeitbuchungsgruppe dbobj)
         {
             return new BODomainimpl.Zeitbuchungsgruppe(
                 Guid.Parse(dbobj.Id),
@@ -180,7 +180,7 @@ namespace Fentetor.DatabaseLayer.SQLite
                 .ToList());
         }
 
-        private static BODomainimpl.Team CreateBOTeam(Tableimp.Team t)
+        private static BODomainimpl.Team CreateBOTeam(DBTables.Team t)
         {
             Guid id = Guid.Parse(t.Id);
             Guid zeitbuchungsgruppenId = Guid.Parse(t.ZeitbuchungsgruppeId);
@@ -202,7 +202,7 @@ namespace Fentetor.DatabaseLayer.SQLite
         {
             // A medium is matched by its file path only. When a row exists, its id is taken over,
             // so a later store updates that row instead of adding a second one for the same file.
-            var dbmedium = _dbConn.Find<Tableimp.Medium>(n => n.Dateipfad == dateipfad);
+            var dbmedium = _dbConn.Find<DBTables.Medium>(n => n.Dateipfad == dateipfad);
 
             BODomainimpl.Medium result = new BODomainimpl.Medium
             {
@@ -232,7 +232,7 @@ namespace Fentetor.DatabaseLayer.SQLite
         {
             // All rows are loaded and mapped first, because the predicate works on domain objects
             // and cannot be turned into SQL.
-            IEnumerable<Tableimp.Medium> bosNotFiltered = GetObjects<Tableimp.Medium>(n => true);
+            IEnumerable<DBTables.Medium> bosNotFiltered = GetObjects<DBTables.Medium>(n => true);
 
             List<BODomainimpl.Medium> tmp = new List<BODomainimpl.Medium>();
 
@@ -262,11 +262,11 @@ namespace Fentetor.DatabaseLayer.SQLite
 
         public void StoreMedien(IEnumerable<IMedium> objectlist)
         {
-            List<Tableimp.Medium> tmp = new List<Tableimp.Medium>();
+            List<DBTables.Medium> tmp = new List<DBTables.Medium>();
 
             foreach (var domitem in objectlist)
             {
-                tmp.Add(new Tableimp.Medium
+                tmp.Add(new DBTables.Medium
                 {
                     Id = ((IEntity<int>)domitem).Id,
                     Dateipfad = domitem.Dateipfad,
@@ -289,7 +289,7 @@ namespace Fentetor.DatabaseLayer.SQLite
 
         public int DeleteMedien(IEnumerable<int> idList)
         {
-            return DeleteObjects<Tableimp.Medium>(idList.ToList(), true);
+            return DeleteObjects<DBTables.Medium>(idList.ToList(), true);
         }
         #endregion
 
@@ -299,7 +299,7 @@ namespace Fentetor.DatabaseLayer.SQLite
         {
             // Like media, a resource file is matched by its file name, and only the id is taken
             // from an existing row.
-            var dbressource = _dbConn.Find<Tableimp.Ressourcendatei>(n => n.Dateiname == dateiname);
+            var dbressource = _dbConn.Find<DBTables.Ressourcendatei>(n => n.Dateiname == dateiname);
 
             BODomainimpl.Ressourcendatei result = new BODomainimpl.Ressourcendatei
             {
@@ -320,7 +320,7 @@ namespace Fentetor.DatabaseLayer.SQLite
 
         public IEnumerable<IRessourcendatei> GetRessourcendateien(Func<IRessourcendatei, bool> predicate)
         {
-            IEnumerable<Tableimp.Ressourcendatei> bosNotFiltered = GetObjects<Tableimp.Ressourcendatei>(n => true);
+            IEnumerable<DBTables.Ressourcendatei> bosNotFiltered = GetObjects<DBTables.Ressourcendatei>(n => true);
 
             List<BODomainimpl.Ressourcendatei> tmp = new List<BODomainimpl.Ressourcendatei>();
 
@@ -341,16 +341,16 @@ namespace Fentetor.DatabaseLayer.SQLite
 
         public void DeleteAllRessourcendateien()
         {
-            DeleteAllObjects<Tableimp.Ressourcendatei>(true);
+            DeleteAllObjects<DBTables.Ressourcendatei>(true);
         }
 
         public void StoreRessourcendateien(IEnumerable<IRessourcendatei> objectlist)
         {
-            List<Tableimp.Ressourcendatei> tmp = new List<Tableimp.Ressourcendatei>();
+            List<DBTables.Ressourcendatei> tmp = new List<DBTables.Ressourcendatei>();
 
             foreach (var domitem in objectlist)
             {
-                tmp.Add(new Tableimp.Ressourcendatei
+                tmp.Add(new DBTables.Ressourcendatei
                 {
                     Id = ((IEntity<int>)domitem).Id,
                     Zeitstempel = domitem.Zeitstempel.ToUnixTimeTicks(),
@@ -368,13 +368,13 @@ namespace Fentetor.DatabaseLayer.SQLite
 
         public void StoreDatenabgleiche(IEnumerable<IDatenabgleich> objectlist)
         {
-            List<Tableimp.Datenabgleich> tmp = new List<Tableimp.Datenabgleich>();
+            List<DBTables.Datenabgleich> tmp = new List<DBTables.Datenabgleich>();
 
             foreach (var domitem in objectlist)
             {
                 // The same mapping as in StoreDatenabgleich; both write the timestamp as Unix
                 // ticks.
-                tmp.Add(new Tableimp.Datenabgleich()
+                tmp.Add(new DBTables.Datenabgleich()
                 {
                     Id = ((IEntity<int>)domitem).Id,
                     Abgleichtyp = domitem.Abgleichtyp.ToString(),
@@ -386,7 +386,7 @@ namespace Fentetor.DatabaseLayer.SQLite
 
         public void StoreDatenabgleich(IDatenabgleich da)
         {
-            var dbo = new Tableimp.Datenabgleich
+            var dbo = new DBTables.Datenabgleich
             {
                 Id = ((IEntity<int>)da).Id,
                 Abgleichtyp = da.Abgleichtyp.ToString(),

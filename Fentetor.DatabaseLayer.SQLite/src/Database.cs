@@ -9,7 +9,7 @@ using SQLiteNetExtensions.Extensions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using DomUtils = Fentetor.DatabaseLayer.SQLite.Tables;
+using DBTables = Fentetor.DatabaseLayer.SQLite.Tables;
 
 namespace Fentetor.DatabaseLayer.SQLite
 {
@@ -32,7 +32,7 @@ namespace Fentetor.DatabaseLayer.SQLite
             _logger = logger;
 
             // prüfe ob Datenbank existiert (Tabelle Metadaten vorhanden) ==> falls nicht Datenbank initialisieren
-            var keyValueTableName = typeof(DomUtils.Metadaten).Name;
+            var keyValueTableName = typeof(DBTables.Metadaten).Name;
             // GetTableInfo returns no columns for a missing table. An empty result therefore means
             // there is no database yet, and every table gets created.
             var tableMetadatenExists = _dbConn.GetTableInfo(keyValueTableName)
@@ -92,44 +92,44 @@ namespace Fentetor.DatabaseLayer.SQLite
             // transaction open without a commit.
             _dbConn.BeginTransaction();
             /* Neue Tabellen beim sqlite-Teil anlegen */
-            DropAndCreate<DomUtils.Metadaten>();
-            DropAndCreate<DomUtils.Datenabgleich>();
-            DropAndCreate<DomUtils.Saldoliste>();
-            DropAndCreate<DomUtils.Fehlzeit>();
-            DropAndCreate<DomUtils.Auftragsordner>();
-            DropAndCreate<DomUtils.Auftrag>();
-            DropAndCreate<DomUtils.Leistung>();
-            DropAndCreate<DomUtils.Arbeitsplan>();
-            DropAndCreate<DomUtils.Mitarbeiter>();
-            DropAndCreate<DomUtils.GruppenfuehrerMitarbeiter>();
-            DropAndCreate<DomUtils.Ressourcendatei>();
-            DropAndCreate<DomUtils.Textbaustein>();
-            DropAndCreate<DomUtils.Uebernachtungsart>();
-            DropAndCreate<DomUtils.Material>();
-            DropAndCreate<DomUtils.Materialgruppe>();
-            DropAndCreate<DomUtils.Einheit>();
-            DropAndCreate<DomUtils.MaterialMaterialgruppe>();
-            DropAndCreate<DomUtils.Konfiguration>();
-            DropAndCreate<DomUtils.Zeitbuchungsgruppe>();
-            DropAndCreate<DomUtils.Team>();
-            DropAndCreate<DomUtils.TeamMitarbeiter>();
-            DropAndCreate<DomUtils.Teambuchung>();
-            DropAndCreate<DomUtils.Zeitbuchung>();
-            DropAndCreate<DomUtils.Handauftrag>();
-            DropAndCreate<DomUtils.Medium>();
-            DropAndCreate<DomUtils.Urlaubsantrag>();
-            DropAndCreate<DomUtils.Kalender>();
-            DropAndCreate<DomUtils.LetzteMitarbeiterauswahl>();
-            DropAndCreate<DomUtils.Formular>();
-            DropAndCreate<DomUtils.FormularZeitbuchung>();
-            DropAndCreate<DomUtils.Formularzwischenstand>();
-            DropAndCreate<DomUtils.Materialbuchung>();
-            DropAndCreate<DomUtils.Uebernachtungsbuchung>();
-            DropAndCreate<DomUtils.Termin>();
-            DropAndCreate<DomUtils.Terminart>();
-            DropAndCreate<DomUtils.TerminTombstone>();
-            DropAndCreate<DomUtils.MitarbeiterTermin>();
-            DropAndCreate<DomUtils.AngewendeteDatenbankaenderung>();
+            DropAndCreate<DBTables.Metadaten>();
+            DropAndCreate<DBTables.Datenabgleich>();
+            DropAndCreate<DBTables.Saldoliste>();
+            DropAndCreate<DBTables.Fehlzeit>();
+            DropAndCreate<DBTables.Auftragsordner>();
+            DropAndCreate<DBTables.Auftrag>();
+            DropAndCreate<DBTables.Leistung>();
+            DropAndCreate<DBTables.Arbeitsplan>();
+            DropAndCreate<DBTables.Mitarbeiter>();
+            DropAndCreate<DBTables.GruppenfuehrerMitarbeiter>();
+            DropAndCreate<DBTables.Ressourcendatei>();
+            DropAndCreate<DBTables.Textbaustein>();
+            DropAndCreate<DBTables.Uebernachtungsart>();
+            DropAndCreate<DBTables.Material>();
+            DropAndCreate<DBTables.Materialgruppe>();
+            DropAndCreate<DBTables.Einheit>();
+            DropAndCreate<DBTables.MaterialMaterialgruppe>();
+            DropAndCreate<DBTables.Konfiguration>();
+            DropAndCreate<DBTables.Zeitbuchungsgruppe>();
+            DropAndCreate<DBTables.Team>();
+            DropAndCreate<DBTables.TeamMitarbeiter>();
+            DropAndCreate<DBTables.Teambuchung>();
+            DropAndCreate<DBTables.Zeitbuchung>();
+            DropAndCreate<DBTables.Handauftrag>();
+            DropAndCreate<DBTables.Medium>();
+            DropAndCreate<DBTables.Urlaubsantrag>();
+            DropAndCreate<DBTables.Kalender>();
+            DropAndCreate<DBTables.LetzteMitarbeiterauswahl>();
+            DropAndCreate<DBTables.Formular>();
+            DropAndCreate<DBTables.FormularZeitbuchung>();
+            DropAndCreate<DBTables.Formularzwischenstand>();
+            DropAndCreate<DBTables.Materialbuchung>();
+            DropAndCreate<DBTables.Uebernachtungsbuchung>();
+            DropAndCreate<DBTables.Termin>();
+            DropAndCreate<DBTables.Terminart>();
+            DropAndCreate<DBTables.TerminTombstone>();
+            DropAndCreate<DBTables.MitarbeiterTermin>();
+            DropAndCreate<DBTables.AngewendeteDatenbankaenderung>();
             _dbConn.Commit();
             _logger.Info(GetType(), "Tabellen angelegt");
 
@@ -156,40 +156,40 @@ namespace Fentetor.DatabaseLayer.SQLite
 
             Type[] allTables =
             {
-                typeof(DomUtils.Metadaten),
-                typeof(DomUtils.Datenabgleich),
-                typeof(DomUtils.Saldoliste),
-                typeof(DomUtils.Fehlzeit),
-                typeof(DomUtils.Auftragsordner),
-                typeof(DomUtils.Auftrag),
-                typeof(DomUtils.Leistung),
-                typeof(DomUtils.Arbeitsplan),
-                typeof(DomUtils.Mitarbeiter),
-                typeof(DomUtils.GruppenfuehrerMitarbeiter),
-                typeof(DomUtils.Ressourcendatei),
-                typeof(DomUtils.Textbaustein),
-                typeof(DomUtils.Uebernachtungsart),
-                typeof(DomUtils.Material),
-                typeof(DomUtils.Materialgruppe),
-                typeof(DomUtils.Einheit),
-                typeof(DomUtils.MaterialMaterialgruppe),
-                typeof(DomUtils.Konfiguration),
-                typeof(DomUtils.Zeitbuchungsgruppe),
-                typeof(DomUtils.Team),
-                typeof(DomUtils.TeamMitarbeiter),
-                typeof(DomUtils.Teambuchung),
-                typeof(DomUtils.Zeitbuchung),
-                typeof(DomUtils.Handauftrag),
-                typeof(DomUtils.Medium),
-                typeof(DomUtils.Urlaubsantrag),
-                typeof(DomUtils.Kalender),
-                typeof(DomUtils.LetzteMitarbeiterauswahl),
-                typeof(DomUtils.Formular),
-                typeof(DomUtils.FormularZeitbuchung),
-                typeof(DomUtils.Formularzwischenstand),
-                typeof(DomUtils.Materialbuchung),
-                typeof(DomUtils.Uebernachtungsbuchung),
-                typeof(DomUtils.AngewendeteDatenbankaenderung)
+                typeof(DBTables.Metadaten),
+                typeof(DBTables.Datenabgleich),
+                typeof(DBTables.Saldoliste),
+                typeof(DBTables.Fehlzeit),
+                typeof(DBTables.Auftragsordner),
+                typeof(DBTables.Auftrag),
+                typeof(DBTables.Leistung),
+                typeof(DBTables.Arbeitsplan),
+                typeof(DBTables.Mitarbeiter),
+                typeof(DBTables.GruppenfuehrerMitarbeiter),
+                typeof(DBTables.Ressourcendatei),
+                typeof(DBTables.Textbaustein),
+                typeof(DBTables.Uebernachtungsart),
+                typeof(DBTables.Material),
+                typeof(DBTables.Materialgruppe),
+                typeof(DBTables.Einheit),
+                typeof(DBTables.MaterialMaterialgruppe),
+                typeof(DBTables.Konfiguration),
+                typeof(DBTables.Zeitbuchungsgruppe),
+                typeof(DBTables.Team),
+                typeof(DBTables.TeamMitarbeiter),
+                typeof(DBTables.Teambuchung),
+                typeof(DBTables.Zeitbuchung),
+                typeof(DBTables.Handauftrag),
+                typeof(DBTables.Medium),
+                typeof(DBTables.Urlaubsantrag),
+                typeof(DBTables.Kalender),
+                typeof(DBTables.LetzteMitarbeiterauswahl),
+                typeof(DBTables.Formular),
+                typeof(DBTables.FormularZeitbuchung),
+                typeof(DBTables.Formularzwischenstand),
+                typeof(DBTables.Materialbuchung),
+                typeof(DBTables.Uebernachtungsbuchung),
+                typeof(DBTables.AngewendeteDatenbankaenderung)
             };
             _dbConn.BeginTransaction();
             foreach (var table in allTables)
@@ -218,8 +218,8 @@ namespace Fentetor.DatabaseLayer.SQLite
             // The rows already recorded in AngewendeteDatenbankaenderung are the only source for
             // which changes the database has. An empty table makes the method commit and return
             // without applying anything or creating the Datenabgleich below.
-            IList<DomUtils.AngewendeteDatenbankaenderung> angewendeteAenderungen =
-                GetObjects<DomUtils.AngewendeteDatenbankaenderung>(n => true).ToList();
+            IList<DBTables.AngewendeteDatenbankaenderung> angewendeteAenderungen =
+                GetObjects<DBTables.AngewendeteDatenbankaenderung>(n => true).ToList();
             if (!angewendeteAenderungen.Any())
             {
                 _dbConn.Commit();
@@ -254,7 +254,7 @@ namespace Fentetor.DatabaseLayer.SQLite
                 // pending themselves in a later pass.
                 do
                 {
-                    var applied = new List<DomUtils.AngewendeteDatenbankaenderung>();
+                    var applied = new List<DBTables.AngewendeteDatenbankaenderung>();
                     var dependencyStack= new Stack<Guid>();
                     
                     // nicht angewendete auflisten
@@ -278,7 +278,7 @@ namespace Fentetor.DatabaseLayer.SQLite
                         var schemaGuidString = schemaGuid.ToString();
 
                         AendereDatenbank(datenbankaenderungen, schemaGuidString);
-                        applied.Add(new DomUtils.AngewendeteDatenbankaenderung() {Guid = schemaGuidString});
+                        applied.Add(new DBTables.AngewendeteDatenbankaenderung() {Guid = schemaGuidString});
 
                         // Marking the change as applied right after it runs keeps later passes of
                         // the loop from applying it a second time. The next walk then stops at it.
@@ -314,10 +314,10 @@ namespace Fentetor.DatabaseLayer.SQLite
         {
             var datenbankaenderungen = new Schemaupdate().Datenbankaenderungen;
 
-            var updates = new List<DomUtils.AngewendeteDatenbankaenderung>();
+            var updates = new List<DBTables.AngewendeteDatenbankaenderung>();
             foreach (var dbUpdate in datenbankaenderungen)
             {
-                updates.Add(new DomUtils.AngewendeteDatenbankaenderung()
+                updates.Add(new DBTables.AngewendeteDatenbankaenderung()
                            {
                                Guid = dbUpdate.Value.Id.ToString()
                            });
@@ -751,7 +751,7 @@ namespace Fentetor.DatabaseLayer.SQLite
         {
             // KeyId is treated as unique; only the first matching row is used. The existing entry
             // is changed only in memory until StoreKonfigurationen is called.
-            var konfiguration = _dbConn.Find<DomUtils.Konfiguration>(n => n.KeyId == keyId);
+            var konfiguration = _dbConn.Find<DBTables.Konfiguration>(n => n.KeyId == keyId);
             if (konfiguration != null)
             {
                 konfiguration.Wert = wert;
@@ -759,7 +759,7 @@ namespace Fentetor.DatabaseLayer.SQLite
             }
             else
             {
-                konfiguration = new DomUtils.Konfiguration()
+                konfiguration = new DBTables.Konfiguration()
                 {
                     KeyId = keyId,
                     Wert = wert,
@@ -776,13 +776,13 @@ namespace Fentetor.DatabaseLayer.SQLite
         /// <returns></returns>
         public IEnumerable<IKonfiguration> GetKonfigurationen()
         {
-            return GetObjects<DomUtils.Konfiguration>(n => true);
+            return GetObjects<DBTables.Konfiguration>(n => true);
         }
 
         public void DeleteKonfigurationen(IEnumerable<int> idList)
         {
             // Passing an empty list deletes nothing.
-            DeleteObjects<DomUtils.Konfiguration>(idList.ToList());
+            DeleteObjects<DBTables.Konfiguration>(idList.ToList());
         }
     }
 }

@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Android.Content;
 using Fentetor.Apps.Common.Interfaces;
 using Fentetor.Apps.Common.Models;
-using ActivityCompat = Android.App.Activity;
 
 namespace Fentetor.App2.Droid.PlatformServices
 {
@@ -19,7 +18,7 @@ namespace Fentetor.App2.Droid.PlatformServices
             intent.SetType("image/*");
             intent.SetAction(Intent.ActionGetContent);
             intent.PutExtra(Intent.ExtraAllowMultiple, true);
-            ((ActivityCompat) MainActivity.Instance).StartActivityForResult(
+            MainActivity.Instance.StartActivityForResult(
                 Intent.CreateChooser(intent, "Select Picture"), MainActivity.PickImageId);
 
             // The completion source is stored after the chooser starts, which relies on the result

@@ -14,7 +14,6 @@ using Plugin.ExternalMaps;
 using Xamarin.Forms;
 using Fentetor.Apps.Common.Resources;
 using Xamarin.Essentials;
-using ILogger = Fentetor.Apps.Common.Logging.Logger;
 using Fentetor.App2.Resources;
 
 namespace Fentetor.App2.ViewModels

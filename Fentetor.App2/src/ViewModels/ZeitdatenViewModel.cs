@@ -15,8 +15,8 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using DAR = Fentetor.App2.Resources.AppResources;
-using CC = Xamarin.Forms.Device;
+using AppResources = Fentetor.App2.Resources.AppResources;
+using Device = Xamarin.Forms.Device;
 using System;
 using System.Threading.Tasks;
 
@@ -108,7 +108,7 @@ namespace Fentetor.App2.ViewModels
                             // Only today's day entry is updated in place. It is found by any
                             // booking dated today, and its bookings are replaced with the fresh
                             // ones from the database.
-                            CC.InvokeOnMainThreadAsync(() =>
+                            Device.InvokeOnMainThreadAsync(() =>
                             {
                                 var zdvm = ZeitdatenDetailsViewModels.FirstOrDefault(vm => vm.Zeitbuchungen.Any(zb => zb.Von.Date == heute.Date));
                                 if (zdvm != null) // wenn im memory cache schon vorhanden, dort neue Daten aus DB reinschreiben
@@ -142,7 +142,7 @@ namespace Fentetor.App2.ViewModels
                 catch (Exception ex)
                 {
                     _logger.Error(GetType(), $"{ex.GetType().Name}: {ex.Message} @@@ {ex.StackTrace}");
-                    _app.ShowAlert(AppResourcesCommon.PopupFehler, string.Format(DAR.ZeitdatenOeffnenFehler, ex.GetType().Name,ex.Message));
+                    _app.ShowAlert(AppResourcesCommon.PopupFehler, string.Format(AppResources.ZeitdatenOeffnenFehler, ex.GetType().Name,ex.Message));
                 }
             });
 
@@ -174,7 +174,7 @@ namespace Fentetor.App2.ViewModels
         {
             // https://stackoverflow.com/questions/57317894/endinvoke-cannot-be-called-when-target-is-closed
             // https://stackoverflow.com/questions/54436899/mvvm-endinvoke-cannot-be-called-when-target-is-closed-uwp
-            if (CC.RuntimePlatform == CC.UWP)
+            if (Device.RuntimePlatform == Device.UWP)
             {
                 try
                 {

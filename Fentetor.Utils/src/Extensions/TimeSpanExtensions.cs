@@ -1,5 +1,4 @@
 using System;
-using SysTime = System.TimeSpan;
 using NodaTime;
 
 namespace Fentetor.Utils.Extensions {
@@ -9,10 +8,10 @@ namespace Fentetor.Utils.Extensions {
         /// </summary>
         /// <param name="timeSpan"></param>
         /// <returns></returns>
-        public static SysTime Abs(this SysTime timeSpan) {
+        public static TimeSpan Abs(this TimeSpan timeSpan) {
             // TimeSpan.MinValue has no positive counterpart, so negating it overflows.
-            if (timeSpan < SysTime.Zero) {
-                return (SysTime.Zero - timeSpan);
+            if (timeSpan < TimeSpan.Zero) {
+                return (TimeSpan.Zero - timeSpan);
             } else {
                 return timeSpan;
             }
@@ -23,7 +22,7 @@ namespace Fentetor.Utils.Extensions {
         /// </summary>
         /// <param name="time"></param>
         /// <returns></returns>
-        public static decimal ToIndustriezeit(this SysTime time) {
+        public static decimal ToIndustriezeit(this TimeSpan time) {
             // Returns hours as a decimal rounded to two places, so 1 h 30 min gives 1.5 and 20
             // minutes gives 0.33. Rounding uses Math.Round's default banker's rounding.
             return Math.Round(((decimal)time.TotalSeconds / 3600), 2);
@@ -36,9 +35,9 @@ namespace Fentetor.Utils.Extensions {
 		/// </summary>
 		/// <param name="timeSpan"></param>
 		/// <returns></returns>
-		public static LocalTime ToLocalTime(this SysTime timeSpan) =>
+		public static LocalTime ToLocalTime(this TimeSpan timeSpan) =>
 			LocalTime.FromTicksSinceMidnight(
-				timeSpan.Subtract(SysTime.FromDays(timeSpan.Days)).Ticks
+				timeSpan.Subtract(TimeSpan.FromDays(timeSpan.Days)).Ticks
 			);
 	}
 }
