@@ -18,6 +18,7 @@ using Fentetor.Utils;
 using JetBrains.Annotations;
 using Fentetor.BusinessLayer.Domainmodel.Implementation;
 using Fentetor.BusinessLayer.Domainmodel.Identities;
+using Fentetor.BusinessLayer.Domainmodel.Types;
 using Fentetor.DatabaseLayer.SQLite.DBSchema;
 using Arbeitsplan = Fentetor.DatabaseLayer.SQLite.Tables.Arbeitsplan;
 using Auftrag = Fentetor.DatabaseLayer.SQLite.Tables.Auftrag;
@@ -216,9 +217,9 @@ namespace Fentetor.DatabaseLayer.SQLite
             // Each contact value is the Info of the first entry with the matching
             // KontaktinfoartId; later duplicates of the same kind are ignored. If Kontaktinfos is
             // null or has no such entry, the value stays null.
-            var telefonnummer = auftr.Kontaktinfos?.FirstOrDefault(ki => ki.KontaktinfoartId == 1)?.Info;
-            var faxnummer = auftr.Kontaktinfos?.FirstOrDefault(ki => ki.KontaktinfoartId == 6)?.Info;
-            var emailadresse = auftr.Kontaktinfos?.FirstOrDefault(ki => ki.KontaktinfoartId == 7)?.Info;
+            var telefonnummer = auftr.Kontaktinfos?.FirstOrDefault(ki => ki.KontaktinfoartId == Kontaktinfoart.TelefonGeschaeftlichId)?.Info;
+            var faxnummer = auftr.Kontaktinfos?.FirstOrDefault(ki => ki.KontaktinfoartId == Kontaktinfoart.FaxId)?.Info;
+            var emailadresse = auftr.Kontaktinfos?.FirstOrDefault(ki => ki.KontaktinfoartId == Kontaktinfoart.EmailGeschaeftlichId)?.Info;
             var auftrag = new Fentetor.DatabaseLayer.SQLite.Tables.Auftrag
             {
                 Id = auftr.Id,

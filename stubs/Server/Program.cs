@@ -1,4 +1,4 @@
-// Working replacement of the company server for the App2 transfer protocol (shared gaps/transfer-and-platform.md).
+// Working replacement of the company server for the App2 transfer protocol.
 // Usage: dotnet run --project stubs/Server -- [--urls https://127.0.0.1:PORT] [--daten FOLDER] [--zertifikat FILE.pem]
 //   --urls        where it listens (default https://127.0.0.1:5443; port 0 picks a free port, logged as "Now listening on: ...")
 //   --daten       folder with stammdaten.json and the files it lists under Dateien/ (default: beside the program)

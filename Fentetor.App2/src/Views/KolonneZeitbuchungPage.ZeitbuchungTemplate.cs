@@ -11,15 +11,14 @@ namespace Fentetor.App2.Views
 	{
 		/// <summary>
 		/// Builds one carousel page: order/service picker, extra-info block, info box and employee
-		/// tiles. The bindings expect a per-page context exposing ZbVm, AuftragsbaumViewModel,
-		/// LeistungAuswahlViewModel and MitarbeiterKachelViewModels, while page-wide state is read
-		/// from CarouselViewControl's BindingContext.
+		/// tiles. The bindings expect a per-page context exposing ZbVm and MitarbeiterKachelViewModels,
+		/// while page-wide state is read from CarouselViewControl's BindingContext.
 		/// </summary>
 		private object LoadZeitbuchungTemplate()
 		{
 			var auswahlControl = new AuftragLeistungAuswahlControl();
-			// The picker gets ZbVm as its own context, so the two bindings that follow still
-			// resolve against the page item, not against ZbVm.
+			// The picker gets ZbVm as its own context, so the two bindings that follow resolve
+			// against ZbVm's order tree and service list.
 			auswahlControl.SetBinding(BindableObject.BindingContextProperty, "ZbVm");
 			auswahlControl.SetBinding(AuftragLeistungAuswahlControl.AuftragBaumViewModelProperty, "AuftragsbaumViewModel");
 			auswahlControl.SetBinding(AuftragLeistungAuswahlControl.LeistungListViewModelProperty, "LeistungAuswahlViewModel");
