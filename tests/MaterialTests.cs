@@ -197,7 +197,7 @@ namespace Fentetor.Tests
                 u.Host.Auf(() => { u.Host.App.MaterialbuchungenViewModel.LoeschenCommand.Execute(Zeile(u, "Kabelbinder")); return true; });
                 u.WarteBis(() => Db().GetAlleMaterialbuchungenOhneFormular().Count() == 1, "gelöscht");
                 var mb = u.Host.Auf(() => Db().GetAlleMaterialbuchungenOhneFormular().Single());
-                Assert.Equal((1001, (Guid?)null, 2, 3m, "Stk", 3.2m, 10m), (mb.AuftragsId, mb.HandauftragsId, mb.MaterialId, mb.Menge, mb.Einheit, mb.Einkaufspreis, mb.RabattInProzent));
+                Assert.Equal((1001, null, 2, 3m, "Stk", 3.2m, 10m), (mb.AuftragsId, mb.HandauftragsId, mb.MaterialId, mb.Menge, mb.Einheit, mb.Einkaufspreis, mb.RabattInProzent));
                 Assert.False(Zeile(u, "Schukosteckdose").IstUebertragen);
 
                 Uebertragen(u);

@@ -73,14 +73,14 @@ namespace Fentetor.App2
 
 #pragma warning disable CS0108 // "hides inherited member; missing new keyword" ist falsch.
         public AppKonfig Konfig => _konfig ?? (_konfig = new AppKonfig(_database, _logger));
-        public DatenuebertragungViewModel DatenuebertragungViewModel => _datenuebertragungViewModel ?? (_datenuebertragungViewModel = new DatenuebertragungViewModel((IApp)this, DatenuebertragungErrorHandler, _logger));
+        public DatenuebertragungViewModel DatenuebertragungViewModel => _datenuebertragungViewModel ?? (_datenuebertragungViewModel = new DatenuebertragungViewModel(this, DatenuebertragungErrorHandler, _logger));
         public AuftragsBaumViewModel AuftragsBaumViewModel => _auftragsBaumViewModel ?? (_auftragsBaumViewModel = new AuftragsBaumViewModel(this, _database, Konfig, _logger));
         public AuftragLeistungAuswahlViewModel AuftragLeistungAuswahlViewModel => _auftragLeistungAuswahlViewModel ?? (_auftragLeistungAuswahlViewModel = new AuftragLeistungAuswahlViewModel(
             AuftragsBaumViewModel,
             LeistungListViewModel,
-            HatKolonne ? (IAuftragLeistungProvider)KolonneZeitbuchungViewModel : ZeitbuchungViewModel,
+            HatKolonne ? KolonneZeitbuchungViewModel : ZeitbuchungViewModel,
             Konfig));
-        public LeistungListViewModel LeistungListViewModel => _leistungListViewModel ?? (_leistungListViewModel = new LeistungListViewModel(_database, _logger, (IApp)this));
+        public LeistungListViewModel LeistungListViewModel => _leistungListViewModel ?? (_leistungListViewModel = new LeistungListViewModel(_database, _logger, this));
         public HandauftragViewModel HandauftragViewModel => _handauftragViewModel ?? (_handauftragViewModel = new HandauftragViewModel(this, _database, _logger));
         public MaterialbuchungenListViewModel MaterialbuchungenViewModel => _materialbuchungenViewModel ?? (_materialbuchungenViewModel = new MaterialbuchungenListViewModel(
             MitarbeiterService.GetMitarbeiterId(_konfig, _database).Value, 
@@ -89,19 +89,19 @@ namespace Fentetor.App2
             this,
             _logger));
         public FormularauswahlViewModel FormularauswahlViewModel => _formularauswahlViewModel ?? (_formularauswahlViewModel = new FormularauswahlViewModel(
-            HatKolonne ? (IAuftragLeistungProvider)KolonneZeitbuchungViewModel : ZeitbuchungViewModel, 
+            HatKolonne ? KolonneZeitbuchungViewModel : ZeitbuchungViewModel, 
             _database,
             AuftragsBaumViewModel));
         public FormularViewModel FormularViewModel => _formularViewModel ?? (_formularViewModel = new FormularViewModel(this, DatenuebertragungViewModel, _database, Konfig, _logger));
-        public FotoViewModel FotoViewModel => _fotoViewModel ?? (_fotoViewModel = new FotoViewModel((IAlertHandler)this, AuftragLeistungAuswahlViewModel, _database, Konfig, _logger));
-        public ZeitdatenViewModel ZeitdatenViewModel => _zeitdatenViewModel ?? (_zeitdatenViewModel = new ZeitdatenViewModel((IAlertHandler)this, _database, Konfig, _logger, new ZeitbuchungService(_database, Konfig, _logger)));
+        public FotoViewModel FotoViewModel => _fotoViewModel ?? (_fotoViewModel = new FotoViewModel(this, AuftragLeistungAuswahlViewModel, _database, Konfig, _logger));
+        public ZeitdatenViewModel ZeitdatenViewModel => _zeitdatenViewModel ?? (_zeitdatenViewModel = new ZeitdatenViewModel(this, _database, Konfig, _logger, new ZeitbuchungService(_database, Konfig, _logger)));
         public UrlaubViewModel UrlaubViewModel => _urlaubViewModel ?? (_urlaubViewModel = new UrlaubViewModel(this, DatenuebertragungViewModel, _database, Konfig, _logger));
         public EinstellungenViewModel EinstellungenViewModel => _einstellungenViewModel ?? (_einstellungenViewModel = new EinstellungenViewModel(this, _database, Konfig, _logger, new EinstellungenEditService(_database, Konfig, _logger)));
         public EinstellungenListViewModel EinstellungenListViewModel => _einstellungenListViewModel ?? (_einstellungenListViewModel = new EinstellungenListViewModel(_database, _logger));
         public InfoViewModel InfoViewModel => _infoViewModel ?? (_infoViewModel = new InfoViewModel(this, _database, Konfig, _logger));
         public EntwicklerViewModel EntwicklerViewModel => _entwicklerViewModel ?? (_entwicklerViewModel = new EntwicklerViewModel(this, _database, Konfig, _logger));
         public ZeitbuchungViewModel ZeitbuchungViewModel => _zeitbuchungViewModel ?? (_zeitbuchungViewModel = new ZeitbuchungViewModel(this, new ZeitbuchungService(_database, Konfig, _logger), AuftragsBaumViewModel, LeistungListViewModel, DatenuebertragungViewModel, _database, Konfig, _logger));
-        public KolonneZeitbuchungViewModel KolonneZeitbuchungViewModel => _kolonneZeitbuchungViewModel ?? (_kolonneZeitbuchungViewModel = new KolonneZeitbuchungViewModel((IApp)this, this.MitarbeiterAuswahlViewModel, DatenuebertragungViewModel, _database, Konfig, _logger));
+        public KolonneZeitbuchungViewModel KolonneZeitbuchungViewModel => _kolonneZeitbuchungViewModel ?? (_kolonneZeitbuchungViewModel = new KolonneZeitbuchungViewModel(this, this.MitarbeiterAuswahlViewModel, DatenuebertragungViewModel, _database, Konfig, _logger));
         public KolonneMitarbeiterAuswahlViewModel MitarbeiterAuswahlViewModel => _mitarbeiterAuswahlViewModel ?? (_mitarbeiterAuswahlViewModel = new KolonneMitarbeiterAuswahlViewModel(_database, Konfig));
         /// <summary>
         /// These use the _konfig field and not Konfig, so they receive null if no other code has

@@ -307,8 +307,8 @@ namespace Fentetor.DatabaseLayer.SQLite
                 Beschreibung = dbobj.Beschreibung,
                 Bezeichnung = dbobj.BezeichnungNormal,
                 Nummer = dbobj.Nummer,
-                Beginn = beginn.Success ? beginn.Value : (LocalDate?)null,
-                Ende = ende.Success ? ende.Value : (LocalDate?)null,
+                Beginn = beginn.Success ? beginn.Value : null,
+                Ende = ende.Success ? ende.Value : null,
                 Kundendaten = new Kundendaten
                 {
                     Adresse = new Adresse
@@ -323,10 +323,10 @@ namespace Fentetor.DatabaseLayer.SQLite
                             Geokoordinate.Create(
                                 (dbobj.Latitude != null)
                                     ? double.Parse(dbobj.Latitude, CultureInfo.InvariantCulture.NumberFormat)
-                                    : (double?)null,
+                                    : null,
                                 (dbobj.Longitude != null)
                                     ? double.Parse(dbobj.Longitude, CultureInfo.InvariantCulture.NumberFormat)
-                                    : (double?)null)
+                                    : null)
 
                     },
                     Kundenname = dbobj.Kundenname ?? "",
@@ -430,8 +430,8 @@ namespace Fentetor.DatabaseLayer.SQLite
                         Bezeichnung = dbobj.BezeichnungNormal,
                         Beschreibung = dbobj.Beschreibung,
                         Nummer = dbobj.Nummer,
-                        Beginn = beginn.Success ? beginn.Value : (LocalDate?)null,
-                        Ende = ende.Success ? ende.Value : (LocalDate?)null,
+                        Beginn = beginn.Success ? beginn.Value : null,
+                        Ende = ende.Success ? ende.Value : null,
                         Kundendaten = new Kundendaten
                         {
                             Adresse = new Adresse
@@ -446,10 +446,10 @@ namespace Fentetor.DatabaseLayer.SQLite
                                     Geokoordinate.Create(
                                         (dbobj.Latitude != null)
                                             ? double.Parse(dbobj.Latitude, CultureInfo.InvariantCulture.NumberFormat)
-                                            : (double?)null,
+                                            : null,
                                         (dbobj.Longitude != null)
                                             ? double.Parse(dbobj.Longitude, CultureInfo.InvariantCulture.NumberFormat)
-                                            : (double?)null)
+                                            : null)
                             },
                             Kundenname = dbobj.Kundenname,
                             Ansprechpartner = dbobj.Ansprechpartner,

@@ -301,7 +301,7 @@ namespace Fentetor.DatabaseLayer.SQLite
                 DauerMinuten = (int)fzb.Dauer.ToDuration().TotalMinutes,
                 PauseMinuten = (int)fzb.Pause.ToDuration().TotalMinutes,
                 MitarbeiterVollerName = fzb.MitarbeiterVollerName,
-                MitarbeiterId = fzb.MitarbeiterId.HasValue ? (int?)fzb.MitarbeiterId.Value.Value : null,
+                MitarbeiterId = fzb.MitarbeiterId.HasValue ? fzb.MitarbeiterId.Value.Value : null,
                 Personalnr = fzb.Personalnummer,
                 Qualifikation = fzb.Qualifikation,
                 Text1 = fzb.Text1,
@@ -360,15 +360,15 @@ namespace Fentetor.DatabaseLayer.SQLite
 
             return new Fentetor.BusinessLayer.Domainmodel.Implementation.Formular(
                 Guid.Parse(form.Id)
-                , form.FormularvorlageId == null ? (Guid?)null : Guid.Parse(form.FormularvorlageId)
+                , form.FormularvorlageId == null ? null : Guid.Parse(form.FormularvorlageId)
                 , form.Formulartyp
                 , new ZonedDateTime(Instant.FromUnixTimeTicks(form.ZeitstempelInstant), DateTimeZoneProviders.Tzdb[form.ZeitstempelTimeZoneId])
                 , form.AuftragsId
-                , form.HandauftragsId == null ? (Guid?)null : Guid.Parse(form.HandauftragsId)
+                , form.HandauftragsId == null ? null : Guid.Parse(form.HandauftragsId)
                 , form.ErfasserId
                 , form.Adresse
                 , form.Projekt
-                , leistungsdatumParser.Success ? leistungsdatumParser.Value : (LocalDate?)null
+                , leistungsdatumParser.Success ? leistungsdatumParser.Value : null
                 , form.Leistungsinfo
                 , form.Belegnummer
                 , form.Dateiname

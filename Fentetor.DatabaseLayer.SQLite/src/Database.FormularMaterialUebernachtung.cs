@@ -186,9 +186,9 @@ namespace Fentetor.DatabaseLayer.SQLite
         {
             var bo = new Fentetor.BusinessLayer.Domainmodel.Implementation.Materialbuchung(
                 Guid.Parse(mb.Id)
-                , mb.FormularId != null ? (Guid?)Guid.Parse(mb.FormularId) : null
+                , mb.FormularId != null ? Guid.Parse(mb.FormularId) : null
                 , mb.AuftragsId
-                , mb.HandauftragsId != null ? (Guid?)Guid.Parse(mb.HandauftragsId) : null
+                , mb.HandauftragsId != null ? Guid.Parse(mb.HandauftragsId) : null
                 , mb.ErfasserId, mb.MaterialId, mb.Materialbezeichnung, mb.Artikelnummer, mb.EinheitId, mb.Einheit, mb.Menge,
                 mb.Einkaufspreis, mb.Verkaufspreis, mb.RabattInProzent,
                 Instant.FromUnixTimeTicks(mb.LetzteAenderungInstant)
@@ -424,7 +424,7 @@ namespace Fentetor.DatabaseLayer.SQLite
                 Datum = DbDatePattern.Parse(ub.Datum).Value,
                 RessourceId = new RessourceId(ub.RessourceId),
                 AuftragsId = ub.AuftragsId != null ? (AuftragId?)ub.AuftragsId : null,
-                HandauftragsId = ub.HandauftragsId != null ? (Guid?)Guid.Parse(ub.HandauftragsId) : null,
+                HandauftragsId = ub.HandauftragsId != null ? Guid.Parse(ub.HandauftragsId) : null,
                 Status = (EStatus)ub.StatusId,
                 UebernachtungsartId = ub.UebernachtungsartId,
                 ZeitstempelUtc = DateTime.Parse(ub.ZeitstempelUtc),

@@ -71,7 +71,7 @@ namespace Fentetor.DatabaseLayer.SQLite
             
             return GetObjects<DBTables.Handauftrag>(ha => true).Select(ha =>
             {
-                return CreateBOImplHandauftrag(ha as DBTables.Handauftrag);
+                return CreateBOImplHandauftrag(ha);
             });
         }
 
@@ -83,7 +83,7 @@ namespace Fentetor.DatabaseLayer.SQLite
         {
             List<int> idList = GetObjects<DBTables.Handauftrag>(ha => ha.IstUebertragen == true).Select(ha =>
             {
-                return (ha as DBTables.Handauftrag).Id;
+                return ha.Id;
             }).ToList<int>();
             return DeleteObjects<DBTables.Handauftrag>(idList, true);
         }
@@ -152,7 +152,7 @@ namespace Fentetor.DatabaseLayer.SQLite
             return 
                 GetObjects<DBTables.Zeitbuchung>(n => true).Select(dbobj =>
                 {
-                    return CreateBOImplZeitbuchung(dbobj as DBTables.Zeitbuchung); 
+                    return CreateBOImplZeitbuchung(dbobj); 
                 })
                 .ToList()
                 .Where(predicate);
@@ -173,7 +173,7 @@ namespace Fentetor.DatabaseLayer.SQLite
                      && zb.Status != geloschtStr)
                      .Select(dbobj =>
                      {
-                         return CreateBOImplZeitbuchung(dbobj as DBTables.Zeitbuchung);
+                         return CreateBOImplZeitbuchung(dbobj);
                      }).ToList<IZeitbuchung>();
         }
 
@@ -185,7 +185,7 @@ namespace Fentetor.DatabaseLayer.SQLite
             string geloeschtStr = EZeitbuchungStatus.Geloescht.ToString();
             return GetObjects<DBTables.Zeitbuchung>(zb => zb.ErfasserId == erfasserId.Value && zb.BisInstant == null && zb.Status != geloeschtStr).Select(dbobj =>
             {
-                return CreateBOImplZeitbuchung(dbobj as DBTables.Zeitbuchung);
+                return CreateBOImplZeitbuchung(dbobj);
             }).ToList<IZeitbuchung>();
         }
 
@@ -197,7 +197,7 @@ namespace Fentetor.DatabaseLayer.SQLite
             string geloeschtStr = EZeitbuchungStatus.Geloescht.ToString();
             return GetObjects<DBTables.Zeitbuchung>(zb => zb.MitarbeiterId == mitarbeiterId.Value && zb.BisInstant == null && zb.Status != geloeschtStr).Select(dbobj =>
             {
-                return CreateBOImplZeitbuchung(dbobj as DBTables.Zeitbuchung);
+                return CreateBOImplZeitbuchung(dbobj);
             }).ToList<IZeitbuchung>();
         }
 
@@ -211,7 +211,7 @@ namespace Fentetor.DatabaseLayer.SQLite
             return GetObjects<DBTables.Zeitbuchung>(zb => zb.IstUebertragen == false && zb.Status != geloeschtstr)
                 .Select(dbobj =>
                 {
-                    return CreateBOImplZeitbuchung(dbobj as DBTables.Zeitbuchung);
+                    return CreateBOImplZeitbuchung(dbobj);
                 }).ToList<IZeitbuchung>();
         }
         
@@ -223,7 +223,7 @@ namespace Fentetor.DatabaseLayer.SQLite
                 Uuid = Guid.Parse(dbobj.Uuid),
                 Von = new ZonedDateTime(Instant.FromUnixTimeTicks(dbobj.VonInstant), DateTimeZoneProviders.Tzdb.GetZoneOrNull(dbobj.VonTimeZoneId)),
                 AuftragsId = ((int?)(dbobj.AuftragsId) == 0 ? (int?)null : dbobj.AuftragsId),
-                HandauftragsId = dbobj.HandauftragsId == null ? (Guid?)null : Guid.Parse(dbobj.HandauftragsId),
+                HandauftragsId = dbobj.HandauftragsId == null ? null : Guid.Parse(dbobj.HandauftragsId),
                 LeistungsId = dbobj.LeistungsId,
                 ErfasserId = dbobj.ErfasserId,
                 MitarbeiterId = dbobj.MitarbeiterId,
@@ -232,8 +232,8 @@ namespace Fentetor.DatabaseLayer.SQLite
                 Handauftragsbezeichnung = dbobj.Handauftragsbezeichnung,
                 Leistungsbezeichnung = dbobj.Leistungsbezeichnung,
                 Bemerkung = dbobj.Bemerkung,
-                TeambuchungId = dbobj.TeambuchungId == null ? (Guid?)null : Guid.Parse(dbobj.TeambuchungId),
-                ZeitbuchungsgruppeId = dbobj.ZeitbuchungsgruppeId == null ? (Guid?)null : Guid.Parse(dbobj.ZeitbuchungsgruppeId),
+                TeambuchungId = dbobj.TeambuchungId == null ? null : Guid.Parse(dbobj.TeambuchungId),
+                ZeitbuchungsgruppeId = dbobj.ZeitbuchungsgruppeId == null ? null : Guid.Parse(dbobj.ZeitbuchungsgruppeId),
                 PosVon = CommonFunctions.GeopositionFromParameters(dbobj.PosVonBreite, dbobj.PosVonLaenge, dbobj.PosVonZeitstempelInstant, dbobj.PosVonGenauigkeit, dbobj.PosVonStatus),
                 PosBis = CommonFunctions.GeopositionFromParameters(dbobj.PosBisBreite, dbobj.PosBisLaenge, dbobj.PosBisZeitstempelInstant, dbobj.PosBisGenauigkeit, dbobj.PosBisStatus),
                 IstFeierabend = dbobj.IstFeierabend,

@@ -245,10 +245,10 @@ namespace Fentetor.DatabaseLayer.SQLite
                     Mimetype = dboitem.Mimetype,
                     Typ = dboitem.Typ,
                     Zeitstempel = new ZonedDateTime(Instant.FromUnixTimeTicks(dboitem.ZeitstempelInstant), DateTimeZoneProviders.Tzdb.GetZoneOrNull(dboitem.ZeitstempelTimeZoneId)),
-                    AuftragsId = dboitem.AuftragsId == 0? (int?)null : dboitem.AuftragsId,
-                    HandauftragsId = string.IsNullOrWhiteSpace(dboitem.HandauftragsId) ? (Guid?)null : Guid.Parse(dboitem.HandauftragsId),
+                    AuftragsId = dboitem.AuftragsId == 0? null : dboitem.AuftragsId,
+                    HandauftragsId = string.IsNullOrWhiteSpace(dboitem.HandauftragsId) ? null : Guid.Parse(dboitem.HandauftragsId),
                     ErfasserId = dboitem.ErfasserId,
-                    FormularId = string.IsNullOrWhiteSpace(dboitem.FormularId) ? (Guid?)null : Guid.Parse(dboitem.FormularId),
+                    FormularId = string.IsNullOrWhiteSpace(dboitem.FormularId) ? null : Guid.Parse(dboitem.FormularId),
                     LeistungsId = dboitem.LeistungsId,
                     Bemerkung = dboitem.Bemerkung,
                     IstUebertragen = dboitem.IstUebertragen
@@ -268,7 +268,7 @@ namespace Fentetor.DatabaseLayer.SQLite
             {
                 tmp.Add(new DBTables.Medium
                 {
-                    Id = ((IEntity<int>)domitem).Id,
+                    Id = domitem.Id,
                     Dateipfad = domitem.Dateipfad,
                     Mimetype = domitem.Mimetype,
                     Typ = domitem.Typ,
@@ -352,7 +352,7 @@ namespace Fentetor.DatabaseLayer.SQLite
             {
                 tmp.Add(new DBTables.Ressourcendatei
                 {
-                    Id = ((IEntity<int>)domitem).Id,
+                    Id = domitem.Id,
                     Zeitstempel = domitem.Zeitstempel.ToUnixTimeTicks(),
                     Dateiname = domitem.Dateiname,
                     Dateityp = domitem.Dateityp,
@@ -376,7 +376,7 @@ namespace Fentetor.DatabaseLayer.SQLite
                 // ticks.
                 tmp.Add(new DBTables.Datenabgleich()
                 {
-                    Id = ((IEntity<int>)domitem).Id,
+                    Id = domitem.Id,
                     Abgleichtyp = domitem.Abgleichtyp.ToString(),
                     ZeitstempelInstant = domitem.Zeitstempel.ToUnixTimeTicks(),
                 });
@@ -388,7 +388,7 @@ namespace Fentetor.DatabaseLayer.SQLite
         {
             var dbo = new DBTables.Datenabgleich
             {
-                Id = ((IEntity<int>)da).Id,
+                Id = da.Id,
                 Abgleichtyp = da.Abgleichtyp.ToString(),
                 ZeitstempelInstant = da.Zeitstempel.ToUnixTimeTicks(),
             };

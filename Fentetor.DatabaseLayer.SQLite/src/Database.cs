@@ -286,7 +286,7 @@ namespace Fentetor.DatabaseLayer.SQLite
                     }
 
                     // im applied stehen sql-Updates bis zum ersten anzuwendenden Update (also im idealfall alle angezogenen)
-                    _dbConn.InsertAll((System.Collections.IEnumerable)applied, false);
+                    _dbConn.InsertAll(applied, false);
 
                     // nicht angewendete auflisten ==> diese standen im vorhandenen Update nicht drin und müssen noch "nachgezogen" werden
                     updatesToApply = datenbankaenderungen.Where(n => n.Value.Angewendet == false)
@@ -323,7 +323,7 @@ namespace Fentetor.DatabaseLayer.SQLite
                            });
             }
 
-            _dbConn.InsertAll((System.Collections.IEnumerable)updates, runInTransaction);
+            _dbConn.InsertAll(updates, runInTransaction);
         }
 
         private static void SetzeAngewendeteAenderung(IDictionary<string, Datenbankaenderung> dbAenderungen, string schemaGuid)

@@ -259,7 +259,7 @@ namespace Fentetor.App2.Models
             }
             else
             {
-                DauerMinuten = dauer != null ? (int)(dauer.ToDuration().BclCompatibleTicks / NodaConstants.TicksPerMinute) : (int?)null;
+                DauerMinuten = dauer != null ? (int)(dauer.ToDuration().BclCompatibleTicks / NodaConstants.TicksPerMinute) : null;
             }
 
             PosNr = posNr;

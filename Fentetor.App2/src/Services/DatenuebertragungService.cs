@@ -405,7 +405,7 @@ namespace Fentetor.App2.Services
             {
                 Uuid = ub.Uuid,
                 AuftragsId = ub.AuftragsId?.Value,
-                HandauftragsId = ub.HandauftragsId != null ? new Guid(ub.HandauftragsId.ToString()) : (Guid?)null,
+                HandauftragsId = ub.HandauftragsId != null ? new Guid(ub.HandauftragsId.ToString()) : null,
                 Bemerkung = ub.Bemerkung,
                 Datum = DatePatternDeutsch.Format(ub.Datum),
                 RessourceId = ub.RessourceId.Value,

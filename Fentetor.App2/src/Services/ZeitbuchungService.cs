@@ -68,14 +68,14 @@ namespace Fentetor.App2.Services
                 if (!istFeierabend)
                 {
                     ErzeugeNeueBuchung(buchungen, zeitstempelBuchung, mitarbeiterId, mitarbeiterId, 
-                        auftragsId == null ? (AuftragId?)null : (AuftragId)auftragsId.Value, handauftragsId, 
+                        auftragsId == null ? null : (AuftragId)auftragsId.Value, handauftragsId, 
                         (LeistungId)leistungsId, null, null, position, positionSuche, false, 0);
                 }
             }
             else if (!istFeierabend)
             {
                 ErzeugeNeueBuchung(buchungen, zeitstempelBuchung, mitarbeiterId, mitarbeiterId, 
-                    auftragsId == null ? (AuftragId?)null : (AuftragId)auftragsId.Value, handauftragsId, 
+                    auftragsId == null ? null : (AuftragId)auftragsId.Value, handauftragsId, 
                     (LeistungId)leistungsId, null, null, position, positionSuche, false, 0);
             }
 

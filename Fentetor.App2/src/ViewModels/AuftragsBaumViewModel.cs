@@ -160,7 +160,7 @@ namespace Fentetor.App2.ViewModels
             // instead of once per child.
             var parentGroups = Alle
                 .Where(a => a.VaterId.HasValue)
-                .GroupBy(g => (int?) g.VaterId)
+                .GroupBy(g => g.VaterId)
                 .ToDictionary(g => g.Key, g => g.ToList());
 
 

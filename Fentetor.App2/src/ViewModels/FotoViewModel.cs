@@ -404,7 +404,7 @@ namespace Fentetor.App2.ViewModels
                 {
                     FotoPages.Add(new FotoCarouselItem(
                         new FotoModel(fileAccess.Load(pfad),
-                                        Geokoordinate.CreateReadOnly((double?)latitude, (double?)logitude).GetOrNull()))
+                                        Geokoordinate.CreateReadOnly(latitude, logitude).GetOrNull()))
                     {
                         Bemerkungstext = medium.Bemerkung,
                         IstVeraenderbar = !fli.IstUebertragen,
@@ -420,7 +420,7 @@ namespace Fentetor.App2.ViewModels
             }
             if (notAvailable.Any())
             {
-                DependencyService.Get<IPopupHandler>().ShowActionToast(string.Format(BilderGeloescht, (object)notAvailable.Count));
+                DependencyService.Get<IPopupHandler>().ShowActionToast(string.Format(BilderGeloescht, notAvailable.Count));
                 _db.DeleteMedien(notAvailable);
             }
 

@@ -63,7 +63,7 @@ namespace Fentetor.App2.ViewModels
 
 				if (_gewaehltesItem?.IstMaterial == true)
 				{
-					GewaehltesMaterial = (IMaterial) MaterialService.GetMaterial((MaterialId) _gewaehltesItem.Id);
+					GewaehltesMaterial = MaterialService.GetMaterial((MaterialId)_gewaehltesItem.Id);
 				}
 			}
 		}

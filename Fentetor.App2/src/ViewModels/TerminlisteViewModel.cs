@@ -295,7 +295,7 @@ namespace Fentetor.App2.ViewModels
             if (termin.Item2.IsDefined())
             {
                 var auftrag = termin.Item2.UnsafeGet();
-                _zeitbuchungViewModel.AuftragsbaumViewModel.SetzeGewaehltenAuftrag((AuftragId)((IEntity<int>)auftrag).Id, null, true);
+                _zeitbuchungViewModel.AuftragsbaumViewModel.SetzeGewaehltenAuftrag((AuftragId)auftrag.Id, null, true);
                 var BuchungenPage = new ZeitbuchungPage(_zeitbuchungViewModel, false, _app, _konfig, _log);
                 await _app.OeffnePageAsync(BuchungenPage);
             }

@@ -19,7 +19,7 @@ namespace Fentetor.App2.Views
         private static string Translate(string key)
         {
             // ProvideValue is called with a null service provider.
-            return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+            return (string)new TranslateExtension { Text = key }.ProvideValue(null);
         }
 
         private void InitializeComponent()

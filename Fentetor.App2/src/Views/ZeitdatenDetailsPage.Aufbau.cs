@@ -169,7 +169,7 @@ namespace Fentetor.App2.Views
         {
             // ProvideValue is called without a service provider, so the translation must work from
             // the key alone.
-            return (string)((IMarkupExtension)new TranslateExtension { Text = key }).ProvideValue(null);
+            return (string)new TranslateExtension { Text = key }.ProvideValue(null);
         }
 
         private object CreateZeitbuchungCell() => new ZeitbuchungZelle { parentValues = new object[] { this } }.LoadDataTemplate();

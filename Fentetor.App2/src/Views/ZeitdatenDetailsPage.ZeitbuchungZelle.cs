@@ -197,7 +197,7 @@ namespace Fentetor.App2.Views
 			private object ProvideResource(string key, object property, Xamarin.Forms.Internals.INameScope names, params object[] elements)
 			{
 				var extension = new StaticResourceExtension { Key = key };
-				return ((IMarkupExtension)extension).ProvideValue(CreateServiceProvider(property, names, elements));
+				return extension.ProvideValue(CreateServiceProvider(property, names, elements));
 			}
 
 			private XamlServiceProvider CreateServiceProvider(object property, Xamarin.Forms.Internals.INameScope names, params object[] elements)

@@ -52,7 +52,7 @@ namespace Fentetor.Apps.Common.Helper
             {
                 // The database is cast to IAuftragRepository, so the passed instance must
                 // implement it or this throws InvalidCastException.
-                return GetOrdnernamen(auftragsId, (IAuftragRepository)db);
+                return GetOrdnernamen(auftragsId, db);
             }
 
             return GetOrdnernamen(handauftragsId.Value, db);
@@ -89,7 +89,7 @@ namespace Fentetor.Apps.Common.Helper
             {
                 // The parent of a hand order is looked up among the order folders, the same as for
                 // a regular order.
-                return GetOrdnernamen(handauftrag.VaterId, (IAuftragRepository)db);
+                return GetOrdnernamen(handauftrag.VaterId, db);
             }
 
             return new List<String>();

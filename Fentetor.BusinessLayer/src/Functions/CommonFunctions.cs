@@ -88,7 +88,7 @@ namespace Fentetor.BusinessLayer.Functions
 				posBreite = (double)og.Koordinate.Latitude;
 				posLaenge = (double)og.Koordinate.Longitude;
 				posZeitstempelInstant = og.Zeitstempel.ToNullable();
-				posGenauigkeit = og.Genauigkeit.ToNullable().HasValue ? (int)(double)(og.Genauigkeit.ToNullable() + (TaggedDouble<Meter>)0.5).Value : (int?)null;
+				posGenauigkeit = og.Genauigkeit.ToNullable().HasValue ? (int)(double)(og.Genauigkeit.ToNullable() + (TaggedDouble<Meter>)0.5).Value : null;
 				posStatus = og.Ermittlungsverfahren.GetOrNull();
 			}
 		}
@@ -124,7 +124,7 @@ namespace Fentetor.BusinessLayer.Functions
 
 		public static int PackVersionAsInteger(Version version)
 		{
-			return (int)(version.Major * 100000000 + version.Minor * 1000000 + version.Build * 100 + version.Revision);
+			return version.Major * 100000000 + version.Minor * 1000000 + version.Build * 100 + version.Revision;
 		}
 
 		public static bool IsBase64String(string s)

@@ -32,7 +32,7 @@ namespace Fentetor.BusinessLayer.SerieAppointment
                 termin.Beschreibung, termin.Ort, termin.Tombstones,
                 termin.WiederholungsintervallId, termin.Wiederholungsfrequenz,
                 termin.EndeDatum.IsSome() 
-                    ? (System.DateTime?) termin.EndeDatum.UnsafeGet().ToDateTimeUnspecified() 
+                    ? termin.EndeDatum.UnsafeGet().ToDateTimeUnspecified()
                     : null,
                 termin.Wiederholungsanzahl, termin.WochentagMontag,
                 termin.WochentagDienstag, termin.WochentagMittwoch,

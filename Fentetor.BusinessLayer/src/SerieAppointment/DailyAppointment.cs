@@ -40,7 +40,7 @@ namespace Fentetor.BusinessLayer.SerieAppointment
         {
             return AppointmentRecurrence.CreateInstance(_dayOfMonth, IsSunday, IsMonday, IsTuesday, IsWednesday, IsThursday,
                     IsFriday, IsSaturday, _instance, Interval, _monthOfYear, RecurrenceBase.Occurrences, RecurrenceBase.StartDate.ToDateTimeUnspecified(),
-                    RecurrenceCalculator.RecurrenceType.Daily, RecurrenceBase.EndDate.IsSome() ? (System.DateTime?)RecurrenceBase.EndDate.GetOrDefault().ToDateTimeUnspecified() : null);
+                    RecurrenceCalculator.RecurrenceType.Daily, RecurrenceBase.EndDate.IsSome() ? RecurrenceBase.EndDate.GetOrDefault().ToDateTimeUnspecified() : null);
         }
     }
 }

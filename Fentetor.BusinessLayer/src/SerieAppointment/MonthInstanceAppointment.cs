@@ -42,7 +42,7 @@ namespace Fentetor.BusinessLayer.SerieAppointment
             return AppointmentRecurrence.CreateInstance(DayOfMonth, dayOfWeek.Sunday, dayOfWeek.Monday, dayOfWeek.Tuesday, 
                     dayOfWeek.Wednesday, dayOfWeek.Thursday, dayOfWeek.Friday, dayOfWeek.Saturday, Instance, Interval, _monthOfYear, 
                     RecurrenceBase.Occurrences, RecurrenceBase.StartDate.ToDateTimeUnspecified(),
-                    RecurrenceCalculator.RecurrenceType.Monthly, RecurrenceBase.EndDate.IsSome() ? (System.DateTime?)RecurrenceBase.EndDate.GetOrDefault().ToDateTimeUnspecified() : null);
+                    RecurrenceCalculator.RecurrenceType.Monthly, RecurrenceBase.EndDate.IsSome() ? RecurrenceBase.EndDate.GetOrDefault().ToDateTimeUnspecified() : null);
         }
     }
 }

@@ -33,7 +33,7 @@ namespace Fentetor.BusinessLayer.SerieAppointment
         {
             return AppointmentRecurrence.CreateInstance(_dayOfMonth, IsSunday, IsMonday, IsTuesday, IsWednesday, IsThursday,
                     IsFriday, IsSaturday, _instance, _interval, _monthOfYear, RecurrenceBase.Occurrences, RecurrenceBase.StartDate.ToDateTimeUnspecified(),
-                    RecurrenceCalculator.RecurrenceType.Daily, RecurrenceBase.EndDate.IsSome() ? (System.DateTime?)RecurrenceBase.EndDate.GetOrDefault().ToDateTimeUnspecified() : null);
+                    RecurrenceCalculator.RecurrenceType.Daily, RecurrenceBase.EndDate.IsSome() ? RecurrenceBase.EndDate.GetOrDefault().ToDateTimeUnspecified() : null);
         }
 
         public RecurrenceBase RecurrenceBase { get; }

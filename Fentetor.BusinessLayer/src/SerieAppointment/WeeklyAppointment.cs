@@ -30,7 +30,7 @@ namespace Fentetor.BusinessLayer.SerieAppointment
 
 		public IRecurrence BuildRecurrence()
 		{
-			return AppointmentRecurrence.CreateInstance(null, Sunday, Monday, Tuesday, Wednesday, Thursday, Friday, Saturday, null, Interval, null, RecurrenceBase.Occurrences, RecurrenceBase.StartDate.ToDateTimeUnspecified(), RecurrenceCalculator.RecurrenceType.Weekly, RecurrenceBase.EndDate.IsSome() ? RecurrenceBase.EndDate.GetOrDefault().ToDateTimeUnspecified() : (System.DateTime?)null);
+			return AppointmentRecurrence.CreateInstance(null, Sunday, Monday, Tuesday, Wednesday, Thursday, Friday, Saturday, null, Interval, null, RecurrenceBase.Occurrences, RecurrenceBase.StartDate.ToDateTimeUnspecified(), RecurrenceCalculator.RecurrenceType.Weekly, RecurrenceBase.EndDate.IsSome() ? RecurrenceBase.EndDate.GetOrDefault().ToDateTimeUnspecified() : null);
 		}
 	}
 }

@@ -54,7 +54,7 @@ namespace Fentetor.Utils.Intervals
                 if (indexedBucket.Value.Overlaps(from, to))
                     return Maybe.None();
 
-                return new IntervalList<TKey, TValue>(_buckets.Insert((Int32)indexedBucket.Index, bucket));
+                return new IntervalList<TKey, TValue>(_buckets.Insert(indexedBucket.Index, bucket));
             }
 
             // No existing bucket ends after the new start, so the new bucket goes last.

@@ -50,6 +50,6 @@ namespace Fentetor.Utils.Parser
             let signFactor = (sign.IsDefined ? -1 : 1)
             let fractional = afterSep.Length == 0 ? 0m : decimal.Parse("0." + afterSep, CultureInfo.InvariantCulture)
             let mantissa =  fractional
-            select (decimal)signFactor * (decimal)(integer + mantissa);
+            select signFactor * (integer + mantissa);
     }
 }

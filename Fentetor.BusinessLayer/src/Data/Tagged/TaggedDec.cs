@@ -50,7 +50,7 @@ namespace Fentetor.BusinessLayer.Data.Tagged
         /// any unit tag.
         /// </summary>
         public static implicit operator TaggedDec<TUnit>(Decimal value) => new TaggedDec<TUnit>(value);
-        public static implicit operator Decimal(TaggedDec<TUnit> value) => (Decimal)value.Value;
+        public static implicit operator Decimal(TaggedDec<TUnit> value) => value.Value;
 
         /// <summary>
         /// Equality is exact decimal equality.

@@ -49,7 +49,7 @@ namespace Fentetor.BusinessLayer.Data.Tagged
         /// Both conversions are implicit, so any double becomes any unit tag without a cast.
         /// </summary>
         public static implicit operator TaggedDouble<TUnit>(Double value) => new TaggedDouble<TUnit>(value);
-        public static implicit operator Double(TaggedDouble<TUnit> value) => (Double)value.Value;
+        public static implicit operator Double(TaggedDouble<TUnit> value) => value.Value;
 
         /// <summary>
         /// Values count as equal when they differ by less than 1e-6, e.g. 1.0000005 == 1.0. The

@@ -49,7 +49,7 @@ namespace Fentetor.BusinessLayer.Data.Tagged
         /// Both conversions are implicit, so any int becomes any unit tag without a cast.
         /// </summary>
         public static implicit operator TaggedInt<TUnit>(Int32 value) => new TaggedInt<TUnit>(value);
-        public static implicit operator Int32(TaggedInt<TUnit> value) => (Int32)value.Value;
+        public static implicit operator Int32(TaggedInt<TUnit> value) => value.Value;
 
         /// <summary>
         /// For integers, a difference below 1e-6 means the values are equal, so this is exact

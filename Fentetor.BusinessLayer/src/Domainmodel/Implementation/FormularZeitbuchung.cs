@@ -35,7 +35,7 @@ namespace Fentetor.BusinessLayer.Domainmodel.Implementation
 		{
 			get
 			{
-			return this.Von == null ? (LocalTime?)null : this.Von.Value.Plus(this.Dauer).Plus(this.Pause);
+			return this.Von == null ? null : this.Von.Value.Plus(this.Dauer).Plus(this.Pause);
 			}
 		}
 

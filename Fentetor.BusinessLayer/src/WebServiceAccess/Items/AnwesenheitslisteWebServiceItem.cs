@@ -29,7 +29,7 @@ namespace Fentetor.BusinessLayer.WebServiceAccess.Items
 		[JsonIgnore]
 		public ZonedDateTime? Zeit => Datum.HasValue
 			? LocalDateTime.FromDateTime(Datum.Value).InZoneLeniently(DateTimeZoneProviders.Tzdb.GetZoneOrNull(Zeitzone ?? "") ?? DateTimeZoneProviders.Tzdb.GetSystemDefault())
-			: (ZonedDateTime?)null;
+			: null;
 		[JsonProperty("fehlzeitVon")]
 		public DateTime? FehlzeitVon { get; set; }
 		[JsonProperty("fehlzeitBis")]
@@ -123,7 +123,7 @@ namespace Fentetor.BusinessLayer.WebServiceAccess.Items
 		/// 1970-01-01T00:00:01.5Z. Null maps to null both ways.
 		/// </summary>
 		[JsonProperty("posZeitstempel")]
-		public long? PosZeitstempel { get=>GpsZeitstempelInstant?.ToUnixTimeMilliseconds(); set=>GpsZeitstempelInstant= value.HasValue ? Instant.FromUnixTimeMilliseconds(value.Value) : (Instant?)null; }
+		public long? PosZeitstempel { get=>GpsZeitstempelInstant?.ToUnixTimeMilliseconds(); set=>GpsZeitstempelInstant= value.HasValue ? Instant.FromUnixTimeMilliseconds(value.Value) : null; }
 
 		[JsonProperty("posGenauigkeit")]
 		public int? PosGenauigkeit { get; set; }

@@ -146,7 +146,7 @@ namespace Fentetor.BusinessLayer.WebServiceAccess.Items
             }
             // long.Parse uses the current culture and throws on text that is not numeric; a null
             // value clears the time.
-            set => _instantCreatedAt = value == null ? (Instant?)null : Instant.FromUnixTimeMilliseconds(long.Parse(value));
+            set => _instantCreatedAt = value == null ? null : Instant.FromUnixTimeMilliseconds(long.Parse(value));
         }
 
         /// <summary>

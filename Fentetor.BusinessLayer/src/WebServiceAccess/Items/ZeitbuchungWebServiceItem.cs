@@ -82,7 +82,7 @@ namespace Fentetor.BusinessLayer.WebServiceAccess.Items
             // Same rule as VonTimeStamp: a null end is written as null.
             get => InstantEnd?.ToUnixTimeMilliseconds().ToString();
             // A null end is read back as null; long.Parse throws on non-numeric text.
-            set => InstantEnd = value == null ? (Instant?)null : Instant.FromUnixTimeMilliseconds(long.Parse(value));
+            set => InstantEnd = value == null ? null : Instant.FromUnixTimeMilliseconds(long.Parse(value));
         }
 
         [JsonProperty("bisZeitzone")]
@@ -145,7 +145,7 @@ namespace Fentetor.BusinessLayer.WebServiceAccess.Items
         public long? PosVonZeitstempel
         {
             get => GpsZeitstempelVonInstant?.ToUnixTimeMilliseconds();
-            set => GpsZeitstempelVonInstant = value == null ? (Instant?)null : Instant.FromUnixTimeMilliseconds(value.Value);
+            set => GpsZeitstempelVonInstant = value == null ? null : Instant.FromUnixTimeMilliseconds(value.Value);
         }        
 
         [JsonProperty("posVonGenauigkeit")]
@@ -172,7 +172,7 @@ namespace Fentetor.BusinessLayer.WebServiceAccess.Items
         public long? PosBisZeitstempel
         {
             get => GpsZeitstempelBisInstant?.ToUnixTimeMilliseconds();
-            set => GpsZeitstempelBisInstant = value == null ? (Instant?)null : Instant.FromUnixTimeMilliseconds(value.Value);
+            set => GpsZeitstempelBisInstant = value == null ? null : Instant.FromUnixTimeMilliseconds(value.Value);
         } 
 
         [JsonProperty("posBisGenauigkeit")]

@@ -45,7 +45,7 @@ namespace Fentetor.Utils.Intervals.Specialized.NodaTime
 
         public static Maybe<IClosedLocalDateTimeInterval> Create(LocalDateTime von, LocalDateTime bis)
         {
-            return !IntervalExtensions.IsValidInterval(von, bis) ? Maybe.None() : (Maybe<IClosedLocalDateTimeInterval>) Maybe.Some(CreateOrThrow(von, bis));
+            return !IntervalExtensions.IsValidInterval(von, bis) ? Maybe.None() : Maybe.Some(CreateOrThrow(von, bis));
         }
 
         /// <summary>
