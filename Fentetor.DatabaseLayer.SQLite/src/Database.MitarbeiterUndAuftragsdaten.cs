@@ -206,9 +206,7 @@ namespace Fentetor.DatabaseLayer.SQLite
 
     public IReadOnlyCollection<RessourceId> GetLetzteMitarbeiterauswahl(RessourceId erfasserId)
     {
-      IReadOnlyCollection<RessourceId> retVal = new ReadOnlyCollection<RessourceId>(_dbConn.Table<Tables.LetzteMitarbeiterauswahl>().Where(lma => lma.ErfasserId == erfasserId.Value).AsEnumerable().Select((Tables.LetzteMitarbeiterauswahl lma) => new RessourceId(lma.MitarbeiterId)).ToList());
-
-      return retVal;
+      return new ReadOnlyCollection<RessourceId>(_dbConn.Table<Tables.LetzteMitarbeiterauswahl>().Where(lma => lma.ErfasserId == erfasserId.Value).AsEnumerable().Select((Tables.LetzteMitarbeiterauswahl lma) => new RessourceId(lma.MitarbeiterId)).ToList());
     }
 
     public void StoreLetzteMitarbeiterauswahl(RessourceId erfasserId, IEnumerable<RessourceId> mitarbeiterIds)

@@ -106,7 +106,7 @@ namespace Fentetor.App2.Controls
             // i counts from the starting column, so i % ColumnCount is 0 only when a new row is
             // needed. The resumed last row is therefore reused.
             int i = column;
-            List<object> itemsToAdd = new List<object>();
+            List<object> itemsToAdd;
 
             if (Mode == ColumnStackMode.Collapsed || CollapsedRowCount == 0 || !ChildrenGrid.Children.Any())
             {

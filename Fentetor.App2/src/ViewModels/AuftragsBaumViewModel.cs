@@ -89,8 +89,7 @@ namespace Fentetor.App2.ViewModels
                 {    
                     // With nothing selected, the path is a single placeholder entry, so a bound
                     // list never comes out empty.
-                    IEnumerable<string> x = new List<string>(){ AppResourcesCommon.LabelBitteWaehlen };
-                    return x;
+                    return new List<string>(){ AppResourcesCommon.LabelBitteWaehlen };
                 }
                 return this.GewaehlterAuftrag.GetAuftragspfadMitEinrueckung(_database);
             }

@@ -176,8 +176,7 @@ namespace Fentetor.App2.ViewModels
                     // For example, if the displayed day is the 3rd and the next appointment is on
                     // the 7th at 09:00, the new DatumAngezeigt is the 7th at 09:00. The time part
                     // does not matter, because loading compares only the date.
-                    var d = _terminService.Terminliste.Where(t => t.Item1.Von >= gesuchtesDatum.AtMidnight()).OrderBy((t) => t.Item1.Von).First().Item1.Von.ToDateTimeUnspecified();
-                    DatumAngezeigt = d;
+                    DatumAngezeigt = _terminService.Terminliste.Where(t => t.Item1.Von >= gesuchtesDatum.AtMidnight()).OrderBy((t) => t.Item1.Von).First().Item1.Von.ToDateTimeUnspecified();
                 }
                 else
                 {
@@ -199,8 +198,7 @@ namespace Fentetor.App2.ViewModels
                 var aktuellesDatum = LocalDate.FromDateTime(DatumAngezeigt);
                 if (_terminService.Terminliste.Any(t => t.Item1.Von < aktuellesDatum.AtMidnight()))
                 {
-                    var d = _terminService.Terminliste.Where(t => t.Item1.Von < aktuellesDatum.AtMidnight()).OrderByDescending((t) => t.Item1.Von).First().Item1.Von.ToDateTimeUnspecified();
-                    DatumAngezeigt = d;
+                    DatumAngezeigt = _terminService.Terminliste.Where(t => t.Item1.Von < aktuellesDatum.AtMidnight()).OrderByDescending((t) => t.Item1.Von).First().Item1.Von.ToDateTimeUnspecified();
                 }
                 else
                 {

@@ -151,18 +151,7 @@ namespace Fentetor.App2.ViewModels
 
         ZeitdatenListItem GetZeitdatenListItem(IZeitbuchung z)
         {
-            var now = CommonFunctions.GetNow();
-
-            if (!z.Bis.HasValue)
-            {
-               _ = CommonFunctions.CutSeconds(now.ToDateTimeUtc()) - CommonFunctions.CutSeconds(z.Von.ToDateTimeUtc());
-            }
-            else
-            {
-                _ = CommonFunctions.CutSeconds(z.Bis.Value.ToDateTimeUtc()) - CommonFunctions.CutSeconds(z.Von.ToDateTimeUtc());
-            }
-            ZeitdatenListItem zli = new ZeitdatenListItem(z, z.Bemerkung);
-            return zli;
+            return new ZeitdatenListItem(z, z.Bemerkung);
         }
 
         /// <summary>

@@ -33,8 +33,7 @@ namespace Fentetor.BusinessLayer.SerieAppointment
         {
             // A missing interval counts as 1.
             var interval = appointmentItemInterval ?? DefaultInterval;
-            var recurrenceType = appointmentItemRecurrenceType;
-            var endDate = GetEndDate(appointmentItemOccurrence, appointmentItemEndDate, interval, recurrenceType);
+            var endDate = GetEndDate(appointmentItemOccurrence, appointmentItemEndDate, interval, appointmentItemRecurrenceType);
             return new RecurrenceBase(appointmentItemStartTime, appointmentItemOccurrence, endDate);
         }
 

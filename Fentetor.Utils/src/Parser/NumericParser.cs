@@ -49,7 +49,6 @@ namespace Fentetor.Utils.Parser
             let integer = beforeSep.Length == 0 ? 0m : decimal.Parse(beforeSep, CultureInfo.InvariantCulture)
             let signFactor = (sign.IsDefined ? -1 : 1)
             let fractional = afterSep.Length == 0 ? 0m : decimal.Parse("0." + afterSep, CultureInfo.InvariantCulture)
-            let mantissa =  fractional
-            select signFactor * (integer + mantissa);
+            select signFactor * (integer + fractional);
     }
 }
