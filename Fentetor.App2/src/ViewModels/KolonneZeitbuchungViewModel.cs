@@ -322,7 +322,7 @@ namespace Fentetor.App2.ViewModels
                 case Validierungsstatus.ValidierungOk:
                     // Booking runs on a background task so the alerts and the UI thread are not
                     // blocked. BuchenMoeglich guards against a second start while it runs.
-                    var task = Task.Run(async () =>
+                    _ = Task.Run(async () =>
                     {
                         try
                         {
@@ -542,7 +542,7 @@ namespace Fentetor.App2.ViewModels
         public void FeierabendBuchen()
         {
             // Runs in the background. Alerts inside are awaited through _app.
-            var task = Task.Run(async () =>
+            _ = Task.Run(async () =>
             {
                 try
                 {
