@@ -364,7 +364,7 @@ namespace Fentetor.DatabaseLayer.SQLite
 
         private static Auftragsordner CreateDBTablesAuftragsordner(AuftragsordnerWebServiceItem auftr)
         {
-            var auftrag = new Auftragsordner
+            var ordner = new Auftragsordner
             {
                 Id = auftr.Id,
                 VaterId = auftr.VaterId ?? 0,
@@ -388,7 +388,7 @@ namespace Fentetor.DatabaseLayer.SQLite
                 Faxnummer = auftr.Faxnummer,
                 Emailadresse = auftr.Emailadresse
             };
-            return auftrag;
+            return ordner;
         }
 
         public IAuftragLike GetAuftragsordnerById([CanBeNull] AuftragId? auftragsordnerId)

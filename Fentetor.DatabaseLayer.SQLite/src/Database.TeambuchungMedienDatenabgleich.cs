@@ -102,7 +102,7 @@ namespace Fentetor.DatabaseLayer.SQLite
         public void StoreZeitbuchungsgruppe(IZeitbuchungsgruppe zbg)
         {
             // Leere starnge als Id sollen unterschiedliche Uuid-Objekte ergeben
-            var tb = new DBTables.Zeitbuchungsgruppe
+            var dbZeitbuchungsgruppe = new DBTables.Zeitbuchungsgruppe
                             {
                                 Id = zbg.Id != Guid.Empty ? zbg.Id.ToString() : "",
                                 Datum = LocalDatePattern.Iso.Format(zbg.Datum),
@@ -121,14 +121,14 @@ namespace Fentetor.DatabaseLayer.SQLite
                                 .ToList()
                             };
 
-            SaveObjectWithUuidAndChildren(tb);
+            SaveObjectWithUuidAndChildren(dbZeitbuchungsgruppe);
 
             // 'neue' Id (= UUID) setzen
             if (zbg.Id == Guid.Empty)
             {
                 // Same as for team bookings: the UUID created while saving is handed back to the
                 // group only when it had none before.
-                Guid neueId = Guid.Parse(tb.Id);
+                Guid neueId = Guid.Parse(dbZeitbuchungsgruppe.Id);
                 zbg.Id = neueId;
             }
         }

@@ -139,12 +139,12 @@ namespace Fentetor.App2.Models
                 // The total is computed as Menge * Verkaufspreis / 100 * (100 - Rabatt). Example:
                 // 5 * 99.44 / 100 * (100 - 10) = 447.48. There is no rounding.
                 const decimal hundert = 100;
-                var menge = Menge * Verkaufspreis / hundert;
+                var preisJeProzent = Menge * Verkaufspreis / hundert;
                 // Lifted decimal arithmetic: if Menge or Verkaufspreis is null,
                 // the whole result is null. A row with no discount value gets
                 // the undiscounted total.
-                var mengeLessRabatt = hundert - (RabattInProzent ?? 0);
-                var gesamtpreis = menge*mengeLessRabatt;
+                var prozentNachRabatt = hundert - (RabattInProzent ?? 0);
+                var gesamtpreis = preisJeProzent*prozentNachRabatt;
                 return gesamtpreis;
             }
         }
