@@ -322,18 +322,7 @@ namespace Fentetor.App2.ViewModels
                 case Validierungsstatus.ValidierungOk:
                     // Booking runs on a background task so the alerts and the UI thread are not
                     // blocked. BuchenMoeglich guards against a second start while it runs.
-                    _ = Task.Run(async () =>
-                    {
-                        try
-                        {
-                            await ZeitBuchenAsync();
-                        }
-                        catch (Exception exception)
-                        {
-                            _logger.Error(GetType(), $"{exception.GetType().Name}: {exception.Message} @@@ {exception.StackTrace}");
-                            BuchenMoeglich = true;
-                        }
-                    });
+                    ImHintergrundBuchen(ZeitBuchenAsync);
                     break;
 
                 case Validierungsstatus.KeinAuftragLeistung:
@@ -542,11 +531,19 @@ namespace Fentetor.App2.ViewModels
         public void FeierabendBuchen()
         {
             // Runs in the background. Alerts inside are awaited through _app.
+            ImHintergrundBuchen(FeierabendBuchenAsync);
+        }
+
+        /// <summary>
+        /// Runs a booking on a background task; a failure is logged and booking is enabled again.
+        /// </summary>
+        private void ImHintergrundBuchen(Func<Task> buchen)
+        {
             _ = Task.Run(async () =>
             {
                 try
                 {
-                    await FeierabendBuchenAsync();
+                    await buchen();
                 }
                 catch (Exception exception)
                 {
