@@ -23,6 +23,7 @@ namespace Fentetor.Tests
 
         private static readonly Lazy<string> ServerUrl = new Lazy<string>(StarteServer);
         private readonly StringWriter _ausgabe = new StringWriter();
+        private readonly DateTime _gestartet;
 
         public Host Host { get; }
 
@@ -32,6 +33,7 @@ namespace Fentetor.Tests
         {
             Environment.SetEnvironmentVariable("FENTETOR_GATEWAY", ServerUrl.Value);
             Host = Host.Starte(Datenordner, _ausgabe);
+            _gestartet = DateTime.Now;
         }
 
         public string Ausgabe
@@ -41,6 +43,14 @@ namespace Fentetor.Tests
 
         public void Dispose()
         {
+            // The app opens its database again 20 s after its start to clean up (App.StarteCleanUpTasks),
+            // in the personal folder that HOME names then; the next test's app must not be started
+            // into that, so this one keeps HOME until its clean-up has run.
+            var rest = _gestartet.AddSeconds(22) - DateTime.Now;
+            if (rest > TimeSpan.Zero)
+            {
+                Thread.Sleep(rest);
+            }
             Host.Beenden();
             // A transfer that is still running may write into the folder for a moment.
             for (var versuch = 0; Directory.Exists(Datenordner) && versuch < 10; versuch++)
