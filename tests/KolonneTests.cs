@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net.Http;
+using System.Threading;
 using CarouselView.FormsPlugin.Abstractions;
 using Fentetor.App2.Controls;
 using Fentetor.App2.Resources;
@@ -90,6 +91,12 @@ namespace Fentetor.Tests
                 Waehle(u, team1, "Wartung Heizung", "Montage");
                 Tippe(u, team1, "Becker");
                 Buchen(u, seite, vm, 3);
+                // The end of day is refused in the minute in which the first team's booking began.
+                var gebucht = DateTime.Now.Minute;
+                while (DateTime.Now.Minute == gebucht)
+                {
+                    Thread.Sleep(100);
+                }
 
                 // End of the day for the crew, then a transfer by hand.
                 Zurueck(u);
@@ -97,10 +104,11 @@ namespace Fentetor.Tests
                 u.WarteBis(() => u.Host.Angezeigt is KolonneMitarbeiterauswahlPage, "Mitarbeiterauswahl nach dem Feierabend");
                 u.Menue(EMenuId.Datenuebertragung);
                 u.WarteBis(() => u.Host.App.MainPage is MainNavigationPage main && !(main.Detail is NavigationPage n && n.CurrentPage is DatenuebertragungPage), "Übertragung");
+                // The page closes after the first transfer that ends; the end of day's and the manual one may still be queued.
+                u.WarteBis(() => Abfrage(u, "SELECT COUNT(*) FROM Zeitbuchung WHERE IstUebertragen = 0 OR (BisInstant IS NULL AND Status <> 'Geloescht')") == "0", "alles übertragen");
                 List<string> uuids;
                 using (var db = Datenbank(u))
                 {
-                    Assert.Equal(0, db.ExecuteScalar<int>("SELECT COUNT(*) FROM Zeitbuchung WHERE IstUebertragen = 0 OR (BisInstant IS NULL AND Status <> 'Geloescht')"));
                     uuids = db.QueryScalars<string>("SELECT Uuid FROM Zeitbuchung");
                 }
 
