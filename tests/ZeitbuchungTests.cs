@@ -210,8 +210,13 @@ namespace Fentetor.Tests
             using (var u = new Umgebung())
             {
                 var vm = Starte(u, 1);
+                // The first booking begins today too, as the time data show one day.
+                while (DateTime.Now.TimeOfDay < TimeSpan.FromMinutes(2))
+                {
+                    Thread.Sleep(1000);
+                }
                 MitUebertragung(u, () => Buche(u, vm, "Müller GmbH", "Neubau Elektro", "Montage"));
-                Verschiebe(u, 60);
+                Verschiebe(u, Math.Min(60, (int)DateTime.Now.TimeOfDay.TotalMinutes - 1));
                 Buche(u, vm, "Müller GmbH", "Wartung Heizung", "Pause");
                 MitUebertragung(u, () => Abschliessen(u, ""));
 
