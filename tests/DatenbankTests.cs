@@ -5,6 +5,7 @@ using Fentetor.Apps.Common.Logging;
 using Fentetor.BusinessLayer.Domainmodel;
 using Fentetor.BusinessLayer.Domainmodel.Identities;
 using Fentetor.BusinessLayer.Domainmodel.Types;
+using Fentetor.BusinessLayer.WebServiceAccess.Items;
 using Fentetor.BusinessLayer.WebServiceAccess.Requests;
 using Fentetor.DatabaseLayer.SQLite;
 using Fentetor.DatabaseLayer.SQLite.DBSchema;
@@ -83,6 +84,12 @@ namespace Fentetor.Tests
             Assert.NotNull(_db.GetSaldolisteFuerMitarbeiter(new RessourceId(s.Saldolisten.First().RessourceId)));
             var termine = _db.GetAlleTermineFuerMitarbeiter(new[] { new RessourceId(1) }).ToList();
             Assert.Contains(termine, t => t.Betreff == s.Terminliste.First().Betreff && t.Ressources.Contains(5));
+
+            // A balance whose time stamp is not in ISO form fails the whole store: the data stay, and the next store runs.
+            s.Saldolisten.First().ZeitstempelUtc = "13.12.2026 08:00";
+            Assert.Throws<NodaTime.Text.UnparsableValueException>(() => _db.StoreAuftragsdaten(null, new AuftraegeWebServiceItem[0], null, null, null, s.Saldolisten));
+            Assert.Equal(s.Auftraege.Count, _db.GetAlleAuftraege().Count());
+            _db.StoreMitarbeiterMitGruppenfuehrern(s.Mitarbeiter, s.GruppenfuehrerMitarbeiter);
         }
 
         [Fact]

@@ -40,7 +40,8 @@ namespace Fentetor.DatabaseLayer.SQLite
   {
     public void StoreMitarbeiterMitGruppenfuehrern(IEnumerable<MitarbeiterWebServiceItem> mitarbeiter, IEnumerable<GruppenfuehrerMitarbeiterWebServiceItem> gruppenfuehrer)
     {
-      _dbConn.BeginTransaction();
+      // A failure rolls the whole transaction back, so the old rows stay.
+      _dbConn.RunInTransaction(() => {
       // Without employees (the developer function) only the group-leader links are replaced.
       if (mitarbeiter != null)
       {
@@ -50,7 +51,7 @@ namespace Fentetor.DatabaseLayer.SQLite
           mitarbeiterList.Add(CreateDBTablesMitarbeiter(ma));
         }
         // Mitarbeiter rows are replaced before the group-leader links, all inside the one
-        // transaction, so nothing is written until Commit and readers never see the old links next
+        // transaction, so nothing is written before its end and readers never see the old links next
         // to the new employee rows.
         DeleteAllObjects<Tables.Mitarbeiter>(false); //hier muss das Delete einzeln gemacht werden, wegen der Abh?ngigkeiten der Tabellen!!
         _dbConn.InsertAll(mitarbeiterList, false);
@@ -66,7 +67,7 @@ namespace Fentetor.DatabaseLayer.SQLite
       }
       DeleteAllObjects<GruppenfuehrerMitarbeiter>(false); //hier muss das Delete einzeln gemacht werden, wegen der Abh?ngigkeiten der Tabellen!!
       _dbConn.InsertAll(gruppenfuehrerList, false);
-      _dbConn.Commit();
+      });
     }
 
     #region Mitarbeiter
@@ -229,11 +230,11 @@ namespace Fentetor.DatabaseLayer.SQLite
 
     /// <summary>
     /// Each argument that is null leaves its table unchanged; an empty collection clears that
-    /// table. All replacements share one transaction and land together on Commit.
+    /// table. All replacements share one transaction and land together, or on a failure none.
     /// </summary>
     public void StoreAuftragsdaten(IReadOnlyCollection<AuftragsordnerWebServiceItem> auftragsordner, IReadOnlyCollection<AuftraegeWebServiceItem> auftraege, IReadOnlyCollection<ArbeitsplanWebServiceItem> arbeitsplaene, IReadOnlyCollection<LeistungWebServiceItem> leistungen, IReadOnlyCollection<FehlzeitWebServiceItem> fehlzeiten, IReadOnlyCollection<SaldolisteWebServiceItem> saldolisten)
     {
-      _dbConn.BeginTransaction();
+      _dbConn.RunInTransaction(() => {
       if (auftragsordner != null)
       {
         StoreAuftragsordner(auftragsordner);
@@ -258,8 +259,7 @@ namespace Fentetor.DatabaseLayer.SQLite
       {
         StoreSaldolisten(saldolisten);
       }
-
-      _dbConn.Commit();
+      });
     }
 
     private void StoreSaldolisten(IEnumerable<SaldolisteWebServiceItem> objectlist)
@@ -276,7 +276,7 @@ namespace Fentetor.DatabaseLayer.SQLite
     private static Tables.Saldoliste CreateDbSaldoliste(SaldolisteWebServiceItem sl)
     {
       // The server value must be extended ISO; Parse(...).Value throws on any other format, which
-      // aborts the enclosing transaction before Commit.
+      // rolls the enclosing transaction back.
       var instantGes = InstantPattern.ExtendedIso.Parse(sl.ZeitstempelUtc).Value;
       // Instant.ToString() writes the ISO form again, which CreateBOImplSaldoliste parses back
       // with the same pattern.

@@ -40,13 +40,10 @@ namespace Fentetor.DatabaseLayer.SQLite
         internal void InsertOrUpdateItemInTransaction<T>(IEnumerable<T> objectlist) where T : new()
         {
             // Every existing row of the table is removed before the new list is written, so the
-            // list replaces the whole table rather than merging into it. This delete runs outside
-            // the transaction below, so a failing InsertAll leaves the table empty.
-            this._dbConn.Table<T>().Delete(item => true);
-
-            // InsertAll runs inside one transaction, so either all items of the list are written
-            // or none are. An empty list leaves the table empty.
-            this._dbConn.RunInTransaction(() => { this._dbConn.InsertAll(objectlist); });
+            // list replaces the whole table rather than merging into it. The delete and InsertAll
+            // share one transaction, so a failing InsertAll keeps the old rows.
+            // An empty list leaves the table empty.
+            this._dbConn.RunInTransaction(() => { this._dbConn.Table<T>().Delete(item => true); this._dbConn.InsertAll(objectlist); });
         }
 
         private void AddOrUpdateWithChildren<T>(T obj) where T : IEntity
@@ -105,19 +102,17 @@ namespace Fentetor.DatabaseLayer.SQLite
 
         private void ReplaceAllWithChildrenInTransaction<T>(IEnumerable<T> objectlist) where T : IEntity
         {
-            // All rows of T are deleted before the loop and outside its transaction, so the list
-            // replaces the table contents. If the loop fails, the table stays empty.
-            this._dbConn.DeleteAll<T>();
-
+            // All rows of T are deleted before the loop and in its transaction, so the list
+            // replaces the table contents. If the loop fails, the old rows stay.
             this._dbConn.RunInTransaction(() =>
             {
+                this._dbConn.DeleteAll<T>();
                 foreach (var obj in objectlist)
                 {
-                    // After the delete, an item that already has an Id is passed to
-                    // UpdateWithChildren, not inserted.
+                    // After the delete, an item that already has an Id is inserted under that Id.
                     if (!string.IsNullOrEmpty(obj.Id))
                     {
-                        this._dbConn.UpdateWithChildren(obj);
+                        this._dbConn.InsertWithChildren(obj);
                     }
                     else
                     {
