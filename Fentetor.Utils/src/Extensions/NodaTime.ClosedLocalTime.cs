@@ -15,8 +15,9 @@ namespace Fentetor.Utils.Extensions
         [Pure]
         public static Duration Dauer([NotNull] this IClosedLocalTimeInterval @this) {
             // Period.Between of two times before each other is negative, so a range crossing
-            // midnight gives a negative duration.
-            return Period.Between(@this.Von, @this.Bis).ToDuration();
+            // midnight, or all day, gets the day added.
+            var dauer = Period.Between(@this.Von, @this.Bis).ToDuration();
+            return @this.IsSingleDay() ? dauer : dauer + Duration.FromDays(1);
         }
 
         /// <summary>
@@ -107,7 +108,11 @@ namespace Fentetor.Utils.Extensions
                 //   |..|
                 Contains(@this, other.Bis)
                 &&
-                @this.Von != other.Bis;
+                @this.Von != other.Bis
+                ||
+                // ..[..].. (Enclosing this one)
+                // |......|
+                Contains(other, @this.Von);
         }
 
         /// <summary>

@@ -345,10 +345,9 @@ namespace Fentetor.Utils.Intervals
                 }
                 else if (mergeDecider(activePeriod, period))
                 {
-                    // The merged end is taken from the later period, so an earlier period that
-                    // encloses the next one can shrink when merged. Callers' mergeDecider must
-                    // account for this.
-                    activePeriod = Period.CreateOrThrow(activePeriod.From, period.To);
+                    // The merged end is the later of both ends, so an earlier period that
+                    // encloses the next one keeps its end.
+                    activePeriod = Period.CreateOrThrow(activePeriod.From, period.To > activePeriod.To ? period.To : activePeriod.To);
                 }
                 else
                 {

@@ -30,9 +30,8 @@ namespace Fentetor.Utils.Intervals.Specialized.NodaTime
         public static IClosedLocalDateTimeInterval FromDateAndTimeInterval(LocalDate datum,
             IClosedLocalTimeInterval timeInterval)
         {
-            // Both times are placed on the same date, so a time interval that runs past midnight
-            // would fail validation and throw.
-            return new ClosedLocalDateTimeInterval(datum + timeInterval.Von, datum + timeInterval.Bis);
+            // A time interval that runs past midnight, or all day, ends on the next day.
+            return timeInterval.NormalizeToDay(datum);
         }
 
         public static IClosedLocalDateTimeInterval FromUnordered(LocalDateTime first, LocalDateTime second)
