@@ -116,15 +116,19 @@ namespace Fentetor.Tests
                 var zeiten = ZeitenOeffnen(u, formular);
 
                 // The booked time, picked on the time data page, becomes a row.
-                u.Host.Auf(() => { zeiten.FindByName<Button>("ZeitdatenButton").SendClicked(); return true; });
-                var zeitdaten = u.Seite<ZeitdatenPage>();
-                u.Host.Auf(() =>
+                void GebuchteZeitUebernehmen()
                 {
-                    zeitdaten.FindByName<ListView>("AlleZeitbuchungenLv").NotifyRowTapped(0, 0, null);
-                    ((IMenuItemController)zeitdaten.FindByName<ToolbarItem>("Uebernehmen")).Activate();
-                    return true;
-                });
-                u.Seite<FormularZeiteneingabePage>();
+                    u.Host.Auf(() => { zeiten.FindByName<Button>("ZeitdatenButton").SendClicked(); return true; });
+                    var zeitdaten = u.Seite<ZeitdatenPage>();
+                    u.Host.Auf(() =>
+                    {
+                        zeitdaten.FindByName<ListView>("AlleZeitbuchungenLv").NotifyRowTapped(0, 0, null);
+                        ((IMenuItemController)zeitdaten.FindByName<ToolbarItem>("Uebernehmen")).Activate();
+                        return true;
+                    });
+                    u.Seite<FormularZeiteneingabePage>();
+                }
+                GebuchteZeitUebernehmen();
 
                 // A row by hand starts where the last one ended; a pause longer than its time is refused.
                 var zeile = ZeileHinzufuegen(u, zeiten);
@@ -142,6 +146,17 @@ namespace Fentetor.Tests
                 u.WarteBis(() => u.Host.Angezeigt == zeile, "Zeile nach der Mitarbeiterauswahl");
                 Klicke(u, zeile, "Übernehmen");
                 u.Seite<FormularZeiteneingabePage>();
+
+                // The booked row, deleted and taken over again, is numbered after the row by hand.
+                u.Host.Auf(() =>
+                {
+                    var zelle = ((ViewCell)((ITemplatedItemsView<Cell>)Liste(zeiten)).TemplatedItems[0]).View;
+                    Umgebung.Nachfahren(zelle).OfType<Button>().Single(b => ((FileImageSource)b.ImageSource).File == "button_muelleimer").SendClicked();
+                    return true;
+                });
+                u.WarteBis(() => u.Host.Auf(() => Liste(zeiten).ItemsSource.Cast<object>().Count()) == 1, "Zeile gelöscht");
+                GebuchteZeitUebernehmen();
+                Assert.Equal(new[] { 2, 3 }, u.Host.Auf(() => Liste(zeiten).ItemsSource.Cast<FormularZeitenzeileEditModel>().Select(z => z.PosNr).ToList()));
 
                 // Moved up, the row by hand stays itself when the booked row below it is edited.
                 u.Host.Auf(() =>
@@ -161,7 +176,7 @@ namespace Fentetor.Tests
                         db.GetAlleFormulare().Single().Zeitbuchungen.Select(z => (z.MitarbeiterVollerName, z.Von.Value, z.Dauer.ToDuration().TotalMinutes))
                             .OrderBy(z => z.Value).ThenBy(z => z.MitarbeiterVollerName));
                 }
-                Assert.Single(u.Host.Meldungen);
+                Assert.Equal(new[] { $"{AppResourcesCommon.PopupHinweis}: {AppResources.FormularFehlerPauseLaenge}", $"{AppResourcesCommon.PopupBestaetigen}: {AppResources.FormularZeitenZeileLoeschen}" }, u.Host.Meldungen);
             }
         }
 

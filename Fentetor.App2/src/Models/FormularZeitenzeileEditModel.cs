@@ -222,13 +222,13 @@ namespace Fentetor.App2.Models
 
         protected bool Equals(FormularZeitenzeileEditModel other)
         {
-            // Needs a non-null Mitarbeiter on both rows; a null list throws. The check is one-way
-            // only, since it confirms this row's employees are all in the other row, not the
-            // reverse.
+            // Needs a non-null Mitarbeiter on both rows; a null list throws. Both rows list the
+            // same employees: this row's are all in the other row, and there are as many.
             var otherMaIds = other.Mitarbeiter.Select(mi => mi.MitarbeiterId).ToList();
-            // A null Pause always makes rows unequal, even a row compared with itself through
+            // A null Pause always makes rows unequal, except a row compared with itself through
             // Equals(object)'s reference shortcut. Texts, Dauer and PosNr are not compared.
-            var same = Mitarbeiter.All(m => otherMaIds.Contains(m.MitarbeiterId)) &&
+            var same = Mitarbeiter.Count == otherMaIds.Count &&
+                       Mitarbeiter.All(m => otherMaIds.Contains(m.MitarbeiterId)) &&
                        Von == other.Von &&
                        Bis == other.Bis &&
                        Datum == other.Datum &&
@@ -248,20 +248,12 @@ namespace Fentetor.App2.Models
         {
             unchecked
             {
-                // The hash mixes fields that Equals ignores, such as texts, Dauer, PosNr and the
-                // list reference. Rows that Equals treats as the same can therefore hash
-                // differently.
+                // The hash mixes only fields that Equals compares; the employees are compared
+                // whatever their order, so they are left out.
                 var hashCode = _von.GetHashCode();
                 hashCode = (hashCode * 397) ^ _bis.GetHashCode();
                 hashCode = (hashCode * 397) ^ Datum.GetHashCode();
-                hashCode = (hashCode * 397) ^ (Mitarbeiter != null ? Mitarbeiter.GetHashCode() : 0);
-                hashCode = (hashCode * 397) ^ (Text1 != null ? Text1.GetHashCode() : 0);
-                hashCode = (hashCode * 397) ^ (Text2 != null ? Text2.GetHashCode() : 0);
-                // Pause and Dauer are dereferenced without null checks, so a null value throws
-                // here.
-                hashCode = (hashCode * 397) ^ Pause.GetHashCode();
-                hashCode = (hashCode * 397) ^ Dauer.GetHashCode();
-                hashCode = (hashCode * 397) ^ PosNr;
+                hashCode = (hashCode * 397) ^ (Pause != null ? Pause.GetHashCode() : 0);
                 return hashCode;
             }
         }

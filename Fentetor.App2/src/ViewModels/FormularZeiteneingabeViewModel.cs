@@ -422,7 +422,7 @@ namespace Fentetor.App2.ViewModels
                     Dauer = pausenIds.Contains(zli.LeistungId) ? Period.Zero : Period.FromTicks(zli.DauerDuration.Ticks),
                     Leistung = zli.Leistungsbezeichnung,
                     Bemerkung = !string.IsNullOrEmpty(zli.Bemerkung) ? zli.Bemerkung : "",
-                    PosNr = Zeilen.Count + 1
+                    PosNr = Zeilen.Select(z => ((FormularZeitenzeileEditModel) z).PosNr).DefaultIfEmpty().Max() + 1
                 };
                 // Whether a duplicate is recognized depends on Equals of the row model, because
                 // PosNr and ZeitbuchungsId differ between calls.
@@ -434,7 +434,7 @@ namespace Fentetor.App2.ViewModels
             else
             {
                 // den Tag auf den nächsten 00:00 Uhr splitten
-                foreach (var fzem in zli.GesplitetZeitenzeileFuerFormular(mitarbeiter, pausenIds, Zeilen.Count))
+                foreach (var fzem in zli.GesplitetZeitenzeileFuerFormular(mitarbeiter, pausenIds, Zeilen.Select(z => ((FormularZeitenzeileEditModel) z).PosNr).DefaultIfEmpty().Max()))
                 {
                     if (Zeilen.FirstOrDefault(z => z.Equals(fzem)) == null)
                     {
