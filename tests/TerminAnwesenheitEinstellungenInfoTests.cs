@@ -242,6 +242,10 @@ namespace Fentetor.Tests
                 Tippe(u, entwickler.Entwicklerfunktionen.Single(f => f.Item1 == "Gruppenmitglieder anzeigen").Item2);
                 u.WarteBis(() => u.Host.Meldungen.Count == 2, "Anzeige");
                 Assert.Equal("Top-Info: Gruppenmitglieder:" + Environment.NewLine + "Nada", u.Host.Meldungen[1]);
+                // Without a group leader, clocking in with a crew creates nothing, and the last selection is drawn from all employees.
+                Tippe(u, entwickler.Entwicklerfunktionen.Single(f => f.Item1 == "Einstempeln mit Kolonne").Item2);
+                Tippe(u, entwickler.Entwicklerfunktionen.Single(f => f.Item1 == "Letzte MA-Auswahl speichern").Item2);
+                Assert.Equal(0, Db<int>(u, "select count(*) from Zeitbuchung"));
                 // 40 days of 20 bookings each, in the device's (German) time zone.
                 Tippe(u, entwickler.Entwicklerfunktionen.Single(f => f.Item1 == "Zeitbuchungen erzeugen").Item2);
                 u.WarteBis(() => u.Host.Meldungen.Count == 3, "Zeitbuchungen angelegt");
@@ -391,6 +395,22 @@ namespace Fentetor.Tests
                 u.WarteBis(() => u.Host.Meldungen.Count == 1, "Anzeige");
                 Assert.StartsWith("Top-Info: Gruppenmitglieder:", u.Host.Meldungen[0]);
                 Assert.Equal(5, Db<int>(u, "select count(*) from Mitarbeiter"));
+
+                // Bookings are made up in a zone other than the German one, too.
+                var zone = Environment.GetEnvironmentVariable("TZ");
+                Environment.SetEnvironmentVariable("TZ", "America/New_York");
+                TimeZoneInfo.ClearCachedData();
+                try
+                {
+                    Tippe(u, Funktion("Zeitbuchungen erzeugen"));
+                    u.WarteBis(() => u.Host.Meldungen.Count == 2, "Zeitbuchungen angelegt");
+                }
+                finally
+                {
+                    Environment.SetEnvironmentVariable("TZ", zone);
+                    TimeZoneInfo.ClearCachedData();
+                }
+                Assert.Equal("Zeitbuchungen angelegt: Es wurden 800 Zeitbuchungen angelegt", u.Host.Meldungen[1]);
             }
         }
     }

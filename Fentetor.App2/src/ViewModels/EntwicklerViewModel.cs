@@ -119,8 +119,13 @@ namespace Fentetor.App2.ViewModels
 			var leistungsId = GetLeistungsIdZufall();
 			var teamIds = MitarbeiterService
 				.GetGruppenfuehrer(_database, _konfig)
-				.Gruppenmitglieder
+				?.Gruppenmitglieder
 				.Select(tm => new RessourceId(tm.Id));
+			// Without a group leader there is no crew, and nothing is created.
+			if (teamIds == null)
+			{
+				return;
+			}
 			var team = zeitbuchungService.CreateAndStoreTeam(teamIds);
 			// Books a random order and service for the group leader's members, starting now.
 			zeitbuchungService.TeambuchungAnlegen(now, (AuftragId)auftragId, null, (LeistungId)leistungsId, team, new NichtErfassteGeoposition(), false, false);
@@ -190,10 +195,8 @@ namespace Fentetor.App2.ViewModels
 			{
 				var localDateTime = new NodaTime.LocalDateTime(today.AddDays(-i).Year, today.AddDays(-i).Month, today.AddDays(-i).Day, 8, 0);
 				var dateTimeZone = NodaTime.DateTimeZoneProviders.Tzdb.GetSystemDefault();
-				// The offset is 2 hours in daylight saving time and 1 hour otherwise; it must
-				// match the system zone or the ZonedDateTime constructor rejects it.
-				bool verwendeSommerzeit = TimeZoneInfo.Local.IsDaylightSavingTime(new DateTime(localDateTime.Year, localDateTime.Month, localDateTime.Day, localDateTime.Hour, localDateTime.Minute, localDateTime.Second));
-				var tagesstartBeginnMitUTCOffset = new NodaTime.ZonedDateTime(localDateTime, dateTimeZone, NodaTime.Offset.FromHours(verwendeSommerzeit ? 2 : 1));
+				// The offset is the system zone's at that time.
+				var tagesstartBeginnMitUTCOffset = dateTimeZone.AtLeniently(localDateTime);
 
 				// Twenty bookings per day, each starting 1 to 19 minutes after the previous one,
 				// so a day ends at 08:20 at the earliest and about 14:20 at the latest.
@@ -226,7 +229,8 @@ namespace Fentetor.App2.ViewModels
 
 		private IReadOnlyCollection<Fentetor.BusinessLayer.Domainmodel.IMitarbeiter> GetLetzteAuswahlZufall()
 		{
-			var letztenAuswahl = MitarbeiterService.GetGruppenfuehrer(_database, _konfig).Gruppenmitglieder;
+			// Without a group leader the selection is drawn from all employees, as on the crew's selection page.
+			var letztenAuswahl = MitarbeiterService.GetGruppenfuehrer(_database, _konfig)?.Gruppenmitglieder ?? _database.GetAlleMitarbeiter();
 			// Passing the full count picks 0 to Count−1 members, never all of them.
 			return GetMitarbeiterZufallAusListe(letztenAuswahl, letztenAuswahl.Count);
 		}
