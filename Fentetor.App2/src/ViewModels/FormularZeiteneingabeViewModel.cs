@@ -47,6 +47,10 @@ namespace Fentetor.App2.ViewModels
         public ICommand VerschiebenCommand { get; }
         public ICommand LoeschenCommand { get; }
         private int _bearbeiteteZeileIndex;
+
+        /// <summary>The highest PosNr of the rows, 0 without rows; new rows are numbered after it.</summary>
+        private int HoechstePosNr => Zeilen.Select(z => ((FormularZeitenzeileEditModel) z).PosNr).DefaultIfEmpty().Max();
+
         public List<SpaltenKonfigItem> SpaltenKonfig;
         private readonly JsonSerializerSettings _jsonSettings = new JsonSerializerSettings
                                                                     {
@@ -232,7 +236,7 @@ namespace Fentetor.App2.ViewModels
                 neueZeile.Von = letzteZeile.Bis;
                 // Highest PosNr plus one, not Count plus one, so numbers stay unique after rows
                 // were deleted; for example PosNr 1, 2 and 5 give 6.
-                neueZeile.PosNr = Zeilen.Select(z => ((FormularZeitenzeileEditModel) z).PosNr).Max() + 1;
+                neueZeile.PosNr = HoechstePosNr + 1;
             }
 
             var vm = new FormularZeitenBearbeitenViewModel(SpaltenKonfig, EingabeUebernehmen, _mitarbeiterliste, _logger)
@@ -422,7 +426,7 @@ namespace Fentetor.App2.ViewModels
                     Dauer = pausenIds.Contains(zli.LeistungId) ? Period.Zero : Period.FromTicks(zli.DauerDuration.Ticks),
                     Leistung = zli.Leistungsbezeichnung,
                     Bemerkung = !string.IsNullOrEmpty(zli.Bemerkung) ? zli.Bemerkung : "",
-                    PosNr = Zeilen.Select(z => ((FormularZeitenzeileEditModel) z).PosNr).DefaultIfEmpty().Max() + 1
+                    PosNr = HoechstePosNr + 1
                 };
                 // Whether a duplicate is recognized depends on Equals of the row model, because
                 // PosNr and ZeitbuchungsId differ between calls.
@@ -434,7 +438,7 @@ namespace Fentetor.App2.ViewModels
             else
             {
                 // den Tag auf den nächsten 00:00 Uhr splitten
-                foreach (var fzem in zli.GesplitetZeitenzeileFuerFormular(mitarbeiter, pausenIds, Zeilen.Select(z => ((FormularZeitenzeileEditModel) z).PosNr).DefaultIfEmpty().Max()))
+                foreach (var fzem in zli.GesplitetZeitenzeileFuerFormular(mitarbeiter, pausenIds, HoechstePosNr))
                 {
                     if (Zeilen.FirstOrDefault(z => z.Equals(fzem)) == null)
                     {

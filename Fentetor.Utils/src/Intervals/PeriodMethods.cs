@@ -347,7 +347,7 @@ namespace Fentetor.Utils.Intervals
                 {
                     // The merged end is the later of both ends, so an earlier period that
                     // encloses the next one keeps its end.
-                    activePeriod = Period.CreateOrThrow(activePeriod.From, period.To > activePeriod.To ? period.To : activePeriod.To);
+                    activePeriod = Period.CreateOrThrow(activePeriod.From, DateTimeExtensions.Max(activePeriod.To, period.To));
                 }
                 else
                 {
