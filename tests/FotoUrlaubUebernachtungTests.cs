@@ -182,10 +182,7 @@ namespace Fentetor.Tests
         [Fact]
         public void UebernachtungenRegelnUndStornoWestlichVonUtc()
         {
-            var zone = Environment.GetEnvironmentVariable("TZ");
-            Environment.SetEnvironmentVariable("TZ", "America/New_York");
-            TimeZoneInfo.ClearCachedData();
-            try
+            Umgebung.InZeitzone("America/New_York", () =>
             {
                 using (var u = new Umgebung())
                 {
@@ -216,12 +213,7 @@ namespace Fentetor.Tests
                     u.Menue(EMenuId.Datenuebertragung);
                     u.WarteBis(() => Uebernachtungen("Hotel am Ring").Any(ub => (int)ub["statusId"] == 5), "Storno beim Server");
                 }
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("TZ", zone);
-                TimeZoneInfo.ClearCachedData();
-            }
+            });
         }
 
         /// <summary>Camera from the photo list, then order "Neubau Elektro" and service "Montage" through their pages (the first time) and save.</summary>

@@ -397,19 +397,11 @@ namespace Fentetor.Tests
                 Assert.Equal(5, Db<int>(u, "select count(*) from Mitarbeiter"));
 
                 // Bookings are made up in a zone other than the German one, too.
-                var zone = Environment.GetEnvironmentVariable("TZ");
-                Environment.SetEnvironmentVariable("TZ", "America/New_York");
-                TimeZoneInfo.ClearCachedData();
-                try
+                Umgebung.InZeitzone("America/New_York", () =>
                 {
                     Tippe(u, Funktion("Zeitbuchungen erzeugen"));
                     u.WarteBis(() => u.Host.Meldungen.Count == 2, "Zeitbuchungen angelegt");
-                }
-                finally
-                {
-                    Environment.SetEnvironmentVariable("TZ", zone);
-                    TimeZoneInfo.ClearCachedData();
-                }
+                });
                 Assert.Equal("Zeitbuchungen angelegt: Es wurden 800 Zeitbuchungen angelegt", u.Host.Meldungen[1]);
             }
         }

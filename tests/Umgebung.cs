@@ -112,6 +112,23 @@ namespace Fentetor.Tests
         public static System.Collections.Generic.IEnumerable<Element> Nachfahren(Element element) =>
             new[] { element }.Concat(element.LogicalChildren.SelectMany(Nachfahren));
 
+        /// <summary>Runs the work with the process in another time zone (TZ), then puts the zone back.</summary>
+        public static void InZeitzone(string zeitzone, Action arbeit)
+        {
+            var zone = Environment.GetEnvironmentVariable("TZ");
+            Environment.SetEnvironmentVariable("TZ", zeitzone);
+            TimeZoneInfo.ClearCachedData();
+            try
+            {
+                arbeit();
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("TZ", zone);
+                TimeZoneInfo.ClearCachedData();
+            }
+        }
+
         /// <summary>All that the server replacement holds from the apps (GET /test/gehalten).</summary>
         public static Newtonsoft.Json.Linq.JObject Gehalten()
         {
